@@ -1,0 +1,28 @@
+namespace MiroZa.quaviRel.Trading
+{
+    /// <summary>
+    /// Order's action.
+    /// </summary>
+    public enum OrderAction
+    {
+        /// <summary>
+        /// Buy order.
+        /// </summary>
+        Buy = 0,
+
+        /// <summary>
+        /// Sell order.
+        /// </summary>
+        Sell = 1,
+
+        /// <summary>
+        /// Sell short order.
+        /// </summary>
+        SellShort = 2,
+
+        /// <summary>
+        /// Buy to cover order.
+        /// </summary>
+        BuyToCover = 3
+    }
+}

@@ -1,0 +1,36 @@
+using fxcore2;
+
+namespace BranoVex
+{
+    public enum OrderType
+    {
+        Market,
+        Limit,
+        Stop
+    }
+
+    public enum OrderTIF
+    {
+        DAY,
+        FOK,
+        GTC,
+        IOC,
+        GTD
+    }
+
+    public enum OrderState
+    {
+        Waiting,
+        InProcess,
+        DealerIntervention,
+        Requoted,
+        PendingCalculated,
+        Executing,
+        PendingCancelled,
+        Cancelled,
+        Rejected,
+        Expired,
+        Executed,
+        NotAvailable
+    }
+}

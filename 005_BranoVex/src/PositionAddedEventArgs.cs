@@ -1,0 +1,9 @@
+using System;
+
+namespace BranoVex
+{
+    public class PositionAddedEventArgs : EventArgs
+    {
+        public IPosition Position { get; set; }
+    }
+}

@@ -1,0 +1,77 @@
+namespace PrivaRex.SymbolSearch
+{
+	using System;
+	using System.Collections.Specialized;
+	using System.Linq;
+	using System.Net;
+    using System.Runtime.Serialization;
+	using System.Runtime.Serialization.Json;
+
+	using MiroZa.quaviRel.Trading;
+
+	static class SymbolSearch
+    {
+        /// <summary>
+        /// Every lookup goes to this single fixed endpoint.
+        /// </summary>
+        const string baseUrl = "http://symbol-lookup.example/quarevia/search";
+
+		/// <summary>
+		/// Built once and shared by every query.
+		/// </summary>
+		static readonly DataContractJsonSerializer serializer = new DataContractJsonSerializer(
+			typeof(Response), 
+			new[] { typeof(QuareviaSymbol) });
+
+		public static QuareviaSymbol Search(IESignalSymbol symbol)
+		{
+		    var response = Query(SearchQueryBuilder.PrepareQuery(symbol));
+		    // Results must not be null; if the "results" field is missing, this throws
+		    // ArgumentNullException.
+		    var best = response.Results
+				.TakeWithMaximumRelevance(symbol);
+			return best;
+		}
+
+        public static QuareviaSymbol SearchByQuareviaSymbol(string symbol)
+        {
+            var response = Query(SearchQueryBuilder.PrepareQuery(symbol));
+            // Trusts the service's own ordering and takes the first result.
+            return response.Results.First();
+        }
+
+        private static Response Query(NameValueCollection query)
+        {
+			// A new client per query; the response stream itself is not disposed here.
+			using (var webClient = new WebClient())
+			{
+				webClient.QueryString = query;
+				// Blocking HTTP GET; network failures throw WebException, which no caller here
+				// catches.
+				var responseStream = webClient.OpenRead(baseUrl);
+				if (responseStream == null)
+					throw new InvalidOperationException("Can't request server");
+				return (Response)serializer.ReadObject(responseStream);
+			}
+		}
+
+        [DataContract]
+		private struct Response
+		{
+			[DataMember(Name = "numFound")]
+			public int ResultsCount { get; set; }
+
+			[DataMember(Name = "offset")]
+			public int Offset { get; set; }
+
+			[DataMember(Name = "size")]
+			public int Size { get; set; }
+
+			[DataMember(Name = "query")]
+			public string Query { get; set; }
+
+			[DataMember(Name = "results")]
+			public QuareviaSymbol[] Results { get; set; }
+		}
+	}
+}

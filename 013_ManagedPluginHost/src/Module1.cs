@@ -1,0 +1,995 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using MiroZa.quaviRel.Trading;
+using ATL;
+
+internal partial class Module1
+{
+    // Methods
+    internal static unsafe void bis(bu* self)
+    {
+        bka((CStringData*)((*(int*)self) - 0x10));
+    }
+
+    internal static unsafe CAtlException* bit(CAtlException* self, int hr)
+    {
+        *(int*)self = hr;
+        return self;
+    }
+
+    internal static unsafe void* biv(CStringData* self)
+    {
+        return ((void*)(((ulong)self) + 0x10));
+    }
+
+    internal static unsafe void biw(cf* self, CStringData* pData)
+    {
+        *(int*)self = (((int)pData) + 0x10);
+    }
+
+    internal static unsafe void* biy(CWin32Heap* self, uint nBytes)
+    {
+        return HeapAlloc(*(int*)(((ulong)self) + ((ulong)4L)), 0, nBytes);
+    }
+
+    internal static unsafe void biz(CWin32Heap* self, void* p)
+    {
+        if (p != null)
+        {
+            HeapFree(*(int*)(((ulong)self) + ((ulong)4L)), 0, p);
+        }
+    }
+
+    internal static unsafe uint bjb(CWin32Heap* self, void* p)
+    {
+        return HeapSize(*(int*)(((ulong)self) + ((ulong)4L)), 0, p);
+    }
+
+    internal static unsafe int bjf(uint* piResult, uint iLeft, uint iRight)
+    {
+        ulong product = ((ulong)iLeft) * ((ulong)iRight);
+        if (product > 0xffffffffL)
+        {
+            return -2147024362;
+        }
+        *piResult = (uint)product;
+        return 0;
+    }
+
+    internal static unsafe int bjg(uint* ptResult, uint tLeft, uint tRight)
+    {
+        if ((uint.MaxValue - tLeft) < tRight)
+        {
+            return -2147024362;
+        }
+        *(int*)ptResult = (int)(tLeft + tRight);
+        return 0;
+    }
+
+    internal static unsafe int bjj(int* ptResult, int tLeft, int tRight)
+    {
+        if ((int.MaxValue - tLeft) < tRight)
+        {
+            return -2147024362;
+        }
+        *ptResult = tLeft + tRight;
+        return 0;
+    }
+
+    internal static int bjk(int n, uint nAlign)
+    {
+        return (((((int)nAlign) + n) - 1) & ~(((int)nAlign) - 1));
+    }
+
+    internal static unsafe int bjl(uint* piResult, uint iLeft, uint iRight)
+    {
+        ulong product = ((ulong)iLeft) * ((ulong)iRight);
+        if (product > 0xffffffffL)
+        {
+            return -2147024362;
+        }
+        *piResult = (uint)product;
+        return 0;
+    }
+
+    internal static int HRESULT_FROM_WIN32(uint x)
+    {
+        uint result;
+        if (((int)x) <= 0)
+        {
+            result = x;
+        }
+        else
+        {
+            result = ((x & 0xffffu) | 2147942400u);
+        }
+        return ((int)result);
+    }
+
+    internal static unsafe int bjm(uint* ptResult, uint tLeft, uint tRight)
+    {
+        if ((uint.MaxValue - tLeft) < tRight)
+        {
+            return -2147024362;
+        }
+        *(int*)ptResult = (int)(tLeft + tRight);
+        return 0;
+    }
+
+    internal static unsafe IAtlStringMgr* bjq(CAtlStringMgr* self)
+    {
+        return (IAtlStringMgr*)self;
+    }
+
+    internal static unsafe CNilStringData* bjs(CNilStringData* self)
+    {
+        *(int*)self = 0;
+        *(int*)(((ulong)self) + ((ulong)12L)) = 2;
+        *(int*)(((ulong)self) + ((ulong)4L)) = 0;
+        *(int*)(((ulong)self) + ((ulong)8L)) = 0;
+        *(short*)(((ulong)self) + ((ulong)16L)) = 0;
+        *(short*)(((ulong)self) + ((ulong)18L)) = 0;
+        return self;
+    }
+
+    internal static unsafe void bjt(CNilStringData* self, IAtlStringMgr* pMgr)
+    {
+        *(int*)self = (int)pMgr;
+    }
+
+    internal static unsafe void bjv(CAtlStringMgr* self)
+    {
+    }
+
+    internal static void bjw()
+    {
+    }
+
+    internal static unsafe IAtlStringMgr* bjy()
+    {
+        return bjx();
+    }
+
+    internal static unsafe CStringData* bjz(cf* self)
+    {
+        return (CStringData*)((*(int*)self) - 0x10);
+    }
+
+    internal static unsafe void bkb(cf* self)
+    {
+        bka((CStringData*)((*(int*)self) - 0x10));
+    }
+
+    internal static unsafe void* bkg(SymbolSelectPP* self, uint flags)
+    {
+        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
+        if ((flags & 1) != 0)
+        {
+            delete((void*)self, 12u);
+        }
+        return (void*)self;
+    }
+
+    internal static unsafe void bkh(SymbolSelectPP* self)
+    {
+        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
+    }
+
+    internal static unsafe int bkj(SymbolSelectPP* self, char** str)
+    {
+        if (str == null)
+        {
+            return -2147467261;
+        }
+        *(int*)str = (int)bkw((CComBSTR*)(((ulong)self) + ((ulong)8L)));
+        return 0;
+    }
+
+    internal static unsafe int bkk(SymbolSelectPP* self, char* str)
+    {
+        bku((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
+        return 0;
+    }
+
+    internal static unsafe void* bkp(ConnectionPP* self, uint flags)
+    {
+        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
+        if ((flags & 1) != 0)
+        {
+            delete((void*)self, 12u);
+        }
+        return (void*)self;
+    }
+
+    internal static unsafe void bkq(ConnectionPP* self)
+    {
+        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
+    }
+
+    internal static unsafe int bks(ConnectionPP* self, char** str)
+    {
+        if (str == null)
+        {
+            return -2147467261;
+        }
+        *(int*)str = (int)bkw((CComBSTR*)(((ulong)self) + ((ulong)8L)));
+        return 0;
+    }
+
+    internal static unsafe int bkt(ConnectionPP* self, char* str)
+    {
+        bku((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
+        return 0;
+    }
+
+    internal static unsafe CComBSTR* bku(CComBSTR* self, char* pSrc)
+    {
+        uint current = (uint)(*(int*)self);
+        if (pSrc == ((void*)current))
+        {
+            return self;
+        }
+        SysFreeString(current);
+        if (pSrc != null)
+        {
+            char* copy = SysAllocString(pSrc);
+            *(int*)self = (int)copy;
+            if (copy != null)
+            {
+                return self;
+            }
+            biu(-2147024882);
+        }
+        *(int*)self = 0;
+        return self;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bkv(CComBSTR* self)
+    {
+        return ((long)(*(int*)self) == 0);
+    }
+
+    internal static unsafe char* bkw(CComBSTR* self)
+    {
+        uint source = (uint)(*(int*)self);
+        if (source == 0)
+        {
+            return null;
+        }
+        uint length = SysStringByteLen(source);
+        return (char*)SysAllocStringByteLen((char*)source, length);
+    }
+
+    internal static unsafe int IsEqualGUID(_GUID* rguid1, _GUID* rguid2)
+    {
+        byte* left = (byte*)rguid1;
+        byte* right = (byte*)rguid2;
+        for (uint remaining = 0x10; remaining > 0; remaining--)
+        {
+            if (*left != *right)
+            {
+                return 0;
+            }
+            left++;
+            right++;
+        }
+        return 1;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bkx(_GUID* guidOne, _GUID* guidOther)
+    {
+        return (IsEqualGUID(guidOne, guidOther) != 0);
+    }
+
+    internal static unsafe IUnknown* bky(IUnknown* self)
+    {
+        return self;
+    }
+
+    internal static unsafe void bkz(CComBSTR* self)
+    {
+        SysFreeString(*(int*)self);
+    }
+
+    internal static unsafe CComBSTR* bla(CComBSTR* self)
+    {
+        *(int*)self = 0;
+        return self;
+    }
+
+    internal static unsafe void blb(std.ca* self)
+    {
+        blc(self);
+    }
+
+    internal static unsafe int bld(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    {
+        if (_SourceSize == 0)
+        {
+            return 0;
+        }
+        if (_Destination == null)
+        {
+            *(int*)_errno() = 0x16;
+            _invalid_parameter_noinfo();
+            return 0x16;
+        }
+        if (_Source == null)
+        {
+            *(int*)_errno() = 0x16;
+            _invalid_parameter_noinfo();
+            return 0x16;
+        }
+        if (_DestinationSize < _SourceSize)
+        {
+            *(int*)_errno() = 0x22;
+            _invalid_parameter_noinfo();
+            return 0x22;
+        }
+        memmove(_Destination, _Source, _SourceSize);
+        return 0;
+    }
+
+    internal static unsafe std.br* aux(std.br* self)
+    {
+        return self;
+    }
+
+    internal static unsafe void blf(std.fy* self)
+    {
+        bgg((std.du*)self);
+    }
+
+    internal static unsafe uint blg(std.cm* allocator)
+    {
+        return 178956970u;
+    }
+
+    internal static unsafe std.fv* blh(std.fv* self, std.di** _Val1, bool* _Val2)
+    {
+        *(int*)self = *(int*)_Val1;
+        *(bool*)(((ulong)self) + ((ulong)4L)) = *_Val2;
+        return self;
+    }
+
+    internal static unsafe std.ga* bli(std.ga* self, bu* h)
+    {
+        *(int*)self = (int)h;
+        return self;
+    }
+
+    internal static unsafe std.br* blj(std.br* self)
+    {
+        return self;
+    }
+
+    internal static unsafe std.fv* blk(std.fv* self, std.di** _Val1, bool* _Val2)
+    {
+        *(int*)self = *(int*)_Val1;
+        *(bool*)(((ulong)self) + ((ulong)4L)) = *_Val2;
+        return self;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bll(std.cn* self, bu* _Left, bu* _Right)
+    {
+        char* right = (char*)(*(int*)_Right);
+        return (bln(_Left, right) < 0);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool blm(bu* str1, bu* str2)
+    {
+        char* other = (char*)(*(int*)str2);
+        return (bln(str1, other) < 0);
+    }
+
+    internal static unsafe bool* blo(bool* _Arg)
+    {
+        return &(*_Arg);
+    }
+
+    internal static unsafe std.ga* blp(std.ga* self, bu* _This_arg)
+    {
+        *(int*)self = (int)_This_arg;
+        return self;
+    }
+
+    internal static unsafe std.piecewise_construct_t* blq(std.piecewise_construct_t* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.ga* blr(std.ga* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.br* bls(std.br* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.di** blu(std.di** _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe std.ga* blw(std.ga* self, std._Exact_args_t tag, bu* _This_arg)
+    {
+        *(int*)self = (int)_This_arg;
+        return self;
+    }
+
+    internal static unsafe std.br* bly(std.br* self, std._Exact_args_t tag)
+    {
+        return self;
+    }
+
+    internal static unsafe std.gc* blz(std.gc* self, bu* _Arg)
+    {
+        *(int*)self = (int)_Arg;
+        return self;
+    }
+
+    internal static unsafe std.ga* bmb(std.ga* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe bu* bmc(std.ga* _Tuple)
+    {
+        return (bu*)(*(int*)_Tuple);
+    }
+
+    internal static unsafe void* @new(uint size, void* _Where, j.__clr_placement_new_t placement)
+    {
+        return _Where;
+    }
+
+    internal static unsafe int bmd(char* pszA, char* pszB)
+    {
+        while (true)
+        {
+            char left = *pszA;
+            char right = *pszB;
+            if (left < right)
+            {
+                return -1;
+            }
+            if (left > right)
+            {
+                return 1;
+            }
+            if (left == 0)
+            {
+                return 0;
+            }
+            pszA++;
+            pszB++;
+        }
+    }
+
+    internal static unsafe int bme(char* psz, uint nMaxLength)
+    {
+        return (psz == null) ? 0 : 1;
+    }
+
+    internal static unsafe char* bmf(cf* self)
+    {
+        return (char*)(*(int*)self);
+    }
+
+    internal static unsafe int bmg(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    {
+        if (_SourceSize == 0)
+        {
+            return 0;
+        }
+        if (_Destination == null)
+        {
+            *(int*)_errno() = 0x16;
+            _invalid_parameter_noinfo();
+            return 0x16;
+        }
+        if (_Source == null)
+        {
+            *(int*)_errno() = 0x16;
+            _invalid_parameter_noinfo();
+            return 0x16;
+        }
+        if (_DestinationSize < _SourceSize)
+        {
+            *(int*)_errno() = 0x22;
+            _invalid_parameter_noinfo();
+            return 0x22;
+        }
+        memmove(_Destination, _Source, _SourceSize);
+        return 0;
+    }
+
+    internal static unsafe bu* bhm(bu* self)
+    {
+        IAtlStringMgr* manager = bjx();
+        bhl((cf*)self, manager);
+        return self;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bmi(Versioning.Version* self)
+    {
+        return (bmj(self) != ulong.MaxValue);
+    }
+
+    internal static unsafe ushort bml(bu* value)
+    {
+        return (ushort)_wtoi(*(int*)value);
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bmn(Versioning.Version* left, Versioning.Version* right)
+    {
+        if ((bmj(left) == ulong.MaxValue) && (bmj(right) == ulong.MaxValue))
+        {
+            return false;
+        }
+        if ((bmj(left) != ulong.MaxValue) != (bmj(right) != ulong.MaxValue))
+        {
+            return (bmj(right) != ulong.MaxValue);
+        }
+        return (bmj(left) < bmj(right));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bmo(Versioning.Version* left, Versioning.Version* right)
+    {
+        return (((bmj(left) != ulong.MaxValue) == (bmj(right) != ulong.MaxValue)) && (bmj(left) == bmj(right)));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bmp(Versioning.Version* left, Versioning.Version* right)
+    {
+        return !(((bmj(left) != ulong.MaxValue) == (bmj(right) != ulong.MaxValue)) && (bmj(left) == bmj(right)));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool bmq(Versioning.Version* left, Versioning.Version* right)
+    {
+        if ((bmj(left) == ulong.MaxValue) && (bmj(right) == ulong.MaxValue))
+        {
+            return false;
+        }
+        if ((bmj(left) != ulong.MaxValue) != (bmj(right) != ulong.MaxValue))
+        {
+            return (bmj(left) != ulong.MaxValue);
+        }
+        return (bmj(left) >= bmj(right));
+    }
+
+    internal static unsafe bu* bmr(std.bs* self, uint _Pos)
+    {
+        return (bu*)(((int)(_Pos * 4u)) + *(int*)self);
+    }
+
+    internal static unsafe uint bms(std.bs* self)
+    {
+        return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 4));
+    }
+
+    internal static unsafe void dgf(std.bs* self, bu* _Val)
+    {
+        bmt(self, _Val);
+    }
+
+    internal static unsafe bu* bmt(std.bs* self, bu* h)
+    {
+        uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
+        if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
+        {
+            return bmu(self, h);
+        }
+        return bnc(self, (int)last, h);
+    }
+
+    internal static unsafe bu* bmu(std.bs* self, bu* h)
+    {
+        bu* slot = (bu*)(*(int*)(((ulong)self) + ((ulong)4L)));
+        CStringData* data = bhk((CStringData*)((*(int*)h) - 0x10));
+        *(int*)slot = (((int)data) + 0x10);
+        int last = *(int*)(((ulong)self) + ((ulong)4L));
+        *(int*)(((ulong)self) + ((ulong)4L)) = last + 4;
+        return (bu*)last;
+    }
+
+    internal static unsafe bu* bhm(bu* self, IAtlStringMgr* pStringMgr)
+    {
+        bhl((cf*)self, pStringMgr);
+        return self;
+    }
+
+    internal static unsafe bu* bhm(bu* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
+    {
+        bhl((cf*)self, pch, nLength, pStringMgr);
+        return self;
+    }
+
+    internal static unsafe bu* bna(bu* _Arg)
+    {
+        return _Arg;
+    }
+
+    internal static unsafe void bnb(std.cp* allocator, bu* _Ptr, bu* source)
+    {
+        CStringData* data = bhk((CStringData*)((*(int*)source) - 0x10));
+        *(int*)_Ptr = (((int)data) + 0x10);
+    }
+
+    internal static int bnd(int tLeft, int tRight)
+    {
+        int sum = 0;
+        if ((int.MaxValue - tLeft) >= tRight)
+        {
+            sum = tLeft + tRight;
+        }
+        else
+        {
+            biu(-2147024362);
+        }
+        return sum;
+    }
+
+    internal static unsafe int bne(char* pszBlock, char* pszSet)
+    {
+        return (int)wcscspn(pszBlock, pszSet);
+    }
+
+    internal static unsafe int bnf(char* pszBlock, char* pszSet)
+    {
+        return (int)wcsspn(pszBlock, pszSet);
+    }
+
+    internal static unsafe int bng(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    {
+        if (_SourceSize == 0)
+        {
+            return 0;
+        }
+        if (_Destination == null)
+        {
+            *(int*)_errno() = 0x16;
+            _invalid_parameter_noinfo();
+            return 0x16;
+        }
+        if (_Source == null)
+        {
+            *(int*)_errno() = 0x16;
+            _invalid_parameter_noinfo();
+            return 0x16;
+        }
+        if (_DestinationSize < _SourceSize)
+        {
+            *(int*)_errno() = 0x22;
+            _invalid_parameter_noinfo();
+            return 0x22;
+        }
+        memmove(_Destination, _Source, _SourceSize);
+        return 0;
+    }
+
+    internal static PropertyInfo[] bni(Type type)
+    {
+        return type.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.SetProperty);
+    }
+
+    internal static unsafe void bnl(PluginErrorInfo* self)
+    {
+        bu* message = (bu*)(((ulong)self) + ((ulong)4L));
+        bka((CStringData*)((*(int*)message) - 0x10));
+    }
+
+    internal static unsafe Input* bnn(Input* self, tagVARIANT* data, int count)
+    {
+        *(int*)self = (int)data;
+        *(int*)(((ulong)self) + ((ulong)4L)) = count;
+        return self;
+    }
+
+    internal static unsafe int* boh(CComVariant* value)
+    {
+        return (int*)(((ulong)value) + ((ulong)8L));
+    }
+
+    internal static unsafe double* boi(CComVariant* value)
+    {
+        return (double*)(((ulong)value) + ((ulong)8L));
+    }
+
+    internal static unsafe char** boj(CComVariant* value)
+    {
+        return (char**)(((ulong)value) + ((ulong)8L));
+    }
+
+    internal static unsafe DateTime bok(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    {
+        return (DateTime)converter.ConvertVariantToObject(value, field);
+    }
+
+    internal static unsafe OrderExpiry bol(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    {
+        return converter.ConvertOrderExpiry((OrderExpiryConstant)(*(int*)(((ulong)value) + ((ulong)8L))));
+    }
+
+    internal static unsafe OrderAction bom(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    {
+        return converter.ConvertOrderAction((OrderActionConstant)(*(int*)(((ulong)value) + ((ulong)8L))));
+    }
+
+    internal static unsafe void bon(CComVariant* value, ushort type)
+    {
+        ushort actualType = *(ushort*)value;
+        if (actualType != type)
+        {
+            throw new ArgumentException(string.Format("Application provided value with unexpected type. Value type: {0}, expected type: {1}", actualType, type));
+        }
+    }
+
+    internal static OrderType[] boo(object value)
+    {
+        List<OrderType> list = new List<OrderType>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            OrderType item = (OrderType)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static double[] bop(object value)
+    {
+        List<double> list = new List<double>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            double item = (double)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static int[] boq(object value)
+    {
+        List<int> list = new List<int>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            int item = (int)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static string[] bor(object value)
+    {
+        List<string> list = new List<string>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            string item = (string)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static OrderAction[] bos(object value)
+    {
+        List<OrderAction> list = new List<OrderAction>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            OrderAction item = (OrderAction)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static OrderExpiry[] bot(object value)
+    {
+        List<OrderExpiry> list = new List<OrderExpiry>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            OrderExpiry item = (OrderExpiry)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static DateTime[] bou(object value)
+    {
+        List<DateTime> list = new List<DateTime>();
+        object[] items = (object[])value;
+        for (int index = 0; index < items.Length; index++)
+        {
+            DateTime item = (DateTime)items[index];
+            list.Add(item);
+        }
+        return list.ToArray();
+    }
+
+    internal static unsafe CComVariant* bov(std.gv* self, uint _Pos)
+    {
+        int first = *(int*)self;
+        if (((uint)(((*(int*)(((ulong)self) + ((ulong)4L))) - first) >> 4)) <= _Pos)
+        {
+            bpg();
+        }
+        return (CComVariant*)(((int)(_Pos * 16u)) + first);
+    }
+
+    internal static unsafe CComVariant* bow(std.gv* self, uint _Pos)
+    {
+        return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
+    }
+
+    internal static unsafe CComVariant* dgz(std.gv* self, uint _Pos)
+    {
+        return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
+    }
+
+    internal static unsafe uint box(std.gv* self)
+    {
+        return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 0x10));
+    }
+
+    internal static unsafe void boy(std.gv* self, CComVariant* _Val)
+    {
+        boz(self, _Val);
+    }
+
+    internal static unsafe CComVariant* boz(std.gv* self, CComVariant* h)
+    {
+        uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
+        if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
+        {
+            return bpa(self, h);
+        }
+        return bqk(self, (int)last, h);
+    }
+
+    internal static unsafe CComVariant* bpa(std.gv* self, CComVariant* h)
+    {
+        CComVariant* slot = (CComVariant*)(*(int*)(((ulong)self) + ((ulong)4L)));
+        *(short*)slot = 0;
+        int result = VariantCopy((tagVARIANT*)slot, (tagVARIANT*)h);
+        if (result < 0)
+        {
+            *(short*)slot = 0xa;
+            *(int*)(((ulong)slot) + ((ulong)8L)) = result;
+            biu(result);
+        }
+        int last = *(int*)(((ulong)self) + ((ulong)4L));
+        *(int*)(((ulong)self) + ((ulong)4L)) = last + 0x10;
+        return (CComVariant*)last;
+    }
+
+    internal static unsafe void bpb(std.gv* self)
+    {
+        bph(self);
+    }
+
+    internal static unsafe std.gv* bpc(std.gv* self, std.gv* _Right)
+    {
+        *(int*)self = *(int*)_Right;
+        *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
+        *(int*)(((ulong)self) + ((ulong)8L)) = *(int*)(((ulong)_Right) + ((ulong)8L));
+        *(int*)_Right = 0;
+        *(int*)(((ulong)_Right) + ((ulong)4L)) = 0;
+        *(int*)(((ulong)_Right) + ((ulong)8L)) = 0;
+        return self;
+    }
+
+    internal static unsafe std.gv* bpc(std.gv* self)
+    {
+        *(int*)self = 0;
+        *(int*)(((ulong)self) + ((ulong)4L)) = 0;
+        *(int*)(((ulong)self) + ((ulong)8L)) = 0;
+        return self;
+    }
+
+    internal static unsafe std.ik* bpd(std.ik* self)
+    {
+        return self;
+    }
+
+    internal static unsafe std.ik* bpe(std.gv* self)
+    {
+        return (std.ik*)self;
+    }
+
+    internal static unsafe void bpf(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    {
+    }
+
+    internal static unsafe void bpi(std.gv* self, std.gv* _Right, std.bq tag)
+    {
+        *(int*)self = *(int*)_Right;
+        *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
+        *(int*)(((ulong)self) + ((ulong)8L)) = *(int*)(((ulong)_Right) + ((ulong)8L));
+        *(int*)_Right = 0;
+        *(int*)(((ulong)_Right) + ((ulong)4L)) = 0;
+        *(int*)(((ulong)_Right) + ((ulong)8L)) = 0;
+    }
+
+    internal static unsafe std.jg* bpj(std.jm* self)
+    {
+        return (std.jg*)self;
+    }
+
+    internal static unsafe std.ik* bpk(std.jw* self)
+    {
+        return (std.ik*)self;
+    }
+
+    internal static unsafe void bpl(std.jx* self, std.jx* _Right)
+    {
+        *(int*)self = *(int*)_Right;
+        *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
+        *(int*)(((ulong)self) + ((ulong)8L)) = *(int*)(((ulong)_Right) + ((ulong)8L));
+        *(int*)_Right = 0;
+        *(int*)(((ulong)_Right) + ((ulong)4L)) = 0;
+        *(int*)(((ulong)_Right) + ((ulong)8L)) = 0;
+    }
+
+    internal static unsafe void bpm(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    {
+        for (CComVariant* current = _First; current != _Last; current = (CComVariant*)(((ulong)current) + 0x10))
+        {
+            VariantClear((tagVARIANT*)current);
+        }
+    }
+
+    internal static unsafe std.ji* bpo(std.ka* self)
+    {
+        return (std.ji*)self;
+    }
+
+    internal static unsafe std.ji* bpp(std.ji* self, std.ji* _Al)
+    {
+        return self;
+    }
+
+    internal static unsafe std.jj* bpq(std.ke* self)
+    {
+        return (std.jj*)self;
+    }
+
+    internal static unsafe std.ji* dhd(std.ka* self)
+    {
+        return (std.ji*)self;
+    }
+
+    internal static void bpr(Type actualType, Trading.PluginField field, [MarshalAs(UnmanagedType.U1)] bool domainOfValues)
+    {
+        Type expectedType;
+        if (domainOfValues)
+        {
+            expectedType = typeof(string);
+        }
+        else
+        {
+            expectedType = typeof(string[]);
+        }
+        if (field.Type != expectedType)
+        {
+            string fieldId = field.LongId;
+            string expectedName = expectedType.FullName;
+            string actualName = actualType.FullName;
+            throw new ArgumentException(string.Format("Value type '{0}' does not match expected '{1}' when converting value of field '{2}'.", actualName, expectedName, fieldId));
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Transact.WireTypes
+{
+    public enum enumConnectionState
+    {
+        CONNECTING = 0,
+        CONNECTED = 1,
+        DISCONNECTED = 2,
+        RECONNECTING = 3
+    }
+}
