@@ -1,4 +1,3 @@
-using MiroZa.quaviRel.Interfaces;
 using System.Windows.Forms;
 
 namespace MiroZa.quaviRel.Trading

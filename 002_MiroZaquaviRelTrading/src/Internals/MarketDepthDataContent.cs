@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using MiroZa.quaviRel.Trading.Internals.Attributes;
-using MiroZa.quaviRel.Trading.Collections;
 
 namespace MiroZa.quaviRel.Trading.Internals
 {

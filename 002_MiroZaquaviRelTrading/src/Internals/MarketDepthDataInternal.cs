@@ -1,4 +1,3 @@
-using MiroZa.quaviRel.Trading.Collections;
 using MiroZa.quaviRel.Trading.Internals.Attributes;
 
 namespace MiroZa.quaviRel.Trading.Internals

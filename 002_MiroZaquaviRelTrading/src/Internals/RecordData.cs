@@ -39,6 +39,8 @@ namespace MiroZa.quaviRel.Trading.Internals
 		public static IRecordDataContent GetContent(IRecordData Object)
 		{
 			PropertyInfo prop = GetProperty(Object.GetType());
+			if (prop == null && Object.Content != null)
+				return Object.Content;
 			if (prop == null)
 				throw new InvalidFieldValueException("Object",
 				 string.Format("Object of type '{0}' does not implement required field.", Object.GetType().FullName));
@@ -47,6 +49,14 @@ namespace MiroZa.quaviRel.Trading.Internals
 				throw new InvalidFieldValueException("Object",
 				 string.Format("Object of type '{0}' returned inappropriate object as its content.", Object.GetType().FullName));
 			return content;
+		}
+
+		IRecordDataContent IRecordData.Content
+		{
+			get
+			{
+				return content;
+			}
 		}
 
 		IRecordDataContent _RecordData_Content

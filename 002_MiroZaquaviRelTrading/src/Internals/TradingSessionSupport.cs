@@ -7,6 +7,7 @@ namespace MiroZa.quaviRel.Trading.Internals
     public interface IRecordData
     {
         string Id { get; }
+        IRecordDataContent Content { get; }
     }
 
     public interface IRecordDataContent
