@@ -24,7 +24,7 @@ namespace TalnoDor
         [CustomField("Algorithm", "Algorithm")]
         public string Algorithm { get; set; }
 
-        [CustomField("CacheOnHand", "Cache on hand", Format = FormatType.MonetaryValue)]
+        [CustomField("CacheOnHand", "Cache on hand", Format = FormatType.Currency)]
         public double CacheOnHand { get; set; }
 
         [CustomField("OpenPL", "Open PL")]
@@ -36,10 +36,10 @@ namespace TalnoDor
         [CustomField("MarginBalance", "Margin Balance")]
         public double MarginBalance { get; set; }
 
-        [CustomField("Commission", "Commission", Format = FormatType.MonetaryValue)]
+        [CustomField("Commission", "Commission", Format = FormatType.Currency)]
         public double Commission { get; set; }
 
-        [CustomField("MinBalance", "Min Balance", Format = FormatType.MonetaryValue)]
+        [CustomField("MinBalance", "Min Balance", Format = FormatType.Currency)]
         public double MinBalance { get; set; }
 
         [CustomField("LossLimit", "Loss Limit")]

@@ -22,7 +22,7 @@ namespace TalnoDor
             orderTicket.Expiry.Domain = ExpiryDomain(orderTicket);
 
             // Any mode other than Place is treated as replacing an existing order.
-            if (orderTicket.Mode == OrderTicketMode.Place)
+            if (orderTicket.Mode == OrderTicketMode.PlaceOrder)
 			{
 				UpdateControlsForPlacing(orderTicket);
 			}

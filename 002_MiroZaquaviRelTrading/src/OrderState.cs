@@ -30,6 +30,11 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// Order has been filled.
         /// </summary>
-        Filled = 4
+        Filled = 4,
+
+        /// <summary>
+        /// The broker reports a state that none of the others describes.
+        /// </summary>
+        Undefined = 5
     }
 }

@@ -159,7 +159,7 @@ namespace TalnoDor.ApiWrappers
 		/// </summary>
 		public static OrderParams PlaceParams(OrderData data, IMethodRequest request)
 		{
-			string buyOrSell = data.Action == OrderAction.Buy || data.Action == OrderAction.Cover ? Constants.BUY_SELL_TYPE_BUY : Constants.BUY_SELL_TYPE_SELL;
+			string buyOrSell = data.Action == OrderAction.Buy || data.Action == OrderAction.BuyToCover ? Constants.BUY_SELL_TYPE_BUY : Constants.BUY_SELL_TYPE_SELL;
 			Contract contract = new Contract(data.Symbol);
 			string orderType = ToWeltenoOrderType((StandardOrderType)data.Type.Value);
 			// Duration is always Day here, whatever expiry the caller asked for.
@@ -264,14 +264,14 @@ namespace TalnoDor.ApiWrappers
 				status == Constants.LINE_STATUS_MODIFY_RCVD_BY_EXCH_GWAY ||
 				status == Constants.LINE_STATUS_MODIFY_RECEIVED)
 			{
-				return OrderState.Processing;
+				return OrderState.Working;
 			}
 			else if (status == Constants.LINE_STATUS_CANCEL_PENDING ||
 				status == Constants.LINE_STATUS_CANCEL_SENT_TO_EXCH ||
 				status == Constants.LINE_STATUS_CANCEL_RCVD_BY_EXCH_GWAY ||
 				status == Constants.LINE_STATUS_CANCEL_RECEIVED)
 			{
-				return OrderState.Processing;
+				return OrderState.Working;
 			}
 			else if (status == Constants.LINE_STATUS_OPEN_PENDING ||
 				status == Constants.LINE_STATUS_SENT_TO_ORM ||
@@ -279,7 +279,7 @@ namespace TalnoDor.ApiWrappers
 				status == Constants.LINE_STATUS_ORDER_RCVD_BY_EXCH_GWAY ||
 				status == Constants.LINE_STATUS_ORDER_RECEIVED)
 			{
-				return OrderState.Processing;
+				return OrderState.Working;
 			}
 			else if (status == Constants.LINE_STATUS_COMPLETE)
 			{
@@ -297,7 +297,7 @@ namespace TalnoDor.ApiWrappers
 				else if (lineInfo.CompletionReason == Constants.COMPLETION_REASON_FILL ||
 					lineInfo.CompletionReason == Constants.COMPLETION_REASON_PFBC)
 				{
-					return OrderState.Executed;
+					return OrderState.Filled;
 				}
 			}
 			else if (status == Constants.LINE_STATUS_CANCEL_FAILED && lineInfo.QuantityToFill == 0)
@@ -330,19 +330,19 @@ namespace TalnoDor.ApiWrappers
 		{
 			if (lineInfo.OrderDuration == Constants.ORDER_DURATION_DAY)
 			{
-				return OrderExpiry.Day;
+				return OrderExpiry.DayOrder;
 			}
 			else if (lineInfo.OrderDuration == Constants.ORDER_DURATION_FOK)
 			{
-				return OrderExpiry.FOK;
+				return OrderExpiry.FillOrKill;
 			}
 			else if (lineInfo.OrderDuration == Constants.ORDER_DURATION_GTC)
 			{
-				return OrderExpiry.GTC;
+				return OrderExpiry.GoodTillCancel;
 			}
 			else if (lineInfo.OrderDuration == Constants.ORDER_DURATION_IOC)
 			{
-				return OrderExpiry.IOC;
+				return OrderExpiry.ImmediateOrCancel;
 			}
 			else
 			{
