@@ -7,8 +7,6 @@ using IPMetaProvider = MiroZa.quaviRel.Trading.Internals.IPluginMetaInformationP
 
 using Exceptions = MiroZa.quaviRel.Trading.Exceptions;
 using Internals = MiroZa.quaviRel.Trading.Internals;
-using ContextHelpIDEntry = MiroZa.quaviRel.Trading.ContextHelpIDEntry;
-using PluginStatus = MiroZa.quaviRel.Trading.PluginStatus;
 
 class NativeTradingPluginAdaptorAccessor
 {

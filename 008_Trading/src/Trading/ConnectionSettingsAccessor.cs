@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using MiroZa.quaviRel.Trading.Internals;
 using MiroZa.quaviRel.Trading.Exceptions;
 using System.Globalization;
+using Exception = System.Exception;
 
 namespace Trading
 {

@@ -6,14 +6,14 @@ using System.Runtime.InteropServices;
 namespace Trading
 {
     [DebuggerDisplay("{Type}, {Root}")]
-    class ESignalSymbolImpl : MiroZa.quaviRel.Trading.IESignalSymbol
+    class ESignalSymbolImpl : MiroZa.quaviRel.Trading.IVelleMexSymbol
     {
-        unsafe InputSymbol* m_symbol;
+        ManagedPluginHost.TestUserInput m_symbol;
         string m_exchangeName;
         MiroZa.quaviRel.Trading.Exchange? m_exchange;
         bool m_disposed;
 
-        public unsafe ESignalSymbolImpl(InputSymbol* symbol)
+        public ESignalSymbolImpl(ManagedPluginHost.TestUserInput symbol)
         {
             m_symbol = symbol;
             m_disposed = false;
@@ -32,7 +32,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return PluginDataConverter.ConvertSymbolType(m_symbol->SymbolCategory);
+                return MiroZa.quaviRel.Trading.SymbolType.Stock; // the test user input names no type
             }
         }
 
@@ -42,7 +42,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return new string(m_symbol->Root);
+                return m_symbol.OriginalUserInput;
             }
         }
 
@@ -72,7 +72,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return new string(m_symbol->Contributor);
+                return null;
             }
         }
 
@@ -82,7 +82,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return new string(m_symbol->Description);
+                return m_symbol.Description;
             }
         }
 
@@ -92,7 +92,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return new string(m_symbol->BaseCurrency);
+                return null;
             }
         }
 
@@ -102,7 +102,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return new string(m_symbol->QuoteCurrency);
+                return null;
             }
         }
 
@@ -112,7 +112,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->ExpirationDay;
+                return 0;
             }
         }
 
@@ -122,7 +122,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->ExpirationMonth;
+                return 0;
             }
         }
 
@@ -132,7 +132,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->ExpirationYear;
+                return 0;
             }
         }
 
@@ -142,7 +142,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->ExpirationWeek;
+                return 0;
             }
         }
 
@@ -152,7 +152,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->OptionStrike;
+                return 0;
             }
         }
 
@@ -163,7 +163,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->OptionIsPut == 0 ? false : true;
+                return false;
             }
         }
 
@@ -174,7 +174,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->OptionIsCall == 0 ? false : true;
+                return false;
             }
         }
 
@@ -184,7 +184,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->MinMovement;
+                return m_symbol.MinMovement ?? 0;
             }
         }
 
@@ -194,7 +194,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->MinMovement2;
+                return m_symbol.MinMovement2 ?? 0;
             }
         }
 
@@ -204,7 +204,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol->PriceScale;
+                return m_symbol.PriceScale ?? 0;
             }
         }
 
@@ -215,6 +215,7 @@ namespace Trading
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
                 var legs = new List<MiroZa.quaviRel.Trading.SpreadLeg>();
+#if NATIVE
                 for (int i = 0; i < 8; i++)
                 {
                     var leg = &m_symbol->Legs + i;
@@ -230,6 +231,7 @@ namespace Trading
 
                     legs.Add(outLeg);
                 }
+#endif
                 return legs;
             }
         }
@@ -237,11 +239,13 @@ namespace Trading
 
         unsafe string prepareExchangeName()
         {
-            return SysStringLen(m_symbol->ExchangeShort) != 0 ? new string(m_symbol->ExchangeShort) : new string(m_symbol->ExchangeLong);
+            return m_symbol.ExchangeName;
         }
 
+#if NATIVE
         [DllImport("oleaut32.dll")]
         static extern unsafe uint SysStringLen(char* bstr);
+#endif
 
         string convertShortNameToLong(string shortName)
         {
@@ -305,26 +309,26 @@ namespace Trading
         {
               var dictionary = new Dictionary<string, MiroZa.quaviRel.Trading.Exchange>();
               dictionary.Add("AMEX", MiroZa.quaviRel.Trading.Exchange.AMEX);
-              dictionary.Add("ARCX", MiroZa.quaviRel.Trading.Exchange.ARCX);
-              dictionary.Add("BMD", MiroZa.quaviRel.Trading.Exchange.BMD);
-              dictionary.Add("KLS", MiroZa.quaviRel.Trading.Exchange.BMD);
-              dictionary.Add("KLSI", MiroZa.quaviRel.Trading.Exchange.BMD);
+              dictionary.Add("ARCX", MiroZa.quaviRel.Trading.Exchange.ARCA);
+              dictionary.Add("BMD", MiroZa.quaviRel.Trading.Exchange.MYX);
+              dictionary.Add("KLS", MiroZa.quaviRel.Trading.Exchange.MYX);
+              dictionary.Add("KLSI", MiroZa.quaviRel.Trading.Exchange.MYX);
               dictionary.Add("BMF", MiroZa.quaviRel.Trading.Exchange.BMF);
-              dictionary.Add("CBT", MiroZa.quaviRel.Trading.Exchange.CBT);
-              dictionary.Add("CBTE", MiroZa.quaviRel.Trading.Exchange.CBT);
-              dictionary.Add("ECBT", MiroZa.quaviRel.Trading.Exchange.CBT);
-              dictionary.Add("CF", MiroZa.quaviRel.Trading.Exchange.CF);
-              dictionary.Add("CFE", MiroZa.quaviRel.Trading.Exchange.CF);
+              dictionary.Add("CBT", MiroZa.quaviRel.Trading.Exchange.CBOT);
+              dictionary.Add("CBTE", MiroZa.quaviRel.Trading.Exchange.CBOT);
+              dictionary.Add("ECBT", MiroZa.quaviRel.Trading.Exchange.CBOT);
+              dictionary.Add("CF", MiroZa.quaviRel.Trading.Exchange.CFE);
+              dictionary.Add("CFE", MiroZa.quaviRel.Trading.Exchange.CFE);
               dictionary.Add("CME", MiroZa.quaviRel.Trading.Exchange.CME);
               dictionary.Add("CMEE", MiroZa.quaviRel.Trading.Exchange.CME);
               dictionary.Add("CMEG", MiroZa.quaviRel.Trading.Exchange.CME);
               dictionary.Add("CMG", MiroZa.quaviRel.Trading.Exchange.CME);
-              dictionary.Add("COMX", MiroZa.quaviRel.Trading.Exchange.COMX);
-              dictionary.Add("CMXG", MiroZa.quaviRel.Trading.Exchange.COMX);
-              dictionary.Add("CMXE", MiroZa.quaviRel.Trading.Exchange.COMX);
-              dictionary.Add("DTB", MiroZa.quaviRel.Trading.Exchange.DTB);
-              dictionary.Add("EUX", MiroZa.quaviRel.Trading.Exchange.DTB);
-              dictionary.Add("DT", MiroZa.quaviRel.Trading.Exchange.DTB);
+              dictionary.Add("COMX", MiroZa.quaviRel.Trading.Exchange.COMEX);
+              dictionary.Add("CMXG", MiroZa.quaviRel.Trading.Exchange.COMEX);
+              dictionary.Add("CMXE", MiroZa.quaviRel.Trading.Exchange.COMEX);
+              dictionary.Add("DTB", MiroZa.quaviRel.Trading.Exchange.EUREX);
+              dictionary.Add("EUX", MiroZa.quaviRel.Trading.Exchange.EUREX);
+              dictionary.Add("DT", MiroZa.quaviRel.Trading.Exchange.EUREX);
               dictionary.Add("ICE", MiroZa.quaviRel.Trading.Exchange.ICE);
               dictionary.Add("ICI", MiroZa.quaviRel.Trading.Exchange.ICE);
               dictionary.Add("IPE", MiroZa.quaviRel.Trading.Exchange.ICE);
@@ -332,165 +336,165 @@ namespace Trading
               dictionary.Add("WCE", MiroZa.quaviRel.Trading.Exchange.ICE);
               dictionary.Add("ICU", MiroZa.quaviRel.Trading.Exchange.ICE);
               dictionary.Add("KCBT", MiroZa.quaviRel.Trading.Exchange.KCBT);
-              dictionary.Add("EIR", MiroZa.quaviRel.Trading.Exchange.EIR);
-              dictionary.Add("ENC", MiroZa.quaviRel.Trading.Exchange.EIR);
-              dictionary.Add("EEI", MiroZa.quaviRel.Trading.Exchange.EIR);
-              dictionary.Add("NYL", MiroZa.quaviRel.Trading.Exchange.NYL);
+              dictionary.Add("EIR", MiroZa.quaviRel.Trading.Exchange.LIFFEEUR);
+              dictionary.Add("ENC", MiroZa.quaviRel.Trading.Exchange.LIFFEEUR);
+              dictionary.Add("EEI", MiroZa.quaviRel.Trading.Exchange.LIFFEEUR);
+              dictionary.Add("NYL", MiroZa.quaviRel.Trading.Exchange.LIFFEUS);
               dictionary.Add("LME", MiroZa.quaviRel.Trading.Exchange.LME);
               dictionary.Add("LMS", MiroZa.quaviRel.Trading.Exchange.LME);
               dictionary.Add("LMM", MiroZa.quaviRel.Trading.Exchange.LME);
               dictionary.Add("LMP", MiroZa.quaviRel.Trading.Exchange.LME);
               dictionary.Add("MGE", MiroZa.quaviRel.Trading.Exchange.MGE);
-              dictionary.Add("NYME", MiroZa.quaviRel.Trading.Exchange.NYME);
-              dictionary.Add("NYMG", MiroZa.quaviRel.Trading.Exchange.NYME);
-              dictionary.Add("NYMI", MiroZa.quaviRel.Trading.Exchange.NYME);
-              dictionary.Add("GRN", MiroZa.quaviRel.Trading.Exchange.NYME);
-              dictionary.Add("NYDS", MiroZa.quaviRel.Trading.Exchange.NYME);
+              dictionary.Add("NYME", MiroZa.quaviRel.Trading.Exchange.NYMEX);
+              dictionary.Add("NYMG", MiroZa.quaviRel.Trading.Exchange.NYMEX);
+              dictionary.Add("NYMI", MiroZa.quaviRel.Trading.Exchange.NYMEX);
+              dictionary.Add("GRN", MiroZa.quaviRel.Trading.Exchange.NYMEX);
+              dictionary.Add("NYDS", MiroZa.quaviRel.Trading.Exchange.NYMEX);
               dictionary.Add("NYSE", MiroZa.quaviRel.Trading.Exchange.NYSE);
               dictionary.Add("NYI", MiroZa.quaviRel.Trading.Exchange.NYSE);
               dictionary.Add("NB", MiroZa.quaviRel.Trading.Exchange.NYSE);
               dictionary.Add("ONE", MiroZa.quaviRel.Trading.Exchange.ONE);
               dictionary.Add("1C", MiroZa.quaviRel.Trading.Exchange.ONE);
-              dictionary.Add("AHX", MiroZa.quaviRel.Trading.Exchange.AHX);
-              dictionary.Add("ATH", MiroZa.quaviRel.Trading.Exchange.AHX);
-              dictionary.Add("ATHI", MiroZa.quaviRel.Trading.Exchange.AHX);
+              dictionary.Add("AHX", MiroZa.quaviRel.Trading.Exchange.ATHEX);
+              dictionary.Add("ATH", MiroZa.quaviRel.Trading.Exchange.ATHEX);
+              dictionary.Add("ATHI", MiroZa.quaviRel.Trading.Exchange.ATHEX);
               dictionary.Add("ASX", MiroZa.quaviRel.Trading.Exchange.ASX);
               dictionary.Add("ASXI", MiroZa.quaviRel.Trading.Exchange.ASX);
               dictionary.Add("ASF", MiroZa.quaviRel.Trading.Exchange.ASX);
               dictionary.Add("ASO", MiroZa.quaviRel.Trading.Exchange.ASX);
               dictionary.Add("SFE", MiroZa.quaviRel.Trading.Exchange.ASX);
-              dictionary.Add("BTE", MiroZa.quaviRel.Trading.Exchange.BTE);
+              dictionary.Add("BTE", MiroZa.quaviRel.Trading.Exchange.BATS_EUROPE);
               dictionary.Add("BATS", MiroZa.quaviRel.Trading.Exchange.BATS);
               dictionary.Add("BT", MiroZa.quaviRel.Trading.Exchange.BATS);
-              dictionary.Add("BOA", MiroZa.quaviRel.Trading.Exchange.BOA);
-              dictionary.Add("BOM", MiroZa.quaviRel.Trading.Exchange.BOM);
-              dictionary.Add("BOMI", MiroZa.quaviRel.Trading.Exchange.BOM);
-              dictionary.Add("BOF", MiroZa.quaviRel.Trading.Exchange.BOM);
-              dictionary.Add("BRA", MiroZa.quaviRel.Trading.Exchange.BRA);
-              dictionary.Add("BRAI", MiroZa.quaviRel.Trading.Exchange.BRA);
-              dictionary.Add("SMA", MiroZa.quaviRel.Trading.Exchange.SMA);
+              dictionary.Add("BOA", MiroZa.quaviRel.Trading.Exchange.BOAT);
+              dictionary.Add("BOM", MiroZa.quaviRel.Trading.Exchange.BSE);
+              dictionary.Add("BOMI", MiroZa.quaviRel.Trading.Exchange.BSE);
+              dictionary.Add("BOF", MiroZa.quaviRel.Trading.Exchange.BSE);
+              dictionary.Add("BRA", MiroZa.quaviRel.Trading.Exchange.BSSE);
+              dictionary.Add("BRAI", MiroZa.quaviRel.Trading.Exchange.BSSE);
+              dictionary.Add("SMA", MiroZa.quaviRel.Trading.Exchange.BRAZIL_SOMA);
               dictionary.Add("BVB", MiroZa.quaviRel.Trading.Exchange.BVB);
               dictionary.Add("BVBI", MiroZa.quaviRel.Trading.Exchange.BVB);
-              dictionary.Add("BUD", MiroZa.quaviRel.Trading.Exchange.BUD);
-              dictionary.Add("BUDI", MiroZa.quaviRel.Trading.Exchange.BUD);
-              dictionary.Add("BUF", MiroZa.quaviRel.Trading.Exchange.BUD);
-              dictionary.Add("BUR", MiroZa.quaviRel.Trading.Exchange.BUR);
-              dictionary.Add("CHX", MiroZa.quaviRel.Trading.Exchange.CHX);
-              dictionary.Add("CYS", MiroZa.quaviRel.Trading.Exchange.CYS);
-              dictionary.Add("CYSI", MiroZa.quaviRel.Trading.Exchange.CYS);
+              dictionary.Add("BUD", MiroZa.quaviRel.Trading.Exchange.BUDAPEST_SE);
+              dictionary.Add("BUDI", MiroZa.quaviRel.Trading.Exchange.BUDAPEST_SE);
+              dictionary.Add("BUF", MiroZa.quaviRel.Trading.Exchange.BUDAPEST_SE);
+              dictionary.Add("BUR", MiroZa.quaviRel.Trading.Exchange.BURGUNDY);
+              dictionary.Add("CHX", MiroZa.quaviRel.Trading.Exchange.CHIX_EUROPE);
+              dictionary.Add("CYS", MiroZa.quaviRel.Trading.Exchange.CYPRUS_SE);
+              dictionary.Add("CYSI", MiroZa.quaviRel.Trading.Exchange.CYPRUS_SE);
               dictionary.Add("DCE", MiroZa.quaviRel.Trading.Exchange.DCE);
-              dictionary.Add("DBG", MiroZa.quaviRel.Trading.Exchange.DBG);
-              dictionary.Add("DBGI", MiroZa.quaviRel.Trading.Exchange.DBG);
+              dictionary.Add("DBG", MiroZa.quaviRel.Trading.Exchange.DBAG);
+              dictionary.Add("DBGI", MiroZa.quaviRel.Trading.Exchange.DBAG);
               dictionary.Add("HNX", MiroZa.quaviRel.Trading.Exchange.HNX);
               dictionary.Add("HNXI", MiroZa.quaviRel.Trading.Exchange.HNX);
-              dictionary.Add("HKF", MiroZa.quaviRel.Trading.Exchange.HKF);
-              dictionary.Add("HKG", MiroZa.quaviRel.Trading.Exchange.HKF);
-              dictionary.Add("JKT", MiroZa.quaviRel.Trading.Exchange.JKT);
-              dictionary.Add("JKTI", MiroZa.quaviRel.Trading.Exchange.JKT);
-              dictionary.Add("DUB", MiroZa.quaviRel.Trading.Exchange.DUB);
-              dictionary.Add("DUBI", MiroZa.quaviRel.Trading.Exchange.DUB);
-              dictionary.Add("IDM", MiroZa.quaviRel.Trading.Exchange.IDM);
-              dictionary.Add("MIL", MiroZa.quaviRel.Trading.Exchange.IDM);
-              dictionary.Add("MILI", MiroZa.quaviRel.Trading.Exchange.IDM);
-              dictionary.Add("JAQ", MiroZa.quaviRel.Trading.Exchange.JAQ);
-              dictionary.Add("JAQI", MiroZa.quaviRel.Trading.Exchange.JAQ);
+              dictionary.Add("HKF", MiroZa.quaviRel.Trading.Exchange.HKE);
+              dictionary.Add("HKG", MiroZa.quaviRel.Trading.Exchange.HKE);
+              dictionary.Add("JKT", MiroZa.quaviRel.Trading.Exchange.IDX);
+              dictionary.Add("JKTI", MiroZa.quaviRel.Trading.Exchange.IDX);
+              dictionary.Add("DUB", MiroZa.quaviRel.Trading.Exchange.IRISH_SE);
+              dictionary.Add("DUBI", MiroZa.quaviRel.Trading.Exchange.IRISH_SE);
+              dictionary.Add("IDM", MiroZa.quaviRel.Trading.Exchange.BORSA_ITALIANA);
+              dictionary.Add("MIL", MiroZa.quaviRel.Trading.Exchange.BORSA_ITALIANA);
+              dictionary.Add("MILI", MiroZa.quaviRel.Trading.Exchange.BORSA_ITALIANA);
+              dictionary.Add("JAQ", MiroZa.quaviRel.Trading.Exchange.JASDAQ);
+              dictionary.Add("JAQI", MiroZa.quaviRel.Trading.Exchange.JASDAQ);
               dictionary.Add("JSE", MiroZa.quaviRel.Trading.Exchange.JSE);
-              dictionary.Add("KOR", MiroZa.quaviRel.Trading.Exchange.KOR);
-              dictionary.Add("KORI", MiroZa.quaviRel.Trading.Exchange.KOR);
-              dictionary.Add("KOQ", MiroZa.quaviRel.Trading.Exchange.KOQ);
-              dictionary.Add("KOQI", MiroZa.quaviRel.Trading.Exchange.KOQ);
-              dictionary.Add("LON", MiroZa.quaviRel.Trading.Exchange.LON);
-              dictionary.Add("EEO", MiroZa.quaviRel.Trading.Exchange.LON);
-              dictionary.Add("LSIN", MiroZa.quaviRel.Trading.Exchange.LON);
+              dictionary.Add("KOR", MiroZa.quaviRel.Trading.Exchange.KRX);
+              dictionary.Add("KORI", MiroZa.quaviRel.Trading.Exchange.KRX);
+              dictionary.Add("KOQ", MiroZa.quaviRel.Trading.Exchange.KOSDAQ);
+              dictionary.Add("KOQI", MiroZa.quaviRel.Trading.Exchange.KOSDAQ);
+              dictionary.Add("LON", MiroZa.quaviRel.Trading.Exchange.LSE);
+              dictionary.Add("EEO", MiroZa.quaviRel.Trading.Exchange.LSE);
+              dictionary.Add("LSIN", MiroZa.quaviRel.Trading.Exchange.LSE);
               dictionary.Add("LUX", MiroZa.quaviRel.Trading.Exchange.LUX);
               dictionary.Add("LUXI", MiroZa.quaviRel.Trading.Exchange.LUX);
-              dictionary.Add("MAC", MiroZa.quaviRel.Trading.Exchange.MAC);
-              dictionary.Add("MACI", MiroZa.quaviRel.Trading.Exchange.MAC);
-              dictionary.Add("MRV", MiroZa.quaviRel.Trading.Exchange.MEF);
-              dictionary.Add("MEF", MiroZa.quaviRel.Trading.Exchange.MEF);
-              dictionary.Add("MEX", MiroZa.quaviRel.Trading.Exchange.MEX);
-              dictionary.Add("MEXI", MiroZa.quaviRel.Trading.Exchange.MEX);
-              dictionary.Add("MX", MiroZa.quaviRel.Trading.Exchange.MEXI);
-              dictionary.Add("MXO", MiroZa.quaviRel.Trading.Exchange.MEXI);
-              dictionary.Add("MTS", MiroZa.quaviRel.Trading.Exchange.MTS);
-              dictionary.Add("NAG", MiroZa.quaviRel.Trading.Exchange.NAG);
-              dictionary.Add("BB", MiroZa.quaviRel.Trading.Exchange.BB);
-              dictionary.Add("NASD", MiroZa.quaviRel.Trading.Exchange.NASD);
-              dictionary.Add("NQI", MiroZa.quaviRel.Trading.Exchange.NASD);
+              dictionary.Add("MAC", MiroZa.quaviRel.Trading.Exchange.BOLSA_MADRID);
+              dictionary.Add("MACI", MiroZa.quaviRel.Trading.Exchange.BOLSA_MADRID);
+              dictionary.Add("MRV", MiroZa.quaviRel.Trading.Exchange.MEFF);
+              dictionary.Add("MEF", MiroZa.quaviRel.Trading.Exchange.MEFF);
+              dictionary.Add("MEX", MiroZa.quaviRel.Trading.Exchange.BMV);
+              dictionary.Add("MEXI", MiroZa.quaviRel.Trading.Exchange.BMV);
+              dictionary.Add("MX", MiroZa.quaviRel.Trading.Exchange.MX);
+              dictionary.Add("MXO", MiroZa.quaviRel.Trading.Exchange.MX);
+              dictionary.Add("MTS", MiroZa.quaviRel.Trading.Exchange.MTS_GROUP);
+              dictionary.Add("NAG", MiroZa.quaviRel.Trading.Exchange.NAGOYA_SE);
+              dictionary.Add("BB", MiroZa.quaviRel.Trading.Exchange.OTCBB);
+              dictionary.Add("NASD", MiroZa.quaviRel.Trading.Exchange.NASDAQ);
+              dictionary.Add("NQI", MiroZa.quaviRel.Trading.Exchange.NASDAQ);
               dictionary.Add("NSE", MiroZa.quaviRel.Trading.Exchange.NSE);
               dictionary.Add("NSEI", MiroZa.quaviRel.Trading.Exchange.NSE);
               dictionary.Add("NSF", MiroZa.quaviRel.Trading.Exchange.NSE);
               dictionary.Add("NZX", MiroZa.quaviRel.Trading.Exchange.NZX);
               dictionary.Add("NZXI", MiroZa.quaviRel.Trading.Exchange.NZX);
               dictionary.Add("NAE", MiroZa.quaviRel.Trading.Exchange.NAE);
-              dictionary.Add("EEB", MiroZa.quaviRel.Trading.Exchange.EEB);
-              dictionary.Add("OMB", MiroZa.quaviRel.Trading.Exchange.OMB);
-              dictionary.Add("OMBI", MiroZa.quaviRel.Trading.Exchange.OMB);
-              dictionary.Add("OMC", MiroZa.quaviRel.Trading.Exchange.OMC);
-              dictionary.Add("OMF", MiroZa.quaviRel.Trading.Exchange.OMF);
-              dictionary.Add("OMX", MiroZa.quaviRel.Trading.Exchange.OMX);
-              dictionary.Add("OMXI", MiroZa.quaviRel.Trading.Exchange.OMX);
-              dictionary.Add("OFI", MiroZa.quaviRel.Trading.Exchange.OMX);
+              dictionary.Add("EEB", MiroZa.quaviRel.Trading.Exchange.EURONEXT);
+              dictionary.Add("OMB", MiroZa.quaviRel.Trading.Exchange.OMX_BALTIC);
+              dictionary.Add("OMBI", MiroZa.quaviRel.Trading.Exchange.OMX_BALTIC);
+              dictionary.Add("OMC", MiroZa.quaviRel.Trading.Exchange.OMX_COMMODITIES);
+              dictionary.Add("OMF", MiroZa.quaviRel.Trading.Exchange.OMX_FUTURES);
+              dictionary.Add("OMX", MiroZa.quaviRel.Trading.Exchange.OMX_NORDIC);
+              dictionary.Add("OMXI", MiroZa.quaviRel.Trading.Exchange.OMX_NORDIC);
+              dictionary.Add("OFI", MiroZa.quaviRel.Trading.Exchange.OMX_NORDIC);
               dictionary.Add("OSE", MiroZa.quaviRel.Trading.Exchange.OSE);
               dictionary.Add("OSEI", MiroZa.quaviRel.Trading.Exchange.OSE);
               dictionary.Add("OSM", MiroZa.quaviRel.Trading.Exchange.OSE);
               dictionary.Add("OSO", MiroZa.quaviRel.Trading.Exchange.OSE);
-              dictionary.Add("OSF", MiroZa.quaviRel.Trading.Exchange.OSL);
-              dictionary.Add("OSL", MiroZa.quaviRel.Trading.Exchange.OSL);
-              dictionary.Add("OSLI", MiroZa.quaviRel.Trading.Exchange.OSL);
-              dictionary.Add("PHS", MiroZa.quaviRel.Trading.Exchange.PHS);
-              dictionary.Add("PHSI", MiroZa.quaviRel.Trading.Exchange.PHS);
-              dictionary.Add("OT", MiroZa.quaviRel.Trading.Exchange.OT);
-              dictionary.Add("OFX", MiroZa.quaviRel.Trading.Exchange.OFX);
-              dictionary.Add("PRA", MiroZa.quaviRel.Trading.Exchange.PRA);
-              dictionary.Add("PRAI", MiroZa.quaviRel.Trading.Exchange.PRA);
-              dictionary.Add("RTF", MiroZa.quaviRel.Trading.Exchange.RTF);
+              dictionary.Add("OSF", MiroZa.quaviRel.Trading.Exchange.OSLO);
+              dictionary.Add("OSL", MiroZa.quaviRel.Trading.Exchange.OSLO);
+              dictionary.Add("OSLI", MiroZa.quaviRel.Trading.Exchange.OSLO);
+              dictionary.Add("PHS", MiroZa.quaviRel.Trading.Exchange.PSE);
+              dictionary.Add("PHSI", MiroZa.quaviRel.Trading.Exchange.PSE);
+              dictionary.Add("OT", MiroZa.quaviRel.Trading.Exchange.OTCPINK);
+              dictionary.Add("OFX", MiroZa.quaviRel.Trading.Exchange.PLUS);
+              dictionary.Add("PRA", MiroZa.quaviRel.Trading.Exchange.PRAGUE_SE);
+              dictionary.Add("PRAI", MiroZa.quaviRel.Trading.Exchange.PRAGUE_SE);
+              dictionary.Add("RTF", MiroZa.quaviRel.Trading.Exchange.FORTS);
               dictionary.Add("RTS", MiroZa.quaviRel.Trading.Exchange.RTS);
               dictionary.Add("RTSI", MiroZa.quaviRel.Trading.Exchange.RTS);
-              dictionary.Add("BSP", MiroZa.quaviRel.Trading.Exchange.BSO);
-              dictionary.Add("BSO", MiroZa.quaviRel.Trading.Exchange.BSO);
-              dictionary.Add("BSPI", MiroZa.quaviRel.Trading.Exchange.BSO);
-              dictionary.Add("SHG", MiroZa.quaviRel.Trading.Exchange.SHG);
-              dictionary.Add("SHGI", MiroZa.quaviRel.Trading.Exchange.SHG);
-              dictionary.Add("SHE", MiroZa.quaviRel.Trading.Exchange.SHE);
-              dictionary.Add("SHEI", MiroZa.quaviRel.Trading.Exchange.SHE);
+              dictionary.Add("BSP", MiroZa.quaviRel.Trading.Exchange.BOVESPA);
+              dictionary.Add("BSO", MiroZa.quaviRel.Trading.Exchange.BOVESPA);
+              dictionary.Add("BSPI", MiroZa.quaviRel.Trading.Exchange.BOVESPA);
+              dictionary.Add("SHG", MiroZa.quaviRel.Trading.Exchange.SSE);
+              dictionary.Add("SHGI", MiroZa.quaviRel.Trading.Exchange.SSE);
+              dictionary.Add("SHE", MiroZa.quaviRel.Trading.Exchange.SZSE);
+              dictionary.Add("SHEI", MiroZa.quaviRel.Trading.Exchange.SZSE);
               dictionary.Add("SGX", MiroZa.quaviRel.Trading.Exchange.SGX);
               dictionary.Add("SES", MiroZa.quaviRel.Trading.Exchange.SGX);
               dictionary.Add("SESI", MiroZa.quaviRel.Trading.Exchange.SGX);
-              dictionary.Add("SWX", MiroZa.quaviRel.Trading.Exchange.SWX);
-              dictionary.Add("SWE", MiroZa.quaviRel.Trading.Exchange.SWX);
-              dictionary.Add("SWXI", MiroZa.quaviRel.Trading.Exchange.SWX);
-              dictionary.Add("TIX", MiroZa.quaviRel.Trading.Exchange.TIX);
-              dictionary.Add("GTS", MiroZa.quaviRel.Trading.Exchange.GTS);
-              dictionary.Add("GTSI", MiroZa.quaviRel.Trading.Exchange.GTS);
-              dictionary.Add("TAI", MiroZa.quaviRel.Trading.Exchange.TAI);
-              dictionary.Add("TAII", MiroZa.quaviRel.Trading.Exchange.TAI);
-              dictionary.Add("TAF", MiroZa.quaviRel.Trading.Exchange.TAE);
-              dictionary.Add("TAE", MiroZa.quaviRel.Trading.Exchange.TAE);
-              dictionary.Add("TAEI", MiroZa.quaviRel.Trading.Exchange.TAE);
+              dictionary.Add("SWX", MiroZa.quaviRel.Trading.Exchange.SIX);
+              dictionary.Add("SWE", MiroZa.quaviRel.Trading.Exchange.SIX);
+              dictionary.Add("SWXI", MiroZa.quaviRel.Trading.Exchange.SIX);
+              dictionary.Add("TIX", MiroZa.quaviRel.Trading.Exchange.TAIFEX);
+              dictionary.Add("GTS", MiroZa.quaviRel.Trading.Exchange.GTSM);
+              dictionary.Add("GTSI", MiroZa.quaviRel.Trading.Exchange.GTSM);
+              dictionary.Add("TAI", MiroZa.quaviRel.Trading.Exchange.TWSE);
+              dictionary.Add("TAII", MiroZa.quaviRel.Trading.Exchange.TWSE);
+              dictionary.Add("TAF", MiroZa.quaviRel.Trading.Exchange.TASE);
+              dictionary.Add("TAE", MiroZa.quaviRel.Trading.Exchange.TASE);
+              dictionary.Add("TAEI", MiroZa.quaviRel.Trading.Exchange.TASE);
               dictionary.Add("SET", MiroZa.quaviRel.Trading.Exchange.SET);
               dictionary.Add("SETI", MiroZa.quaviRel.Trading.Exchange.SET);
-              dictionary.Add("TCM", MiroZa.quaviRel.Trading.Exchange.TCM);
-              dictionary.Add("TGE", MiroZa.quaviRel.Trading.Exchange.TCM);
+              dictionary.Add("TCM", MiroZa.quaviRel.Trading.Exchange.TOCOM);
+              dictionary.Add("TGE", MiroZa.quaviRel.Trading.Exchange.TOCOM);
               dictionary.Add("TFX", MiroZa.quaviRel.Trading.Exchange.TFX);
               dictionary.Add("TSE", MiroZa.quaviRel.Trading.Exchange.TSE);
               dictionary.Add("TSEI", MiroZa.quaviRel.Trading.Exchange.TSE);
               dictionary.Add("TPX", MiroZa.quaviRel.Trading.Exchange.TSE);
-              dictionary.Add("TC", MiroZa.quaviRel.Trading.Exchange.TC);
-              dictionary.Add("TSXI", MiroZa.quaviRel.Trading.Exchange.TC);
-              dictionary.Add("TUR", MiroZa.quaviRel.Trading.Exchange.TUR);
-              dictionary.Add("UKR", MiroZa.quaviRel.Trading.Exchange.UKR);
-              dictionary.Add("UKRI", MiroZa.quaviRel.Trading.Exchange.UKR);
-              dictionary.Add("VFO", MiroZa.quaviRel.Trading.Exchange.VIE);
-              dictionary.Add("VIE", MiroZa.quaviRel.Trading.Exchange.VIE);
-              dictionary.Add("VIEI", MiroZa.quaviRel.Trading.Exchange.VIE);
-              dictionary.Add("VOT", MiroZa.quaviRel.Trading.Exchange.VIE);
-              dictionary.Add("WAR", MiroZa.quaviRel.Trading.Exchange.WAR);
-              dictionary.Add("WARI", MiroZa.quaviRel.Trading.Exchange.WAR);
-              dictionary.Add("WSF", MiroZa.quaviRel.Trading.Exchange.WAR);
-              dictionary.Add("XES", MiroZa.quaviRel.Trading.Exchange.XES);
-              dictionary.Add("XIM", MiroZa.quaviRel.Trading.Exchange.XIM);
-              dictionary.Add("XUS", MiroZa.quaviRel.Trading.Exchange.XUS);
+              dictionary.Add("TC", MiroZa.quaviRel.Trading.Exchange.TSX);
+              dictionary.Add("TSXI", MiroZa.quaviRel.Trading.Exchange.TSX);
+              dictionary.Add("TUR", MiroZa.quaviRel.Trading.Exchange.TURQUOISE);
+              dictionary.Add("UKR", MiroZa.quaviRel.Trading.Exchange.UKRAINIAN_SE);
+              dictionary.Add("UKRI", MiroZa.quaviRel.Trading.Exchange.UKRAINIAN_SE);
+              dictionary.Add("VFO", MiroZa.quaviRel.Trading.Exchange.WBAG);
+              dictionary.Add("VIE", MiroZa.quaviRel.Trading.Exchange.WBAG);
+              dictionary.Add("VIEI", MiroZa.quaviRel.Trading.Exchange.WBAG);
+              dictionary.Add("VOT", MiroZa.quaviRel.Trading.Exchange.WBAG);
+              dictionary.Add("WAR", MiroZa.quaviRel.Trading.Exchange.WSE);
+              dictionary.Add("WARI", MiroZa.quaviRel.Trading.Exchange.WSE);
+              dictionary.Add("WSF", MiroZa.quaviRel.Trading.Exchange.WSE);
+              dictionary.Add("XES", MiroZa.quaviRel.Trading.Exchange.XETRA_EU);
+              dictionary.Add("XIM", MiroZa.quaviRel.Trading.Exchange.XETRA_INTL);
+              dictionary.Add("XUS", MiroZa.quaviRel.Trading.Exchange.XETRA_US);
             return dictionary;
         }
 

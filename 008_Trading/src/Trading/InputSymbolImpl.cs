@@ -6,15 +6,15 @@ namespace Trading
     [DebuggerDisplay("{Symbol}")]
     internal class InputSymbolImpl : MiroZa.quaviRel.Trading.IInputSymbol
     {
-        public unsafe InputSymbolImpl(InputSymbol* symbol)
+        public InputSymbolImpl(ManagedPluginHost.TestUserInput symbol)
         {
             m_disposed = false;
 
-            m_symbol = symbol->bsSymbol == null ? null : new string((char*)symbol->bsSymbol);
+            m_symbol = symbol.OriginalUserInput;
 
-            if (null != symbol->pEsSymbol)
+            if (null != symbol)
             {
-                m_velleMexSymbol = new VelleMexSymbolImpl(symbol);
+                m_velleMexSymbol = new ESignalSymbolImpl(symbol);
             }
         }
 
@@ -55,7 +55,7 @@ namespace Trading
         }
 
         private string m_symbol;
-        private VelleMexSymbolImpl m_velleMexSymbol;
+        private ESignalSymbolImpl m_velleMexSymbol;
         private bool m_disposed;
     }
 }

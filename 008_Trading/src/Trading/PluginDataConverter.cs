@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+#if NATIVE
 using ATL;
+#endif
 using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Internals;
 using MiroZa.quaviRel.Trading.Exceptions;
@@ -31,6 +33,7 @@ namespace Trading
             get { return m_factory; }
         }
 
+#if NATIVE
         public ConnectionState ConvertConnectionState(EldarelDfStateConstant value)
         {
             switch ((int)value)
@@ -58,6 +61,7 @@ namespace Trading
                 default:                                    throw new DataValidationException("Invalid connection state value");
             }
         }
+#endif
 
         public ConnectionSettings ConvertConnectionData(string connectionData)
         {
@@ -102,6 +106,7 @@ namespace Trading
             return result.ToArray();
         }
 
+#if NATIVE
         public unsafe Array ConvertVariantArrayToArray(CComVariant* value, PluginField field)
         {
             if (0 == value->vt)
@@ -368,6 +373,7 @@ namespace Trading
                 default:                                        throw new DataValidationException("Unknown native symbol price type");
             }
         }
+#endif
 
         private SymbolOptionPutCall ConvertSymbolPutCall([MarshalAs(UnmanagedType.U1)] bool value)
         {
@@ -382,7 +388,7 @@ namespace Trading
 
         private ConnectionEnvironment ConvertConnectionEnvironment([MarshalAs(UnmanagedType.U1)] bool value)
         {
-            return value ? ConnectionEnvironment.Live : ConnectionEnvironment.Development;
+            return value ? ConnectionEnvironment.Live : ConnectionEnvironment.Demo;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

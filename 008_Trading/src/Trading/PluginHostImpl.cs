@@ -4,9 +4,9 @@ using System.Security;
 using System.Threading;
 using System.Windows.Forms;
 using MiroZa.quaviRel.Trading;
+using ManagedPluginHost;
 using Exceptions = MiroZa.quaviRel.Trading.Exceptions;
 
-using PluginStatus = MiroZa.quaviRel.Trading.PluginStatus;
 
 namespace Trading
 {
@@ -100,7 +100,7 @@ namespace Trading
 
         #region Initialization
 
-        public PluginHostImpl(PluginDataConverter converter, PluginDataValidator validator, NativeTradingPluginAdaptor* plugin)
+        public PluginHostImpl(PluginDataConverter converter, PluginDataValidator validator, IDataRequestSink plugin)
         {
             m_synchronizer = new Object();
             m_converter = converter;
@@ -128,6 +128,201 @@ namespace Trading
         public string[] AccountNames
         {
             get { return m_validator.AccountNames; }
+        }
+
+        public PluginDataValidator Validator
+        {
+            get { return m_validator; }
+        }
+        #endregion
+
+
+        #region IPluginHost
+        public void SendSymbol(string OriginalSymbolId, SymbolData symbol)
+        {
+            m_plugin.OnRecord(PluginTopic.SYMBOL, symbol);
+        }
+
+        public void SendQuote(QuoteData daily)
+        {
+            m_plugin.OnRecord(PluginTopic.QUOTE, daily);
+        }
+
+        public void SendMarketDepth(MarketDepthData marketDepth)
+        {
+            m_plugin.OnRecord(PluginTopic.DEPTH, marketDepth);
+        }
+
+        public void SendConnectionState(ConnectionStateData value)
+        {
+            ConnectionStateData state = Converter().Factory.CloneConnectionStateData(value);
+            if (state.DataStreamingSupported == null)
+                state.DataStreamingSupported = m_dataStreamingSupported;
+
+            lock (m_synchronizer)
+            {
+                if (state.State != ConnectionState.Connected)
+                {
+                    // The application asks for the histories again on the next connection.
+                    m_notSentObjectStorage.Clear();
+                    m_accountHistoryCompleted = false;
+                    m_applicationReadyToReceiveOrders = false;
+                    m_applicationReadyToReceivePositions = false;
+                    m_applicationReadyToReceiveExecutions = false;
+                    m_applicationReadyToReceiveAccounts = false;
+                }
+                m_plugin.OnRecord(PluginTopic.CONNSTATUS, state);
+            }
+        }
+
+        public void SendMessage(MessageData value)
+        {
+            m_plugin.OnRecord(PluginTopic.MESSAGE, value);
+        }
+
+        public void SendAccount(AccountData value)
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendAccounts)
+                    SendAccountToAdaptor(value);
+                else
+                    m_notSentObjectStorage.Add(Topic.ID.Accounts, value);
+            }
+        }
+
+        public void EndAccountHistory()
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendAccounts)
+                {
+                    m_plugin.OnEndSnapshot(PluginTopic.ACCOUNT);
+                    m_accountHistoryCompleted = true;
+                    UnlockedTryToSendWaitingDataThatDependOnAccount();
+                }
+                else
+                    m_notSentObjectStorage.EndSnapshot(Topic.ID.Accounts);
+            }
+        }
+
+        public void SendOrder(OrderData value)
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendOrders)
+                    SendOrderToAdaptor(value);
+                else
+                    m_notSentObjectStorage.Add(Topic.ID.Orders, value);
+            }
+        }
+
+        public void EndOrderHistory()
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendOrders)
+                    m_plugin.OnEndSnapshot(PluginTopic.ORDER);
+                else
+                    m_notSentObjectStorage.EndSnapshot(Topic.ID.Orders);
+            }
+        }
+
+        public void SendPosition(PositionData value)
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendPositions)
+                    SendPositionToAdaptor(value);
+                else
+                    m_notSentObjectStorage.Add(Topic.ID.Positions, value);
+            }
+        }
+
+        public void EndPositionHistory()
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendPositions)
+                    m_plugin.OnEndSnapshot(PluginTopic.POSITION);
+                else
+                    m_notSentObjectStorage.EndSnapshot(Topic.ID.Positions);
+            }
+        }
+
+        public void SendExecution(ExecutionData value)
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendExecutions)
+                    SendExecutionToAdaptor(value);
+                else
+                    m_notSentObjectStorage.Add(Topic.ID.Executions, value);
+            }
+        }
+
+        public void EndExecutionHistory()
+        {
+            lock (m_synchronizer)
+            {
+                if (CanSendExecutions)
+                    m_plugin.OnEndSnapshot(PluginTopic.EXECUTION);
+                else
+                    m_notSentObjectStorage.EndSnapshot(Topic.ID.Executions);
+            }
+        }
+
+        public void SetCustomLogsDirectory(string Value)
+        {
+            m_customLogsDirectory = Value;
+        }
+        #endregion
+
+        #region Adaptor side
+        /// <summary>
+        /// Called by the adapter once the plug-in is connected: the application is ready for the histories.
+        /// </summary>
+        public void InitiateDataRequests()
+        {
+            lock (m_synchronizer)
+            {
+                m_applicationReadyToReceiveAccounts = true;
+                m_applicationReadyToReceiveOrders = true;
+                m_applicationReadyToReceivePositions = true;
+                m_applicationReadyToReceiveExecutions = true;
+                PerformDeferredActions();
+            }
+        }
+
+        public void PerformDeferredActions()
+        {
+            lock (m_synchronizer)
+            {
+                UnlockedTryToSendWaitingAccounts();
+                UnlockedTryToSendWaitingDataThatDependOnAccount();
+            }
+        }
+
+        void SendAccountToAdaptor(AccountData value)
+        {
+            m_validator.AddAccount(value);
+            m_plugin.OnRecord(PluginTopic.ACCOUNT, value);
+        }
+
+        void SendOrderToAdaptor(OrderData value)
+        {
+            m_plugin.OnRecord(PluginTopic.ORDER, value);
+        }
+
+        void SendPositionToAdaptor(PositionData value)
+        {
+            m_validator.AddPosition(value);
+            m_plugin.OnRecord(PluginTopic.POSITION, value);
+        }
+
+        void SendExecutionToAdaptor(ExecutionData value)
+        {
+            m_plugin.OnRecord(PluginTopic.EXECUTION, value);
         }
         #endregion
 
@@ -209,7 +404,7 @@ namespace Trading
         PluginDataValidator m_validator;
         NotSentObjectStorage m_notSentObjectStorage;
 
-        NativeTradingPluginAdaptor* m_plugin;
+        IDataRequestSink m_plugin;
 
         bool m_hostAttached;
 
@@ -217,6 +412,7 @@ namespace Trading
         bool m_readyToContinueConnectingAfterReceivingAccounts;
 
         bool m_dataStreamingSupported;
+        string m_customLogsDirectory;
 
         bool m_applicationReadyToReceiveOrders;
         bool m_applicationReadyToReceivePositions;
@@ -224,11 +420,19 @@ namespace Trading
         bool m_applicationReadyToReceiveAccounts;
     }
 
+    /// <summary>
+    /// Receives the exceptions that the plug-in throws while the host runs it.
+    /// </summary>
+    interface IUnhandledExceptionSink
+    {
+        void OnUnexpectedException(Exception exception);
+    }
+
     unsafe partial class UnhandledExceptionHook
     {
         private static UnhandledExceptionEventHandler s_unhandledExceptionEventHandler;
         private static ThreadExceptionEventHandler s_winFormsExceptionEventHandler;
-        private static IUnhandledExceptionSink* s_unhandledExceptionSink;
+        private static IUnhandledExceptionSink s_unhandledExceptionSink;
 
         public static void InstallHook()
         {
@@ -242,14 +446,21 @@ namespace Trading
             UninstallWinFormsHook();
         }
 
-        public static IUnhandledExceptionSink* UnhandledExceptionSink()
+        public static IUnhandledExceptionSink UnhandledExceptionSink()
         {
             return s_unhandledExceptionSink;
         }
 
-        public static void SetUnhandledExceptionSink(IUnhandledExceptionSink* pUnhandledExceptionSink)
+        public static void SetUnhandledExceptionSink(IUnhandledExceptionSink pUnhandledExceptionSink)
         {
             s_unhandledExceptionSink = pUnhandledExceptionSink;
+        }
+
+        public static void SendUnexpectedExceptionToSink(Exception exception)
+        {
+            IUnhandledExceptionSink sink = s_unhandledExceptionSink;
+            if (sink != null)
+                sink.OnUnexpectedException(exception);
         }
 
         private static void UnhandledExceptionEventHook(Object sender, UnhandledExceptionEventArgs args)

@@ -4,10 +4,6 @@ using MiroZa.quaviRel.Trading.Internals;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
-using StackTraceFilterReplaceType = MiroZa.quaviRel.Trading.StackTraceFilterReplaceType;
-using OrderThrottleType = MiroZa.quaviRel.Trading.OrderThrottleType;
-using ContextHelpIDEntry = MiroZa.quaviRel.Trading.ContextHelpIDEntry;
-using FieldType = MiroZa.quaviRel.Trading.FieldType;
 
 namespace Trading
 {
@@ -19,11 +15,11 @@ namespace Trading
 
 		public static TopicObject GetOrderTopic(Dictionary<TopicType, TopicObject> topicTypes)
 		{
-			if (!topicTypes.ContainsKey(TopicType.ORDER))
+			if (!topicTypes.ContainsKey(TopicType.Order))
 				return new TopicObject();
 
 			TopicObject topicObj = new TopicObject();
-			topicTypes.TryGetValue(TopicType.ORDER, out topicObj);
+			topicTypes.TryGetValue(TopicType.Order, out topicObj);
 			return topicObj;
 		}
 
@@ -53,6 +49,7 @@ namespace Trading
 			return result;
 		}
 	}
+#if NATIVE
 	class ExtractedPluginInfoHolder
 	{	
 		unsafe static ExtractedPluginInfo * value;
@@ -63,4 +60,5 @@ namespace Trading
             set { ExtractedPluginInfoHolder.value = value; }
         }
 	}
+#endif
 }

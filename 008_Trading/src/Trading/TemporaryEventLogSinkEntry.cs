@@ -1,4 +1,5 @@
 using MiroZa.quaviRel.Trading;
+using EventLogVerbosity = Trading.EventLog.Verbosity;
 
 namespace Trading
 {

@@ -173,6 +173,7 @@ namespace Trading
         /// </summary>
         private IDictionary<Topic.ID, Topic> m_topics = new SortedDictionary<Topic.ID, Topic>();
 
+#if NATIVE
         /// <summary>
         /// Creates a new topic collection.
         /// </summary>
@@ -184,6 +185,7 @@ namespace Trading
             AddPluginInfo(pluginInfo);
         }
 
+#endif
         public TopicCollection()
         {
             InitializeSupportedStandardFields();
@@ -234,6 +236,7 @@ namespace Trading
                 string.Format("Unknown field referenced: {0}.", fieldName));
         }
 
+#if NATIVE
         /// <summary>
         /// Updates this topic collection according to a plugin info object.
         /// </summary>
@@ -315,6 +318,7 @@ namespace Trading
             }
         }
 
+#endif
         /// <summary>
         /// Populates a dictionary of all standard field definitions supported by the plugin.
         /// </summary>

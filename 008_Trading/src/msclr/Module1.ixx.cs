@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+#if NATIVE
 
 internal partial class Module1
 {
@@ -113,6 +114,7 @@ namespace msclr
         }
     }
 }
+#endif
 
 namespace Trading
 {
@@ -152,7 +154,7 @@ namespace Trading
             }
         };
 
-        static unsafe IEventLogSink* s_eventLogSink;
+        static IEventLogSink s_eventLogSink;
 
         public static void WriteLine(String format, params object[] arguments)
         {
@@ -160,7 +162,7 @@ namespace Trading
             WriteLine(Verbosity.Normal, sourceInformation, format, arguments);
         }
 
-        static unsafe void SetEventLogSinkInternal(IEventLogSink* pSink)
+        static void SetEventLogSinkInternal(IEventLogSink pSink)
         {
             s_eventLogSink = pSink;
         }

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Exceptions;
+using MiroZa.quaviRel.Trading.Internals;
 
 namespace ManagedPluginHost
 {
@@ -22,6 +24,7 @@ namespace ManagedPluginHost
 
         unsafe public void Cleanup()
         {
+#if NATIVE
             if (m_messagesDataRequest != null)
             {
                 DataRequestChannel.destroy(&m_messagesDataRequest->sink);
@@ -86,6 +89,154 @@ namespace ManagedPluginHost
             m_accountDataRequest = null;
 
             m_nativePlugin = null;
+#else
+            m_plugin = null;
+#endif
+        }
+        #endregion
+
+
+        #region Construction
+        internal EldarelPluginAdapter(IPlugin plugin, Trading.PluginHostImpl host, Trading.ApplicationSideDataConverter converter,
+            Trading.PluginDataConverter pluginConverter, NativePluginResponseProcessor responseProcessor, IPluginMetaInformationProvider metaInformationProvider)
+        {
+            m_plugin = plugin;
+            m_host = host;
+            m_converter = converter;
+            m_pluginConverter = pluginConverter;
+            m_responseProcessor = responseProcessor;
+            m_metaInformationProvider = metaInformationProvider;
+            m_state = ConnectionState.Disconnected;
+        }
+        #endregion
+
+        #region Calls into the plug-in
+        public void Connect(string connectionString)
+        {
+            RetrieveAndProcessSupportedOrderTypes();
+            m_plugin.Connect(m_pluginConverter.ConvertConnectionData(connectionString));
+        }
+
+        public void Disconnect()
+        {
+            m_plugin.Disconnect();
+        }
+
+        public void SubscribeSymbol(string symbolId) { m_host.raise_SymbolSubscribed(symbolId); }
+        public void UnsubscribeSymbol(string symbolId) { m_host.raise_SymbolUnsubscribed(symbolId); }
+        public void SubscribeQuote(string symbolId) { m_host.raise_SymbolQuoteSubscribed(symbolId); }
+        public void UnsubscribeQuote(string symbolId) { m_host.raise_SymbolQuoteUnsubscribed(symbolId); }
+        public void SubscribeMarketDepth(string symbolId) { m_host.raise_SymbolMarketDepthSubscribed(symbolId); }
+        public void UnsubscribeMarketDepth(string symbolId) { m_host.raise_SymbolMarketDepthUnsubscribed(symbolId); }
+
+        public void PlaceOrder(Trading.ApplicationSideRecordData orderData, OrderOperationCompletedEventHandler handler)
+        {
+            m_plugin.PlaceOrder(ConvertToOrderData(orderData), new MethodRequest(this, orderData, handler));
+        }
+
+        public void ReplaceOrder(Trading.ApplicationSideRecordData orderData, OrderOperationCompletedEventHandler handler)
+        {
+            m_plugin.ReplaceOrder(ConvertToOrderData(orderData), new MethodRequest(this, orderData, handler));
+        }
+
+        public void CancelOrder(Trading.ApplicationSideRecordData orderData, OrderOperationCompletedEventHandler handler)
+        {
+            m_plugin.CancelOrder(orderData.Id, new MethodRequest(this, orderData, handler));
+        }
+
+        public Trading.DomainsAndReadonly GetDomains(Trading.ApplicationSideRecordData orderData, bool place)
+        {
+            return GetDomains(orderData, place ? OrderTicketMode.PlaceOrder : OrderTicketMode.ReplaceOrder,
+                PluginMetaInfo.GetOrderInputs(m_metaInformationProvider, OrderTopic()));
+        }
+
+        public Trading.DomainsAndReadonly GetMultilegOrderDomains(Trading.ApplicationSideRecordData orderData, bool place)
+        {
+            return GetDomains(orderData, OrderTicketMode.PlaceMultilegOrder,
+                PluginMetaInfo.GetMultilegOrderInputs(m_metaInformationProvider, OrderTopic()));
+        }
+
+        public string MapSymbolFrom(TestUserInput userInput)
+        {
+            var symbol = new Trading.InputSymbolImpl(userInput);
+            try
+            {
+                return m_plugin.MapSymbolFrom(symbol);
+            }
+            finally
+            {
+                symbol.MarkAsDisposed();
+            }
+        }
+
+        /// <summary>
+        /// The pump: lets the plug-in run, then raises the events of the records it sent, and runs the
+        /// completion callbacks of the order requests.
+        /// </summary>
+        public void PumpMessages()
+        {
+            try
+            {
+                m_host.DoPumpMessages();
+            }
+            catch (System.Exception exception)
+            {
+                Trading.UnhandledExceptionHook.SendUnexpectedExceptionToSink(exception);
+            }
+            ProcessResponses();
+            if (m_shouldInitiateDataRequests)
+            {
+                m_shouldInitiateDataRequests = false;
+                m_host.InitiateDataRequests();
+                ProcessResponses();
+            }
+            Action completion;
+            while ((completion = PopCompletion()) != null)
+            {
+                completion();
+            }
+        }
+        #endregion
+
+        #region Helpers of the calls
+        internal void QueueCompletion(Action completion)
+        {
+            lock (m_completions)
+            {
+                m_completions.Enqueue(completion);
+            }
+        }
+
+        private Action PopCompletion()
+        {
+            lock (m_completions)
+            {
+                return m_completions.Count > 0 ? m_completions.Dequeue() : null;
+            }
+        }
+
+        private OrderData ConvertToOrderData(Trading.ApplicationSideRecordData orderData)
+        {
+            OrderData order = m_pluginConverter.Factory.CreateOrderDataInstance();
+            IRecordDataContent content = RecordData.GetContent(order);
+            foreach (string field in orderData.Fields)
+            {
+                object value = orderData[field];
+                content[field] = field == "type" && value is string ? m_pluginConverter.ConvertOrderTypeFromString((string)value) : value;
+            }
+            return order;
+        }
+
+        private TopicObject OrderTopic()
+        {
+            return PluginMetaInfo.GetPluginTopics(m_metaInformationProvider)[TopicType.Order];
+        }
+
+        private Trading.DomainsAndReadonly GetDomains(Trading.ApplicationSideRecordData orderData, OrderTicketMode mode, IEnumerable<string> inputs)
+        {
+            var ticket = new Trading.OrderTicketImpl(mode, OrderTopic(), inputs, orderData, m_pluginConverter, m_host.Validator);
+            m_plugin.UpdateControls(ticket);
+            return ticket.Detach();
         }
         #endregion
 
@@ -201,8 +352,8 @@ namespace ManagedPluginHost
                         }
                         else
                         {
-                            if (m_state == ConnectionState.Error ||
-                                m_state == ConnectionState.Warning ||
+                            if (m_state == ConnectionState.InternalError ||
+                                m_state == ConnectionState.Blocked ||
                                 m_state == ConnectionState.Disconnected)
                             {
                                 m_responseProcessor.Clear();
@@ -311,6 +462,7 @@ namespace ManagedPluginHost
         #endregion
 
         #region Internal members
+#if NATIVE
         unsafe private EldarelPluginExtended* m_nativePlugin; 
         unsafe private DataRequestChannel* m_messagesDataRequest;
         unsafe private DataRequestChannel* m_connectionStateDataRequest;
@@ -321,6 +473,7 @@ namespace ManagedPluginHost
         unsafe private DataRequestChannel* m_positionDataRequest;
         unsafe private DataRequestChannel* m_executionDataRequest;
         unsafe private DataRequestChannel* m_accountDataRequest;
+#endif
         private ConnectionState m_state;
         private bool m_connected;
         private bool m_shouldInitiateDataRequests;
@@ -330,6 +483,11 @@ namespace ManagedPluginHost
         private bool m_executionSnapshotCompleted;
         private Trading.ApplicationSideDataConverter m_converter;
         private NativePluginResponseProcessor m_responseProcessor;
+        private IPlugin m_plugin;
+        private Trading.PluginHostImpl m_host;
+        private Trading.PluginDataConverter m_pluginConverter;
+        private IPluginMetaInformationProvider m_metaInformationProvider;
+        private readonly Queue<Action> m_completions = new Queue<Action>();
         #endregion
 
         #endregion

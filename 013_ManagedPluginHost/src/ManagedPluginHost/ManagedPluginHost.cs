@@ -28,11 +28,15 @@ namespace ManagedPluginHost
         private bool m_attemptedToLoadPlugin;
         private IPlugin m_externalPlugin;
 
+#if NATIVE
         /* Unmanaged fields */
         unsafe private IExtendedPluginEntry *m_pluginEntry;
         unsafe private UnhandledExceptionSink *m_unhandledExceptionSink; 
         unsafe private EventLogSink *m_eventLogSink; 
         unsafe private HINSTANCE__ *m_pluginModule;
+#endif
+        private IPlugin m_plugin;
+        private PluginDataConverter m_pluginSideConverter;
 
         private string m_bridgeFilename;
         private string m_pluginXmlManifestFilename;
@@ -135,6 +139,135 @@ namespace ManagedPluginHost
             return PluginMetaInfo.GetMultilegOrdersSupported(providerCopy);
         }
 
+
+        public IEldarelPluginAdapter LoadPlugin()
+        {
+            if (m_pluginAdapter != null)
+            {
+                return m_pluginAdapter;
+            }
+            m_attemptedToLoadPlugin = true;
+            MakeSureMetaInformationProviderInitialized();
+            PropagateOverridesToBridge();
+            UnhandledExceptionHook.SetUnhandledExceptionSink(new HostSinks(this));
+            Trading.EventLog.SetEventLogSink(new HostSinks(this));
+
+            IPlugin plugin = m_externalPlugin ?? m_metaInformationProvider.CreatePlugin();
+            m_converter = CreatePluginDataConverter(m_pluginDirectory);
+            var responseProcessor = new NativePluginResponseProcessor(m_converter);
+            var host = new PluginHostImpl(m_pluginSideConverter, new PluginDataValidator(), responseProcessor);
+            host.SetDataStreamingSupported(PluginMetaInfo.GetDataStreamingSupported(m_metaInformationProvider));
+            plugin.OnHostAttach(host);
+
+            m_plugin = plugin;
+            m_pluginAdapter = new EldarelPluginAdapter(plugin, host, m_converter, m_pluginSideConverter, responseProcessor, m_metaInformationProvider);
+            return m_pluginAdapter;
+        }
+
+        public void FreePlugin()
+        {
+            IPlugin plugin = m_plugin;
+            m_plugin = null;
+            if (plugin != null)
+            {
+                plugin.OnHostDetach();
+            }
+            if (m_pluginAdapter != null)
+            {
+                m_pluginAdapter.Cleanup();
+                m_pluginAdapter = null;
+            }
+        }
+
+        public PluginInfo LoadPluginInfo()
+        {
+            MakeSureMetaInformationProviderInitialized();
+            IPluginMetaInformationProvider provider = m_metaInformationProvider;
+            Dictionary<string, object> attributes = PluginMetaInfo.GetPluginAttributes(provider);
+            Dictionary<TopicType, TopicObject> topics = PluginMetaInfo.GetPluginTopics(provider);
+            TopicObject order = topics[TopicType.Order];
+
+            var info = new PluginInfo();
+            info.id = provider.Id;
+            info.name = provider.Name;
+            info.path = provider.AssemblyPath;
+            info.entitlementBit = (string)attributes["EntitlementBit"];
+            info.permanentOrderId = PluginInfoConverter.OptionalBooleanAttribute(attributes, "AreOrderIDsPermanent", true);
+            info.supportMms = PluginInfoConverter.OptionalBooleanAttribute(attributes, "SupportOfMMSShouldBeEnabled", false);
+            info.supportMultilegOrders = PluginMetaInfo.GetMultilegOrdersSupported(provider);
+            info.dataStreamingSupported = PluginMetaInfo.GetDataStreamingSupported(provider);
+            info.version = FileVersionInfo.GetVersionInfo(provider.AssemblyPath).ProductVersion;
+            info.supportedSymbolTypes = PluginMetaInfo.GetSupportedSymbolTypes(provider).Select(type => (int)type).ToArray();
+            info.supportedMultilegOrderActions = PluginMetaInfo.GetSupportedMultilegOrderActions(provider).Select(action => (int)action).ToArray();
+            info.topics = topics.Values.Select(topic => new Topic { type = topic.Type, fields = topic.Fields.Select(ToTradeField).ToArray() }).ToArray();
+            info.orderDefaultsFields = PluginMetaInfo.GetOrderDefaults(provider, order).ToArray();
+            info.orderInputs = PluginMetaInfo.GetOrderInputs(provider, order).ToArray();
+            info.multilegOrderInputs = PluginMetaInfo.GetMultilegOrderInputs(provider, order).ToArray();
+            info.customFields = topics.Values.SelectMany(topic => topic.Fields)
+                .Where(field => field.Attribute is CustomFieldAttribute).Select(ToTradeField).ToArray();
+            info.dependencies = PluginMetaInfo.GetPluginDependencies(provider)
+                .Select(dependency => new Dependency { componentName = dependency.ComponentName, minimumVersion = dependency.MinimumVersion }).ToArray();
+            return info;
+        }
+
+        public ConnectionSettingsPropertyPageHost CreateConnectionSettingsPropertyPage(string connectionString)
+        {
+            LoadPlugin();
+            IConnectionSettingsPage page = m_plugin.CreateConnectionSettingsPage() ?? new ConnectionSettingsPageStub();
+            return new ConnectionSettingsPropertyPageHost(page, m_pluginSideConverter, connectionString);
+        }
+
+        private static TradeField ToTradeField(TopicField field)
+        {
+            var custom = field.Attribute as CustomFieldAttribute;
+            return new TradeField
+            {
+                Id = field.Attribute.Id,
+                Name = custom != null && !string.IsNullOrEmpty(custom.DisplayName) ? custom.DisplayName : field.Attribute.Id,
+                Type = field.PropertyType,
+                Format = custom != null ? custom.Format : default(FormatType),
+                Visible = custom == null || custom.IsColumnVisibleByDefault
+            };
+        }
+
+        private static bool IsPluginManifest(FileInfo fileInfo)
+        {
+            try
+            {
+                var xmlDocument = new System.Xml.XmlDocument();
+                xmlDocument.XmlResolver = null;
+                xmlDocument.Load(fileInfo.FullName);
+                return string.Compare(xmlDocument.DocumentElement.Name, "Plugin", StringComparison.OrdinalIgnoreCase) == 0;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Hands the plug-in's unexpected exceptions and event log entries to the host's events.
+        /// </summary>
+        private sealed class HostSinks : IUnhandledExceptionSink, IEventLogSink
+        {
+            private readonly ManagedPluginHost m_host;
+
+            public HostSinks(ManagedPluginHost host)
+            {
+                m_host = host;
+            }
+
+            public void OnUnexpectedException(Exception exception)
+            {
+                m_host.OnManagedError(new UnexpectedException(exception));
+            }
+
+            public void Write(Trading.EventLog.Verbosity verbosity, string function, string category, string message)
+            {
+                m_host.OnEventLogMessage(message);
+            }
+        }
+
         #endregion // Methods
 
         #region Properties
@@ -205,10 +338,12 @@ namespace ManagedPluginHost
 
         unsafe private void Initialize(string pluginDirectory, IPluginMetaInformationProvider provider, IPlugin plugin)
         {
+#if NATIVE
             m_pluginEntry = null;
             m_pluginModule = null;
             m_unhandledExceptionSink = null;
             m_eventLogSink = null;
+#endif
             m_attemptedToLoadPlugin = false;
             pluginDirectory = Path.GetFullPath(pluginDirectory);
             m_pluginDirectory = pluginDirectory;
@@ -234,7 +369,7 @@ namespace ManagedPluginHost
         {
             try
             {
-                Assembly bridgeAssembly = Assembly.LoadFile(m_bridgeFilename);
+                Assembly bridgeAssembly = typeof(NativeTradingPluginAdaptorAccessor).Assembly;
                 Type ncAccessorType = bridgeAssembly.GetType("NativeTradingPluginAdaptorAccessor");
 
                 if (m_externalMetaInformationProvider != null)
@@ -301,7 +436,7 @@ namespace ManagedPluginHost
             method.Invoke(null, args);
         }
 
-        unsafe private ApplicationSideDataConverter CreatePluginDataConverter(string pluginDirectory, PluginInfo *nativePluginInfo)
+        private ApplicationSideDataConverter CreatePluginDataConverter(string pluginDirectory)
         {
             Type ncType;
             Type posType;
@@ -313,7 +448,7 @@ namespace ManagedPluginHost
             ncType = PluginMetaInfo.GetAccountDataType(m_metaInformationProvider);
 
             // Create and populate the plug-in side of things
-            TopicCollection pluginTopicCollection = new TopicCollection(nativePluginInfo);
+            TopicCollection pluginTopicCollection = new TopicCollection();
 
             // Create the factory
             PluginDataFactory factory = new PluginDataFactory(pluginTopicCollection);
@@ -325,6 +460,7 @@ namespace ManagedPluginHost
 
             // Create the converter
             PluginDataConverter pluginSideConverter = new PluginDataConverter(pluginTopicCollection, factory);
+            m_pluginSideConverter = pluginSideConverter;
 
             // Create the actual converter from the collection and the plug-in side of things.
             return new ApplicationSideDataConverter(pluginTopicCollection, pluginSideConverter);
@@ -345,7 +481,7 @@ namespace ManagedPluginHost
             }
             foreach (FileInfo xmlFileInfo in xmlFiles)
             {
-                if (Module1.csm(xmlFileInfo))
+                if (IsPluginManifest(xmlFileInfo))
                 {
                     return xmlFileInfo.FullName;
                 }
@@ -391,7 +527,7 @@ namespace ManagedPluginHost
             {
                 throw new InvalidOperationException("Internal error: not initialized properly.");
             }
-            return PluginMetaInfo.GetPluginTopics(providerCopy)[TopicType.ORDER];
+            return PluginMetaInfo.GetPluginTopics(providerCopy)[TopicType.Order];
         }
 
         private static List<TopicField> extractFieldsWithSpecifiedIds(IEnumerable<string> ids, TopicObject topic)

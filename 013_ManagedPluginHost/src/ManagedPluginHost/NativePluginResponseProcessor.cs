@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Exceptions;
+using MiroZa.quaviRel.Trading.Internals;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 
@@ -61,6 +62,7 @@ namespace ManagedPluginHost
         #endregion
 
         #region IDataRequestSink Members
+#if NATIVE
         unsafe public virtual void OnRecord(PluginTopic topic, tagVARIANT* fields, int count)
         {
             object item = null;
@@ -77,6 +79,18 @@ namespace ManagedPluginHost
                 string discription = exception.ToString();
                 Debug.Fail(string.Format("Unhandled exception occurred in TestRunner application while handling incoming data. Please contact developers. Error:\r\n\r\n{0}.", discription));
             }
+            if (item != null)
+            {
+                lock (m_dataResponses)
+                {
+                    m_dataResponses.Add(new DataResponse(topic, item));
+                }
+            }
+        }
+#endif
+        public virtual void OnRecord(PluginTopic topic, IRecordData record)
+        {
+            object item = Convert(topic, record);
             if (item != null)
             {
                 lock (m_dataResponses)
@@ -122,6 +136,7 @@ namespace ManagedPluginHost
         #endregion
         #region Private members
 
+#if NATIVE
         unsafe private Object Convert(PluginTopic topic, tagVARIANT* fields, int count)
         {
             switch (topic)
@@ -148,6 +163,25 @@ namespace ManagedPluginHost
                     return m_converter.ConvertMessage(fields, count);
             }
             return null;
+        }
+#endif
+
+        private Object Convert(PluginTopic topic, IRecordData record)
+        {
+            switch (topic)
+            {
+                case PluginTopic.HISTORICAL:
+                    return null;
+                case PluginTopic.ORDER:
+                    return m_converter.ConvertOrder(record);
+                case PluginTopic.EXECUTION:
+                case PluginTopic.POSITION:
+                case PluginTopic.ACCOUNT:
+                    return m_converter.ConvertToApplicationRecordData(record);
+                case PluginTopic.MESSAGE:
+                    return m_converter.ConvertMessage(record);
+            }
+            return record;
         }
 
         private List<DataResponse> m_dataResponses;

@@ -47,12 +47,13 @@ namespace Trading
 
     public sealed class ApplicationSideDataConverter
     {
-        public ApplicationSideDataConverter(TopicCollection topics, PluginDataConverter pluginDataConverter)
+        internal ApplicationSideDataConverter(TopicCollection topics, PluginDataConverter pluginDataConverter)
         {
             m_topics = topics;
             m_pluginDataConverter = pluginDataConverter;
         }
 
+#if NATIVE
         public unsafe ApplicationSideRecordData ConvertAccount(tagVARIANT* account, Int32 count)
         {
             return ConvertToApplicationRecordData(m_pluginDataConverter.ConvertAccount(account, count));
@@ -70,31 +71,12 @@ namespace Trading
 
         public unsafe ApplicationSideRecordData ConvertMessage(tagVARIANT* data, Int32 count)
         {
-            var result = ConvertToApplicationRecordData(m_pluginDataConverter.ConvertMessage(data, count));
-            var now = DateTime.UtcNow;
-            result["time"] = now;
-
-            return result;
+            return ConvertMessage(m_pluginDataConverter.ConvertMessage(data, count));
         }
 
         public unsafe ApplicationSideRecordData ConvertOrder(tagVARIANT* order, Int32 count)
         {
-            // The order type value is converted to its display name.
-            var recordData = RecordData.GetContent(m_pluginDataConverter.ConvertOrder(order, count));
-            var result = new ApplicationSideRecordData();
-            foreach (var field in recordData.Fields.Keys)
-            {
-                if (field == "type")
-                {
-                    result[field] = m_pluginDataConverter.ConvertOrderTypeToString((OrderType)recordData[field]);
-                }
-                else
-                {
-                    result[field] = recordData[field];
-                }
-            }
-
-            return result;
+            return ConvertOrder(m_pluginDataConverter.ConvertOrder(order, count));
         }
 
         public unsafe QuoteData ConvertQuote(tagVARIANT* quote, Int32 count)
@@ -139,6 +121,36 @@ namespace Trading
         {
             m_pluginDataConverter.ConvertOrderDomainAndReadonly(domainsAndReadonly, domain, @readonly);
         }
+#endif
+
+        internal ApplicationSideRecordData ConvertMessage(IRecordData data)
+        {
+            var result = ConvertToApplicationRecordData(data);
+            var now = DateTime.UtcNow;
+            result["time"] = now;
+
+            return result;
+        }
+
+        internal ApplicationSideRecordData ConvertOrder(IRecordData order)
+        {
+            // The order type value is converted to its display name.
+            var recordData = RecordData.GetContent(order);
+            var result = new ApplicationSideRecordData();
+            foreach (var field in recordData.Fields.Keys)
+            {
+                if (field == "type")
+                {
+                    result[field] = m_pluginDataConverter.ConvertOrderTypeToString((OrderType)recordData[field]);
+                }
+                else
+                {
+                    result[field] = recordData[field];
+                }
+            }
+
+            return result;
+        }
 
         public void SetOrderTypeDeclarations(OrderTypeDeclarationsAccessor value)
         {
@@ -150,7 +162,7 @@ namespace Trading
             m_pluginDataConverter.Clear();
         }
 
-        private ApplicationSideRecordData ConvertToApplicationRecordData(IRecordData value)
+        internal ApplicationSideRecordData ConvertToApplicationRecordData(IRecordData value)
         {
             var result = new ApplicationSideRecordData();
             var recordData = RecordData.GetContent(value);
