@@ -157,6 +157,7 @@ namespace ManagedPluginHost
             var responseProcessor = new NativePluginResponseProcessor(m_converter);
             var host = new PluginHostImpl(m_pluginSideConverter, new PluginDataValidator(), responseProcessor);
             host.SetDataStreamingSupported(PluginMetaInfo.GetDataStreamingSupported(m_metaInformationProvider));
+            NativeTradingPluginAdaptorAccessor.setSupportedOrderTypes(plugin.GetSupportedOrderTypes());
             plugin.OnHostAttach(host);
 
             m_plugin = plugin;
