@@ -71,13 +71,13 @@ namespace Transact.BackFillServer.Client
         {
             switch ((BackFillServerPacketTypes)packet.PacketType)
             {
-                case BackFillServerPacketTypes.AckMessage:
+                case BackFillServerPacketTypes.SessionConnected:
                     // The first AckMessage releases ConnectToBackFillServer, which waits on this
                     // event.
                     _ConnectedEvent.Set();
                     if (OnServerConnected != null) OnServerConnected();
                     break;
-                case BackFillServerPacketTypes.StartedMessage:
+                case BackFillServerPacketTypes.Start:
                     var startReqPacket = (BackFillCommon.StartResponsePacket)Serializers.RawDeserialize(packet.PacketData, typeof(BackFillCommon.StartResponsePacket));
                     // If this client created the holder, the server ID is attached to it, matched
                     // by the caller's reqID. If userDefID is not found, a new holder is built from
@@ -92,7 +92,7 @@ namespace Transact.BackFillServer.Client
                     if (OnRequestStarted != null)
                         OnRequestStarted(startReqPacket.reqPacket.userDefID, (BackFillServerRequestTypes)startReqPacket.reqPacket.reqType,startReqPacket.numRecords,startReqPacket.recsInChunks);
                     break;
-                case BackFillServerPacketTypes.EndMessage:
+                case BackFillServerPacketTypes.End:
                     var endReqPacket=(BackFillCommon.EndResponsePacket)Serializers.RawDeserialize(packet.PacketData,typeof(BackFillCommon.EndResponsePacket));
                     if(OnRequestEnded!=null)
                     {
@@ -107,7 +107,7 @@ namespace Transact.BackFillServer.Client
                     
                     }
                     break;
-                case BackFillServerPacketTypes.DataMessage:
+                case BackFillServerPacketTypes.Data:
                     ProcessData(packet);
                     break;
             }
@@ -158,7 +158,7 @@ namespace Transact.BackFillServer.Client
             // The acknowledgement echoes the uncompressed request header back to the server. It is
             // sent after the records have been handed on, so in async mode the callback runs
             // before the ack goes out.
-            _Session.SendBytes((short)BackFillServerPacketTypes.DataAckMessage, reqPacket);
+            _Session.SendBytes((short)BackFillServerPacketTypes.NextBatch, reqPacket);
         }
 
         private void Process1MinBars(BackFillResponseHolder reqPacket, byte[] data)
@@ -180,7 +180,7 @@ namespace Transact.BackFillServer.Client
                 // until EndMessage arrives.
                 switch(reqPacket.ResultType)
                 {
-                    case ResultTypes.ASYNCHRONOUS:
+                    case ResultTypes.ASync:
                         if (OnMinBarCallBack != null) OnMinBarCallBack(reqPacket.UserDefined, reqPacket.BarsCollection);
                         reqPacket.BarsCollection.Clear();
                         break;
@@ -206,7 +206,7 @@ namespace Transact.BackFillServer.Client
                 // OnTicksCallBack is cleared as soon as the handler returns.
                 switch (reqPacket.ResultType)
                 {
-                    case ResultTypes.ASYNCHRONOUS:
+                    case ResultTypes.ASync:
                         if (OnTicksCallBack != null) OnTicksCallBack(reqPacket.UserDefined, reqPacket.TicksCollection);
                         reqPacket.TicksCollection.Clear();
                         break;
@@ -223,15 +223,15 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool SendAsyncRequest(int contractID,long start,long end,int reqID)
         {
-            if (_Session.SessionStatus == enumConnectionState.Connected)
+            if (_Session.SessionStatus == enumConnectionState.CONNECTED)
             {
                 var reqPacket = new BackFillCommon.RequestPacket();
                 reqPacket.contractID = contractID;
                 reqPacket.end = end;
-                reqPacket.reqType =(int) BackFillServerRequestTypes.ONE_MINUTE_BAR;
+                reqPacket.reqType =(int) BackFillServerRequestTypes.OneMinBar;
                 reqPacket.start = start;
                 reqPacket.userDefID = reqID;
-                reqPacket.resultType =(int) ResultTypes.ASYNCHRONOUS;
+                reqPacket.resultType =(int) ResultTypes.ASync;
                 reqPacket.ticksInBars = 0;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 // The holder is registered before sending, so that the StartedMessage can find it
@@ -239,7 +239,7 @@ namespace Transact.BackFillServer.Client
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
                  
-                if (_Session.SendBytes((short)BackFillServerPacketTypes.RequestMessage, reqPacketBytes) > 0)
+                if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) > 0)
                     return true;
 
             }
@@ -252,21 +252,21 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool SendAsyncRequest(int contractID, long start, long end,int ticksInBar, int reqID)
         {
-            if (_Session.SessionStatus == enumConnectionState.Connected)
+            if (_Session.SessionStatus == enumConnectionState.CONNECTED)
             {
                 var reqPacket = new BackFillCommon.RequestPacket();
                 reqPacket.contractID = contractID;
                 reqPacket.end = end;
-                reqPacket.reqType = (int)BackFillServerRequestTypes.TICK;
+                reqPacket.reqType = (int)BackFillServerRequestTypes.Tick;
                 reqPacket.start = start;
                 reqPacket.userDefID = reqID;
-                reqPacket.resultType = (int)ResultTypes.ASYNCHRONOUS;
+                reqPacket.resultType = (int)ResultTypes.ASync;
                 reqPacket.ticksInBars = ticksInBar;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
-                if (_Session.SendBytes((short)BackFillServerPacketTypes.RequestMessage, reqPacketBytes) > 0)
+                if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) > 0)
                     return true;
             }
             return false;
@@ -281,21 +281,21 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool SendSyncRequest(int contractID, long start, long end, int reqID)
         {
-            if (_Session.SessionStatus == enumConnectionState.Connected)
+            if (_Session.SessionStatus == enumConnectionState.CONNECTED)
             {
                 var reqPacket = new BackFillCommon.RequestPacket();
                 reqPacket.contractID = contractID;
                 reqPacket.end = end;
-                reqPacket.reqType = (int)BackFillServerRequestTypes.ONE_MINUTE_BAR;
+                reqPacket.reqType = (int)BackFillServerRequestTypes.OneMinBar;
                 reqPacket.start = start;
                 reqPacket.userDefID = reqID;
-                reqPacket.resultType = (int)ResultTypes.SYNCHRONOUS;
+                reqPacket.resultType = (int)ResultTypes.Sync;
                 reqPacket.ticksInBars = 0;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
-                if (_Session.SendBytes((short)BackFillServerPacketTypes.RequestMessage, reqPacketBytes) <= 0)
+                if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) <= 0)
                     return false;
 
                 // By this point every chunk has been queued in BarsCollection, since sync holders
@@ -317,21 +317,21 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool SendSyncRequest(int contractID, long start, long end, int ticksinBar, int reqID)
         {
-            if (_Session.SessionStatus == enumConnectionState.Connected)
+            if (_Session.SessionStatus == enumConnectionState.CONNECTED)
             {
                 var reqPacket = new BackFillCommon.RequestPacket();
                 reqPacket.contractID = contractID;
                 reqPacket.end = end;
-                reqPacket.reqType = (int)BackFillServerRequestTypes.TICK;
+                reqPacket.reqType = (int)BackFillServerRequestTypes.Tick;
                 reqPacket.start = start;
                 reqPacket.userDefID = reqID;
-                reqPacket.resultType = (int)ResultTypes.SYNCHRONOUS;
+                reqPacket.resultType = (int)ResultTypes.Sync;
                 reqPacket.ticksInBars = ticksinBar;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
-                if (_Session.SendBytes((short)BackFillServerPacketTypes.RequestMessage, reqPacketBytes) <= 0)
+                if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) <= 0)
                     return false;
 
                 responseHolder.RequestEvent.WaitOne();
@@ -351,7 +351,7 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool SendAsyncRequest(BackFillServerRequestTypes requestType, int contractID, long start, long end, int reqID)
         {
-            if (_Session.SessionStatus == enumConnectionState.Connected)
+            if (_Session.SessionStatus == enumConnectionState.CONNECTED)
             {
                 var reqPacket = new BackFillCommon.RequestPacket();
                 reqPacket.contractID = contractID;
@@ -359,13 +359,13 @@ namespace Transact.BackFillServer.Client
                 reqPacket.reqType = (int)requestType;
                 reqPacket.start = start;
                 reqPacket.userDefID = reqID;
-                reqPacket.resultType = (int)ResultTypes.ASYNCHRONOUS;
+                reqPacket.resultType = (int)ResultTypes.ASync;
                 reqPacket.ticksInBars = 0;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
-                if (_Session.SendBytes((short)BackFillServerPacketTypes.RequestMessage, reqPacketBytes) > 0)
+                if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) > 0)
                     return true;
 
             }
@@ -379,7 +379,7 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool SendSyncRequest(BackFillServerRequestTypes requestType,int contractID, long start, long end,  int reqID)
         {
-            if (_Session.SessionStatus == enumConnectionState.Connected)
+            if (_Session.SessionStatus == enumConnectionState.CONNECTED)
             {
                 var reqPacket = new BackFillCommon.RequestPacket();
                 reqPacket.contractID = contractID;
@@ -387,17 +387,17 @@ namespace Transact.BackFillServer.Client
                 reqPacket.reqType = (int)requestType ;
                 reqPacket.start = start;
                 reqPacket.userDefID = reqID;
-                reqPacket.resultType = (int)ResultTypes.SYNCHRONOUS;
+                reqPacket.resultType = (int)ResultTypes.Sync;
                 reqPacket.ticksInBars = 0;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
-                if (_Session.SendBytes((short)BackFillServerPacketTypes.RequestMessage, reqPacketBytes) <= 0)
+                if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) <= 0)
                     return false;
 
                 responseHolder.RequestEvent.WaitOne();
-                if (requestType == BackFillServerRequestTypes.TICK)
+                if (requestType == BackFillServerRequestTypes.Tick)
                 {
                     if (OnTicksCallBack != null)
                     {
@@ -425,7 +425,7 @@ namespace Transact.BackFillServer.Client
         /// </summary>
         public bool ConnectToBackFillServer()
         {
-            if(_Session.ConnectToServer()==enumConnectionState.Connected)
+            if(_Session.ConnectToServer()==enumConnectionState.CONNECTED)
             {
                 if (_ConnectedEvent.WaitOne(10000)) return true;
                 else{  _Session.CloseConnectToServer();return false;}
@@ -438,7 +438,7 @@ namespace Transact.BackFillServer.Client
             }
         }
 
-        public bool IsConnected { get {return _Session.SessionStatus ==enumConnectionState.Connected?true:false; } }
+        public bool IsConnected { get {return _Session.SessionStatus ==enumConnectionState.CONNECTED?true:false; } }
 
 
     }

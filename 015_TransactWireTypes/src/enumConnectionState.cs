@@ -1,4 +1,4 @@
-namespace Transact.WireTypes
+namespace Transact.CommonEnums
 {
     public enum enumConnectionState
     {

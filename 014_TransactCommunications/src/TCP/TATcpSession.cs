@@ -235,7 +235,7 @@ namespace Transact.Communications.TCP
             
             _ReceiveBufferSize = receiveBufferSize;
 
-            _SessionStatus = enumConnectionState.SessionDisconnected;
+            _SessionStatus = enumConnectionState.DISCONNECTED;
             
 			_Client = new TcpClient();
 
@@ -252,7 +252,7 @@ namespace Transact.Communications.TCP
 
 			_Client = new TcpClient();
 
-			_SessionStatus = enumConnectionState.SessionDisconnected;
+			_SessionStatus = enumConnectionState.DISCONNECTED;
 
 			InitVengTCP();
 		}
@@ -273,7 +273,7 @@ namespace Transact.Communications.TCP
             _ConnectionStarted = DateTime.Now;
             // Open must be set before the reader thread starts, because that loop ends at once
             // when it sees Disconnected and only processes data while the status is Open.
-            _SessionStatus = enumConnectionState.SessionOpen;
+            _SessionStatus = enumConnectionState.CONNECTED;
 
 			InitVengTCP();
 
@@ -678,7 +678,7 @@ namespace Transact.Communications.TCP
 			while (!_KeepAliveThreadEvent.WaitOne(new TimeSpan(0, 0, 10)))
 			{
 				// Send a ping packet
-                if (_SessionStatus == enumConnectionState.SessionOpen)
+                if (_SessionStatus == enumConnectionState.CONNECTED)
                 {
                     SendPacket(request);
 
@@ -707,7 +707,7 @@ namespace Transact.Communications.TCP
         protected internal void FireDisconnectEvent(DisconnectArgs reason)
         {
             // Only Disconnex one time
-            if (_SessionStatus != enumConnectionState.SessionDisconnected)
+            if (_SessionStatus != enumConnectionState.DISCONNECTED)
             {
                 // Closing first sets the status to Disconnected, so later reports of the same
                 // failure return immediately.
@@ -718,7 +718,7 @@ namespace Transact.Communications.TCP
                     if (null != OnSessionDisconnectEventHandler)
                         OnSessionDisconnectEventHandler(this, reason);
                 }
-                else if (_SessionStatus != enumConnectionState.SessionReConnecting && !IsReconnecting)
+                else if (_SessionStatus != enumConnectionState.RECONNECTING && !IsReconnecting)
                 {
                     // Because the close above has just set Disconnected, IsReconnecting is what
                     // blocks a second thread when a failed attempt inside ReconnectThreadProc
@@ -738,7 +738,7 @@ namespace Transact.Communications.TCP
 		{
 			try
 			{
-				_SessionStatus = enumConnectionState.SessionDisconnected;
+				_SessionStatus = enumConnectionState.DISCONNECTED;
 				
 				_ConnectionStopped = DateTime.Now;
 							
@@ -776,11 +776,11 @@ namespace Transact.Communications.TCP
 			{
 				// ReConnecting makes ConnectToServer skip ResetCounters, so the totals and the
 				// start time carry across the drop.
-				_SessionStatus = enumConnectionState.SessionReConnecting;
+				_SessionStatus = enumConnectionState.RECONNECTING;
 				
 				// Between failed attempts the loop closes and replaces the client, so each attempt
 				// starts on a new TcpClient.
-				if( ConnectToServer() == enumConnectionState.SessionOpen)
+				if( ConnectToServer() == enumConnectionState.CONNECTED)
 				{
 					if( null != OnSessionReConnectedEventHandler)
 						OnSessionReConnectedEventHandler( this );
@@ -902,7 +902,7 @@ namespace Transact.Communications.TCP
             // The reader is sized once, from ReceiveBufferSize as it stands when the thread
             // starts.
             TcpRawPacketReader rawPkt = new TcpRawPacketReader(session.ReceiveBufferSize);
-            while (session._SessionStatus != enumConnectionState.SessionDisconnected)
+            while (session._SessionStatus != enumConnectionState.DISCONNECTED)
             {
                 try
                 {
@@ -911,7 +911,7 @@ namespace Transact.Communications.TCP
 
                     // A read of zero means the peer closed the connection. Data that arrives while
                     // the status is not Open is also treated as a closure.
-                    if (read > 0 && (session._SessionStatus == enumConnectionState.SessionOpen))
+                    if (read > 0 && (session._SessionStatus == enumConnectionState.CONNECTED))
                     {
                         try
                         {
@@ -1053,9 +1053,9 @@ namespace Transact.Communications.TCP
 			// Does nothing when the socket is already connected or a connect is in progress;
 			// either way it returns the current status. The DNS lookup and the Connect call both
 			// block the calling thread.
-			if( !_Client.Connected && _SessionStatus != enumConnectionState.SessionConnecting)
+			if( !_Client.Connected && _SessionStatus != enumConnectionState.CONNECTING)
 			{
-				if (_SessionStatus != enumConnectionState.SessionReConnecting)
+				if (_SessionStatus != enumConnectionState.RECONNECTING)
 				{
 					// A fresh connect restarts the counters and the start time; a reconnect keeps
 					// them.
@@ -1063,7 +1063,7 @@ namespace Transact.Communications.TCP
 					_ConnectionStarted = DateTime.Now;
 				}
 
-				_SessionStatus = enumConnectionState.SessionConnecting;
+				_SessionStatus = enumConnectionState.CONNECTING;
 
 				
 				
@@ -1084,10 +1084,10 @@ namespace Transact.Communications.TCP
 						_socketReaderThread = new Thread(SocketReaderThreadProc);
 
 						// ensure that the other thread hasn't closed the sockeck
-						if (SessionStatus == enumConnectionState.SessionConnecting)
+						if (SessionStatus == enumConnectionState.CONNECTING)
 						{
 							// Open communications channel to the server.
-							_SessionStatus = enumConnectionState.SessionOpen;
+							_SessionStatus = enumConnectionState.CONNECTED;
 							// Start off our packet requeset thread
                             SetKeepAlivePackets(_sendKeepAlivePackets);
 
@@ -1106,7 +1106,7 @@ namespace Transact.Communications.TCP
                 {
                     // A failure is reported only while the status is still Connecting, so a
                     // session that another thread closed meanwhile is not reported twice.
-                    if (SessionStatus == enumConnectionState.SessionConnecting)
+                    if (SessionStatus == enumConnectionState.CONNECTING)
                     {
                         DisconnectArgs args = new DisconnectArgs(exp, "ConnectToServer SocketError(" + exp.ErrorCode.ToString() + ") " + exp.Message, TcpErrorCodes.ConnectError);
                         FireDisconnectEvent(args);
@@ -1114,7 +1114,7 @@ namespace Transact.Communications.TCP
                 }
 				catch (Exception exp)
 				{
-                    if (SessionStatus == enumConnectionState.SessionConnecting)
+                    if (SessionStatus == enumConnectionState.CONNECTING)
                     {
                         DisconnectArgs args = new DisconnectArgs(exp, "ConnectToServer GeneralError " + exp.Message, TcpErrorCodes.ConnectError);
                         FireDisconnectEvent(args);
@@ -1136,7 +1136,7 @@ namespace Transact.Communications.TCP
             SetKeepAlivePackets(false);
 			_sendKeepAlivePackets = oldSendValue;
 
-            if (_SessionStatus != enumConnectionState.SessionDisconnected)
+            if (_SessionStatus != enumConnectionState.DISCONNECTED)
             {
                 // The reader thread notices the closed socket and raises the disconnect through
                 // FireDisconnectEvent.
@@ -1303,7 +1303,7 @@ namespace Transact.Communications.TCP
             int sent = 0;
 			try
 			{
-				if ( _SessionStatus == enumConnectionState.SessionOpen)
+				if ( _SessionStatus == enumConnectionState.CONNECTED)
 				{
 					sent = PushPacket(packet);
 
@@ -1348,7 +1348,7 @@ namespace Transact.Communications.TCP
             // Goes straight to PushPacket while Open, without SendPacket's outer exception
             // handler.
             int sent = 0;
-			if( _SessionStatus == enumConnectionState.SessionOpen)
+			if( _SessionStatus == enumConnectionState.CONNECTED)
 			{
 				sent = PushPacket(TcpRawPacketWriter.CreatePacketFromBytes(packetType,buffer));
 			}
@@ -1400,7 +1400,7 @@ namespace Transact.Communications.TCP
             {
                 if (_Client != null)
                 {
-                    if(_SessionStatus == enumConnectionState.SessionOpen)
+                    if(_SessionStatus == enumConnectionState.CONNECTED)
                     {
                         _Client.Client.Shutdown(SocketShutdown.Both);
                         _Client.Client.Close();
