@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Transact.Communications;
+using Transact.Communications.TCP;
+using Xunit;
+
+namespace Tests.TransactCommunications
+{
+    public class TcpSessionTests : IDisposable
+    {
+        readonly TATcpServer _Server;
+        readonly BlockingCollection<TATcpSession> _Sessions = new BlockingCollection<TATcpSession>();
+        readonly BlockingCollection<Tuple<int, byte[]>> _Packets = new BlockingCollection<Tuple<int, byte[]>>();
+        readonly int _Port;
+        TcpClient _Raw;
+
+        public TcpSessionTests()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            _Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            _Server = new TATcpServer("127.0.0.1", _Port, 4096);
+            _Server.OnServerSessionConnectedEventHandler += s =>
+            {
+                // The session reuses its packet object: handlers copy what they keep.
+                s.OnNewPacketEventHandler += (sender, p) => _Packets.Add(Tuple.Create((int)p.PacketType, p.PacketData));
+                _Sessions.Add(s);
+            };
+            Assert.True(_Server.StartServer());
+        }
+
+        public void Dispose()
+        {
+            _Server.StopServer();
+            _Raw?.Close();
+            foreach (var s in _Sessions)
+                s.Dispose();
+        }
+
+        TATcpSession Accepted()
+        {
+            Assert.True(_Sessions.TryTake(out var session, 5000));
+            _Sessions.Add(session);
+            return session;
+        }
+
+        byte[] ReadFrame(NetworkStream stream, out byte type)
+        {
+            var header = ReadExactly(stream, 3);
+            type = header[0];
+            return ReadExactly(stream, BitConverter.ToUInt16(header, 1));
+        }
+
+        static byte[] ReadExactly(NetworkStream stream, int count)
+        {
+            var data = new byte[count];
+            for (int read = 0; read < count;)
+            {
+                int n = stream.Read(data, read, count - read);
+                Assert.True(n > 0);
+                read += n;
+            }
+            return data;
+        }
+
+        [Fact]
+        public void ClientSessionTakesTheSessionIdTheServerSends()
+        {
+            using (var client = new TATcpSession("127.0.0.1", _Port, 4096))
+            {
+                Assert.Equal(Transact.CommonEnums.enumConnectionState.CONNECTED, client.ConnectToServer());
+                var server = Accepted();
+                Assert.NotEqual(0, server.SessionID);
+                for (int i = 0; i < 100 && client.SessionID == 0; i++)
+                    Thread.Sleep(20);
+                Assert.Equal(server.SessionID, client.SessionID);
+
+                Assert.True(client.SendBytes(7, new byte[] { 1, 2, 3 }) > 0);
+                Assert.True(_Packets.TryTake(out var packet, 5000));
+                Assert.Equal(new byte[] { 1, 2, 3 }, packet.Item2);
+            }
+        }
+
+        [Fact]
+        public void PacketsArrivingInPiecesAreReassembled()
+        {
+            _Raw = new TcpClient("127.0.0.1", _Port) { NoDelay = true };
+            var stream = _Raw.GetStream();
+            Accepted();
+            ReadFrame(stream, out byte type);
+
+            var payload = Enumerable.Range(0, 5000).Select(i => (byte)i).ToArray();
+            var frames = TcpRawPacketWriter.CreatePacketFromBytes(9, payload).GetPacketBuffer()
+                .Concat(TcpRawPacketWriter.CreatePacketFromBytes(10, new byte[] { 42 }).GetPacketBuffer()).ToArray();
+            foreach (var cut in new[] { new[] { 0, 1 }, new[] { 1, 3 }, new[] { 3, 100 }, new[] { 100, frames.Length - 2 }, new[] { frames.Length - 2, frames.Length } })
+            {
+                stream.Write(frames, cut[0], cut[1] - cut[0]);
+                Thread.Sleep(20);
+            }
+
+            Assert.True(_Packets.TryTake(out var first, 5000));
+            Assert.Equal(9, first.Item1);
+            Assert.Equal(payload, first.Item2);
+            Assert.True(_Packets.TryTake(out var second, 5000));
+            Assert.Equal(10, second.Item1);
+            Assert.Equal(new byte[] { 42 }, second.Item2);
+        }
+
+        [Fact]
+        public void ReservedPacketsAreAnsweredAndNotPassedOn()
+        {
+            _Raw = new TcpClient("127.0.0.1", _Port);
+            var stream = _Raw.GetStream();
+            var session = Accepted();
+            var id = ReadFrame(stream, out byte type);
+            Assert.Equal((int)ReservedPacketTypes.SessionID, type);
+            Assert.Equal(session.SessionID, BitConverter.ToInt32(id, 0));
+
+            var keepAlive = TcpRawPacketWriter.CreatePacketFromBytes((short)ReservedPacketTypes.KeepAlive, new byte[0]).GetPacketBuffer();
+            stream.Write(keepAlive, 0, keepAlive.Length);
+            var time = ReadFrame(stream, out type);
+            Assert.Equal((int)ReservedPacketTypes.KeepAliveResponse, type);
+            var now = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
+            Assert.InRange(BitConverter.ToInt32(time, 0), now - 5, now + 5);
+
+            var data = TcpRawPacketWriter.CreatePacketFromBytes(3, new byte[] { 5 }).GetPacketBuffer();
+            stream.Write(data, 0, data.Length);
+            Assert.True(_Packets.TryTake(out var packet, 5000));
+            Assert.Equal(3, packet.Item1);
+            Assert.Empty(_Packets);
+        }
+    }
+}
