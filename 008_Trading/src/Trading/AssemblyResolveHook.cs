@@ -7,7 +7,7 @@ namespace Trading
 {
     /// <summary>
     /// Resolves the assemblies a plug-in loaded from its own directory refers to: one already loaded, or
-    /// the file of that name beside the plug-in.
+    /// the file of that name beside the assembly that asks for it.
     /// </summary>
     static class AssemblyResolveHook
     {
@@ -30,11 +30,10 @@ namespace Trading
             if (loaded != null)
                 return loaded;
 
-            var provider = NativeTradingPluginAdaptorAccessor.MetaInformationProvider;
-            if (provider == null)
+            if (args.RequestingAssembly == null || string.IsNullOrEmpty(args.RequestingAssembly.Location))
                 return null;
 
-            string path = Path.Combine(Path.GetDirectoryName(provider.AssemblyPath), name.Name + ".dll");
+            string path = Path.Combine(Path.GetDirectoryName(args.RequestingAssembly.Location), name.Name + ".dll");
             return File.Exists(path) ? Assembly.LoadFile(path) : null;
         }
     }

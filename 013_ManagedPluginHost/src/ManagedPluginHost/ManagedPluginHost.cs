@@ -199,7 +199,9 @@ namespace ManagedPluginHost
             info.dataStreamingSupported = PluginMetaInfo.GetDataStreamingSupported(provider);
             info.version = FileVersionInfo.GetVersionInfo(provider.AssemblyPath).ProductVersion;
             info.supportedSymbolTypes = PluginMetaInfo.GetSupportedSymbolTypes(provider).Select(type => (int)type).ToArray();
-            info.supportedMultilegOrderActions = PluginMetaInfo.GetSupportedMultilegOrderActions(provider).Select(action => (int)action).ToArray();
+            OrderAction[] multilegOrderActions = PluginMetaInfo.GetSupportedMultilegOrderActions(provider).ToArray();
+            OrderActionsValidator.EnsureValid(multilegOrderActions, info.supportMultilegOrders);
+            info.supportedMultilegOrderActions = multilegOrderActions.Select(action => (int)action).ToArray();
             info.topics = topics.Values.Select(topic => new Topic { type = topic.Type, fields = topic.Fields.Select(ToTradeField).ToArray() }).ToArray();
             info.orderDefaultsFields = PluginMetaInfo.GetOrderDefaults(provider, order).ToArray();
             info.orderInputs = PluginMetaInfo.GetOrderInputs(provider, order).ToArray();
