@@ -11,11 +11,7 @@ namespace Trading
             m_disposed = false;
 
             m_symbol = symbol.OriginalUserInput;
-
-            if (null != symbol)
-            {
-                m_velleMexSymbol = new ESignalSymbolImpl(symbol);
-            }
+            m_velleMexSymbol = new ESignalSymbolImpl(symbol);
         }
 
         public void MarkAsDisposed()
