@@ -6,16 +6,12 @@ namespace Trading
     [DebuggerDisplay("{Symbol}")]
     internal class InputSymbolImpl : MiroZa.quaviRel.Trading.IInputSymbol
     {
-        public unsafe InputSymbolImpl(InputSymbol* symbol)
+        public InputSymbolImpl(ManagedPluginHost.TestUserInput symbol)
         {
             m_disposed = false;
 
-            m_symbol = symbol->bsSymbol == null ? null : new string((char*)symbol->bsSymbol);
-
-            if (null != symbol->pEsSymbol)
-            {
-                m_velleMexSymbol = new VelleMexSymbolImpl(symbol);
-            }
+            m_symbol = symbol.OriginalUserInput;
+            m_velleMexSymbol = new ESignalSymbolImpl(symbol);
         }
 
         public void MarkAsDisposed()
@@ -55,7 +51,7 @@ namespace Trading
         }
 
         private string m_symbol;
-        private VelleMexSymbolImpl m_velleMexSymbol;
+        private ESignalSymbolImpl m_velleMexSymbol;
         private bool m_disposed;
     }
 }
