@@ -4,7 +4,7 @@
  * and starts a 250 ms timer. Each tick either runs a queued reconnect or pumps host messages, and
  * a connection whose disconnect was requested is destroyed after a later pump. State changes
  * refresh the menus and status line. Order actions in the context menu act only on rows whose
- * record state is Active.
+ * record state is Working.
  */
 using System;
 using System.Collections.Generic;
@@ -161,7 +161,7 @@ namespace TradingAPITestRunner
 
         private bool IsDisconnected
         {
-            // Null counts as disconnected. A state such as ReconnectPending matches none of the
+            // Null counts as disconnected. A state such as Reconnecting matches none of the
             // three properties, so both Connect and Disconnect are disabled then.
             get { return connection == null || connection.State == ConnectionState.Disconnected; }
         }
@@ -280,7 +280,7 @@ namespace TradingAPITestRunner
             // Controls are refreshed before acting, so the menus already show the new state when a
             // reconnect is queued or pumping stops.
             UpdateControls();
-            if (value == ConnectionState.ReconnectPending)
+            if (value == ConnectionState.Reconnecting)
             {
                 InitiateReconnect();
             }
@@ -305,11 +305,11 @@ namespace TradingAPITestRunner
         {
             if (connection != null)
             {
-                new GridController(ordersListView, connection, TopicType.Orders);
-                new GridController(positionsListView, connection, TopicType.Positions);
-                new GridController(executionsListView, connection, TopicType.Executions);
-                new GridController(accountsListView, connection, TopicType.Accounts);
-                new GridController(messagesListView, connection, TopicType.Messages);
+                new GridController(ordersListView, connection, TopicType.Order);
+                new GridController(positionsListView, connection, TopicType.Position);
+                new GridController(executionsListView, connection, TopicType.Execution);
+                new GridController(accountsListView, connection, TopicType.Account);
+                new GridController(messagesListView, connection, TopicType.Message);
             }
             else
             {
@@ -346,7 +346,7 @@ namespace TradingAPITestRunner
         private void modifyOrderMenuItem_Click(object sender, EventArgs e)
         {
             var orderData = OrderToModify;
-            // Null means the selection is not exactly one row holding an Active record.
+            // Null means the selection is not exactly one row holding a Working record.
             if (orderData == null)
             {
                 MessageBox.Show("Order is not in modifiable state.");
@@ -370,7 +370,7 @@ namespace TradingAPITestRunner
         }
 
         /// <summary>
-        /// The New Order menu passes no record, while Modify passes the selected Active record.
+        /// The New Order menu passes no record, while Modify passes the selected Working record.
         /// </summary>
         private void ShowOrderTicketWindow(ApplicationSideRecordData orderData = null)
         {
@@ -411,7 +411,7 @@ namespace TradingAPITestRunner
                 // This is an unboxing cast, so it throws if the record's state value is not an
                 // OrderState or its underlying type.
                 var orderState = (OrderState)orderData["state"];
-                return orderState == OrderState.Active ? orderData : null;
+                return orderState == OrderState.Working ? orderData : null;
             }
         }
 
@@ -419,11 +419,11 @@ namespace TradingAPITestRunner
         {
             get
             {
-                // Rows whose tag is not a record, or whose state is not Active, are dropped. For
+                // Rows whose tag is not a record, or whose state is not Working, are dropped. For
                 // example, two active orders plus one filled order selected gives a list of two.
                 return ordersListView.SelectedItems
                     .Cast<ListViewItem>().Select(item => item.Tag as ApplicationSideRecordData)
-                    .Where(orderData => orderData != null && (OrderState)orderData["state"] == OrderState.Active)
+                    .Where(orderData => orderData != null && (OrderState)orderData["state"] == OrderState.Working)
                     .ToList();
             }
         }

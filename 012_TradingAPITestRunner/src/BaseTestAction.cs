@@ -4,6 +4,7 @@ using System.Threading;
 using System.Diagnostics;
 
 using MiroZa.quaviRel.Trading.Exceptions;
+using Exception = System.Exception;
 
 namespace TradingAPITestRunner
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Internals;
 using MiroZa.quaviRel.Trading.Attributes;
+using TradingAPITestRunner.Tests;
 
 namespace TradingAPITestRunner
 {

@@ -88,9 +88,9 @@ namespace TradingAPITestRunner
 		{
 			switch(state)
 			{
-				case ConnectionState.INVALID:
-				case ConnectionState.DISCONNECTED:
-				case ConnectionState.NOT_LOGGED_IN:
+				case ConnectionState.InternalError:
+				case ConnectionState.Disconnected:
+				case ConnectionState.Blocked:
 					grid.Clear();
 					break;
 			}
@@ -103,19 +103,19 @@ namespace TradingAPITestRunner
 		{
 			switch(topicType)
 			{
-				case TopicType.ACCOUNT:
+				case TopicType.Account:
 					connection.Plugin.OnAccountDataEventHandler += OnData;
 					break;
-				case TopicType.EXECUTION:
+				case TopicType.Execution:
 					connection.Plugin.OnExecutionDataEventHandler += OnData;
 					break;
-				case TopicType.ORDER:
+				case TopicType.Order:
 					connection.Plugin.OnOrderDataEventHandler += OnData;
 					break;
-				case TopicType.POSITION:
+				case TopicType.Position:
 					connection.Plugin.OnPositionDataEventHandler += OnData;
 					break;
-                case TopicType.MESSAGE:
+                case TopicType.Message:
                     connection.Plugin.OnMessageDataEventHandler += OnData;
                     break;
 			}
@@ -128,19 +128,19 @@ namespace TradingAPITestRunner
 		{
 			switch(topicType)
 			{
-				case TopicType.ACCOUNT:
+				case TopicType.Account:
 					connection.Plugin.OnAccountDataEventHandler -= OnData;
 					break;
-				case TopicType.EXECUTION:
+				case TopicType.Execution:
 					connection.Plugin.OnExecutionDataEventHandler -= OnData;
 					break;
-				case TopicType.ORDER:
+				case TopicType.Order:
 					connection.Plugin.OnOrderDataEventHandler -= OnData;
 					break;
-				case TopicType.POSITION:
+				case TopicType.Position:
 					connection.Plugin.OnPositionDataEventHandler -= OnData;
 					break;
-                case TopicType.MESSAGE:
+                case TopicType.Message:
                     connection.Plugin.OnMessageDataEventHandler -= OnData;
                     break;
 			}
@@ -217,7 +217,7 @@ namespace TradingAPITestRunner
 				return string.Empty;
 			}
 
-			if(Field.Format == FormatType.DATE && Value is DateTime)
+			if(Field.Format == FormatType.Date && Value is DateTime)
 			{
 				return ((DateTime)Value).ToShortDateString();
 			}
@@ -228,7 +228,7 @@ namespace TradingAPITestRunner
         ListViewItem[] CreateRows(ApplicationSideRecordData record)
         {
             // When order row with legs
-            if(topicType == TopicType.ORDER && record["multileg-symbol"] != null)
+            if(topicType == TopicType.Order && record["multileg-symbol"] != null)
             {
                 return CreateMultilegOrderRows(record);
             }

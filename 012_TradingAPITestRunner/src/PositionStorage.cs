@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using MiroZa.quaviRel.Trading;
 using ManagedPluginHost;
-using ApplicationSideRecordData = MiroZa.quaviRel.Trading.ApplicationSideRecordData;
+using ApplicationSideRecordData = Trading.ApplicationSideRecordData;
 
 namespace TradingAPITestRunner
 {
@@ -28,7 +28,7 @@ namespace TradingAPITestRunner
             };
         }
 
-        private void OnData(MiroZa.quaviRel.Trading.ApplicationSideRecordData record)
+        private void OnData(ApplicationSideRecordData record)
         {
             PositionData positionData = ToPositionData(record);
 

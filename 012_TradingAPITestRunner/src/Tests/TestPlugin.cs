@@ -3,9 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using MiroZa.quaviRel.Trading;
+using MiroZa.quaviRel.Trading.Attributes;
 
 namespace TradingAPITestRunner.Tests
 {
+    [Plugin(AreOrderIDsPermanent = false)]
     public class TestPlugin : IPlugin
     {
         public TestPlugin()
@@ -18,6 +20,7 @@ namespace TradingAPITestRunner.Tests
                 new OrderTypeDeclaration(StandardOrderType.StopLimit)
             };
             DefaultAccounts = AccountList.Select(ac => new AccountData(ac)).ToList();
+            ConnectHandler = DefaultConnectHandler;
         }
 
         public IPluginHost PluginHost { get; set; }

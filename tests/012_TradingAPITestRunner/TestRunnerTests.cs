@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using TradingAPITestRunner;
+using Xunit;
+
+namespace Tests.TradingAPITestRunner
+{
+    public class TestRunnerTests
+    {
+        // The build lays out 012's TestPlugin.manifest beside TradingAPITestRunner.exe, which holds Tests/TestPlugin.
+        internal static string PluginDirectory
+        {
+            get { return AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        // Mono gives a new application domain the setup of the process's default domain, whose base is the
+        // test host's directory; adding the test output there lets the runner's per-test domains find the program.
+        static void LetNewDomainsFindTheProgram()
+        {
+            var defaultDomain = (AppDomain)typeof(AppDomain).GetProperty("DefaultDomain", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+#pragma warning disable 618
+            defaultDomain.AppendPrivatePath(PluginDirectory);
+#pragma warning restore 618
+        }
+
+        [Fact]
+        public void BuiltInSuitesRunAgainstTestPluginAndReportTheirOutcomes()
+        {
+            LetNewDomainsFindTheProgram();
+            var controller = new TestController();
+            try
+            {
+                controller.Configuration.PluginDirectory = PluginDirectory;
+                controller.Configuration.Timeout = 5;
+                controller.Configuration.Symbols = new[] { new TestSymbol { UserInput = { OriginalUserInput = "ES" }, Valid = true } };
+                controller.LoadTestCases();
+
+                var completed = new List<TestCaseCompletedEventArgs>();
+                var runCompleted = new ManualResetEvent(false);
+                controller.Events.TestCaseCompleted += e => { lock (completed) completed.Add(e); };
+                controller.Events.TestRunCompleted += () => runCompleted.Set();
+
+                controller.SelectedTestCases = controller.AllTestCases;
+                Assert.Equal(4, controller.SelectedTestCases.Count());
+                controller.Run();
+                Assert.True(runCompleted.WaitOne(60000), "the run did not complete");
+
+                var outcomes = completed.ToDictionary(e => e.TestCase.DisplayName, e => e.Error);
+                Assert.Null(outcomes["Loading & Unloading Test"]);
+                Assert.Null(outcomes["Connect & Disconnect Test"]);
+                Assert.Null(outcomes["Order Ticket Functionality Test"]);
+                // TestPlugin maps no symbol unless a test hands it a mapping.
+                var symbolError = Assert.IsType<ConditionFailedException>(outcomes["Symbol Information Query Test"]);
+                Assert.Equal("Symbol could not be mapped", symbolError.Message);
+            }
+            finally
+            {
+                controller.Stop();
+            }
+        }
+    }
+}
