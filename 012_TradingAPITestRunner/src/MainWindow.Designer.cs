@@ -143,6 +143,7 @@ namespace TradingAPITestRunner
             // 
             // testsListBox
             // 
+            testsListBox.CheckOnClick = true;
             testsListBox.DisplayMember = "DisplayName";
             testsListBox.Dock = DockStyle.Fill;
             testsListBox.IntegralHeight = false;
@@ -169,6 +170,7 @@ namespace TradingAPITestRunner
             // 
             statusLabel.Name = "statusLabel";
             statusLabel.Spring = true;
+            statusLabel.Text = "Ready.";
             statusLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             // 
             // MainWindow

@@ -39,11 +39,11 @@ namespace TradingAPITestRunner
             // 
             // fieldsTable
             // 
-            fieldsTable.AutoScroll = true;
+            fieldsTable.AutoSize = true;
             fieldsTable.ColumnCount = 2;
             fieldsTable.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 110F));
             fieldsTable.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
-            fieldsTable.Dock = DockStyle.Fill;
+            fieldsTable.Dock = DockStyle.Top;
             fieldsTable.Location = new System.Drawing.Point(0, 0);
             fieldsTable.Name = "fieldsTable";
             fieldsTable.Padding = new Padding(6);

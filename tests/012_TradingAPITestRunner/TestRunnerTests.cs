@@ -62,5 +62,22 @@ namespace Tests.TradingAPITestRunner
                 controller.Stop();
             }
         }
+
+        [Fact]
+        public void SavedSelectionIsRestoredWhenTheTestsAreLoaded()
+        {
+            var controller = new TestController();
+            try
+            {
+                controller.Configuration.TestCases = new[] { "BasePluginTestSuit.ConnectDisconnectPluginTest", "RemovedSuit.Test" };
+                controller.LoadTestCases();
+                Assert.Equal(4, controller.AllTestCases.Count());
+                Assert.Equal(new[] { "BasePluginTestSuit.ConnectDisconnectPluginTest" }, controller.SelectedTestCases.Select(t => t.Id));
+            }
+            finally
+            {
+                controller.Stop();
+            }
+        }
     }
 }
