@@ -43,7 +43,7 @@ namespace Tests.TradingAPITestRunner
         public void UnexpectedErrorOfThePluginIsReportedAndEndsTheConnection()
         {
             var plugin = new TestPlugin();
-            var connection = Connection.CreateInstance(new ManagedPluginHost.ManagedPluginHost(TestRunnerTests.PluginDirectory, plugin));
+            var connection = Connection.CreateInstance(new global::ManagedPluginHost.ManagedPluginHost(TestRunnerTests.PluginDirectory, plugin));
             UnexpectedException reported = null;
             connection.UnexpectedError += e => reported = e;
             try
