@@ -57,7 +57,7 @@ namespace TradingAPITestRunner
                 {
                     return new TestConfig()
                                {
-                                   Timeout = 10 * 1000,
+                                   Timeout = 10,
                                    ConnectionString = string.Empty
                                };
                 }

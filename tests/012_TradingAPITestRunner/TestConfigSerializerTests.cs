@@ -40,7 +40,7 @@ namespace Tests.TradingAPITestRunner
         public void MissingFileGivesDefaults()
         {
             var loaded = new TestConfigSerializer(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).Load();
-            Assert.Equal(10 * 1000, loaded.Timeout);
+            Assert.Equal(10, loaded.Timeout); // seconds, as BaseTestAction reads it
             Assert.Equal(string.Empty, loaded.ConnectionString);
             Assert.Null(loaded.PluginDirectory);
         }
