@@ -75,6 +75,46 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// Other symbol type.
         /// </summary>
-        Other = 13
+        Other = 13,
+
+        /// <summary>
+        /// Stock future symbol type (ALL).
+        /// </summary>
+        MyStockFuturesALL = 14,
+
+        /// <summary>
+        /// Stock future symbol type (FNB).
+        /// </summary>
+        MyStockFuturesFNB = 15,
+
+        /// <summary>
+        /// Stock forward symbol type (ALL).
+        /// </summary>
+        MyStockForwardALL = 16,
+
+        /// <summary>
+        /// Stock forward symbol type (FNB).
+        /// </summary>
+        MyStockForwardFNB = 17,
+
+        /// <summary>
+        /// Stock future option symbol type.
+        /// </summary>
+        MyStockFutOption = 18,
+
+        /// <summary>
+        /// Stock CFD symbol type.
+        /// </summary>
+        MyStockCFD = 19,
+
+        /// <summary>
+        /// Future spread symbol type (FNB).
+        /// </summary>
+        TMCFutSpreadFNB = 20,
+
+        /// <summary>
+        /// Future spread option symbol type.
+        /// </summary>
+        TMCFutSpreadOption = 21
     }
 }

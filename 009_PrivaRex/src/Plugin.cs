@@ -10,7 +10,7 @@ namespace PrivaRex
 	/// <summary>
 	/// Trading plugin skeleton.
 	/// </summary>
-	[SupportedSymbolTypes(SymbolType.TMCFutures, SymbolType.MyStockFuturesALL, SymbolType.MyStockFuturesFNB, SymbolType.MyStockForwardALL, SymbolType.MyStockForwardFNB, SymbolType.TMCFutOption, SymbolType.MyStockFutOption, SymbolType.MyStockOption, SymbolType.MyStockCFD, SymbolType.TMCFutSpreadFNB, SymbolType.TMCFutSpreadALL, SymbolType.TMCFutSpreadOption)]
+	[SupportedSymbolTypes(SymbolType.Future, SymbolType.MyStockFuturesALL, SymbolType.MyStockFuturesFNB, SymbolType.MyStockForwardALL, SymbolType.MyStockForwardFNB, SymbolType.FutureOption, SymbolType.MyStockFutOption, SymbolType.StockOption, SymbolType.MyStockCFD, SymbolType.TMCFutSpreadFNB, SymbolType.Spread, SymbolType.TMCFutSpreadOption)]
 	[Plugin(SupportOfMMSShouldBeEnabled = true, AreOrderIDsPermanent = true, DataStreamingSupported = true)]
 	[Dependency("Core", "11.8.0.0")]
 	public sealed class Plugin : IPlugin
@@ -133,7 +133,7 @@ namespace PrivaRex
             {
                 // Network call on the caller's thread; WebException and serialization errors are
                 // not caught here and propagate.
-                var symbolFromHost = SymbolSearch.SymbolSearch.Search(symbol.ESignalSymbol);
+                var symbolFromHost = SymbolSearch.SymbolSearch.Search(symbol.VelleMexSymbol);
                 System.Diagnostics.Trace.TraceInformation(
                         "Mapped {0} on {1}. Exchange: {2}. Description: {3}", 
                         symbol.Symbol, 
@@ -174,7 +174,7 @@ namespace PrivaRex
                 {
                     Description = symbolFromHost.Description,
                     Exchange = symbolFromHost.Exchange,
-                    Type = symbolFromHost.Type == "Future" ? SymbolType.TMCFutures : SymbolType.TMCFutOption,
+                    Type = symbolFromHost.Type == "Future" ? SymbolType.Future : SymbolType.FutureOption,
                     Valid = true,
                     MinMovement = 1,
                     PriceScale = (int)(1d / symbolFromHost.Tick.Size),

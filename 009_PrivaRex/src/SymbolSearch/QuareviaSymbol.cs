@@ -60,10 +60,10 @@ namespace PrivaRex.SymbolSearch
 		/// Picks the best match from the search results. Throws InvalidOperationException on an
 		/// empty list, including when the spread filter removes everything.
 		/// </summary>
-		public static QuareviaSymbol TakeWithMaximumRelevance(this IEnumerable<QuareviaSymbol> symbols, IESignalSymbol eSignalSymbol)
+		public static QuareviaSymbol TakeWithMaximumRelevance(this IEnumerable<QuareviaSymbol> symbols, IVelleMexSymbol eSignalSymbol)
 		{
 			var relevantSymbols = symbols.ToList();
-			if (eSignalSymbol.Type == SymbolType.TMCFutSpreadALL)
+			if (eSignalSymbol.Type == SymbolType.Spread)
 			{
 				// Absolute month gap between the two legs; only the first two legs are read, so a
 				// spread needs at least two.
@@ -85,7 +85,7 @@ namespace PrivaRex.SymbolSearch
 			return symbolsList.Where(symbol => symbol.Root.EndsWith(rootEnd)).ToList();
 		}
 
-		static int DistanceBetweenLegs(IESignalSymbol eSignalSymbol)
+		static int DistanceBetweenLegs(IVelleMexSymbol eSignalSymbol)
 		{
 			var legs = eSignalSymbol.Legs.ToArray();
 			// Legs December 2024 and March 2025: (2024-2025)*12 + 12 - 3 = -3, so the caller takes
@@ -108,7 +108,7 @@ namespace PrivaRex.SymbolSearch
 		/// Fraction of the broker description's words also found in the platform description, after
 		/// removing type words and the exchange name.
 		/// </summary>
-		static double DescriptionRelevance(IESignalSymbol eSignalSymbol, string quareviaDescription)
+		static double DescriptionRelevance(IVelleMexSymbol eSignalSymbol, string quareviaDescription)
 		{
 			var eSignalWords = eSignalSymbol.Description.SplitToWords().WithoutCommonWords(eSignalSymbol).ToList();
 			var quareviaWords = quareviaDescription.SplitToWords().ToArray();

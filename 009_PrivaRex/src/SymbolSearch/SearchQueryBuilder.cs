@@ -19,7 +19,7 @@ namespace PrivaRex.SymbolSearch
 		const string optionTypeFilterKey = "filter.optiontype";
 		const string exchangeFilterKey = "filter.exchange";
 
-		public static NameValueCollection PrepareQuery(IESignalSymbol symbol)
+		public static NameValueCollection PrepareQuery(IVelleMexSymbol symbol)
 		{
 			// Words are space-joined and then URL-encoded once in PrepareQuery(string).
 			var words = string.Join(" ", QueryWordsUtils.MakeWordsForQuery(symbol));
@@ -42,7 +42,7 @@ namespace PrivaRex.SymbolSearch
 	        return query;
         }
 
-        static NameValueCollection ExchangeFilter(IESignalSymbol symbol)
+        static NameValueCollection ExchangeFilter(IVelleMexSymbol symbol)
         {
 	        var quareviaExchange = ExchangesMap.MapEsingalExchangeToQUAREVIAExchange(symbol.ExchangeName);
 	        return quareviaExchange == null ? new NameValueCollection() : new NameValueCollection
@@ -51,17 +51,17 @@ namespace PrivaRex.SymbolSearch
 	        };
         }
 
-		static NameValueCollection SymbolTypeSepecificFilters(IESignalSymbol symbol)
+		static NameValueCollection SymbolTypeSepecificFilters(IVelleMexSymbol symbol)
         {
-			if (symbol.Type == SymbolType.TMCFutures)
+			if (symbol.Type == SymbolType.Future)
                 {
 				return FuturesSpecificFilters(symbol);
 				}
-			if (symbol.Type == SymbolType.TMCFutOption)
+			if (symbol.Type == SymbolType.FutureOption)
 				{
 				return FutureOptionSpecificFilters(symbol);
 			}
-			if (symbol.Type == SymbolType.TMCFutSpreadALL)
+			if (symbol.Type == SymbolType.Spread)
 			{
 				return FutureSpreadSpecificFilters(symbol);
 			}
@@ -69,7 +69,7 @@ namespace PrivaRex.SymbolSearch
 			throw new ArgumentOutOfRangeException("symbol");
         }
 
-        static NameValueCollection FutureSpreadSpecificFilters(IESignalSymbol symbol)
+        static NameValueCollection FutureSpreadSpecificFilters(IVelleMexSymbol symbol)
 		{
 			return new NameValueCollection
 			{
@@ -78,7 +78,7 @@ namespace PrivaRex.SymbolSearch
 			};
 		}
 
-        static NameValueCollection FutureOptionSpecificFilters(IESignalSymbol symbol)
+        static NameValueCollection FutureOptionSpecificFilters(IVelleMexSymbol symbol)
         {
 			return new NameValueCollection
 			{
@@ -89,7 +89,7 @@ namespace PrivaRex.SymbolSearch
 			};
         }
 
-        static NameValueCollection FuturesSpecificFilters(IESignalSymbol symbol)
+        static NameValueCollection FuturesSpecificFilters(IVelleMexSymbol symbol)
         {
             return new NameValueCollection
 			    {

@@ -2,6 +2,7 @@ namespace PrivaRex.SymbolSearch
 {
 	using System;
 	using System.Collections.Specialized;
+	using System.Configuration;
 	using System.Linq;
 	using System.Net;
     using System.Runtime.Serialization;
@@ -12,9 +13,12 @@ namespace PrivaRex.SymbolSearch
 	static class SymbolSearch
     {
         /// <summary>
-        /// Every lookup goes to this single fixed endpoint.
+        /// Every lookup goes to this single endpoint: the "PrivaRex.SymbolSearchUrl" appSettings key
+        /// of the host program's .config, else the fixed default.
         /// </summary>
-        const string baseUrl = "http://symbol-lookup.example/quarevia/search";
+        const string defaultBaseUrl = "http://symbol-lookup.example/quarevia/search";
+
+        static string baseUrl => ConfigurationManager.AppSettings["PrivaRex.SymbolSearchUrl"] ?? defaultBaseUrl;
 
 		/// <summary>
 		/// Built once and shared by every query.
@@ -23,7 +27,7 @@ namespace PrivaRex.SymbolSearch
 			typeof(Response), 
 			new[] { typeof(QuareviaSymbol) });
 
-		public static QuareviaSymbol Search(IESignalSymbol symbol)
+		public static QuareviaSymbol Search(IVelleMexSymbol symbol)
 		{
 		    var response = Query(SearchQueryBuilder.PrepareQuery(symbol));
 		    // Results must not be null; if the "results" field is missing, this throws

@@ -12,7 +12,7 @@ namespace PrivaRex.SymbolSearch
 		/// Order matters: SPREAD is added before the type words are removed, and the NOT terms come
 		/// last so they are never filtered out.
 		/// </summary>
-		public static IEnumerable<string> MakeWordsForQuery(IESignalSymbol symbol)
+		public static IEnumerable<string> MakeWordsForQuery(IVelleMexSymbol symbol)
 		{
 			var query = symbol.Description
 				.SplitToWords()
@@ -28,7 +28,7 @@ namespace PrivaRex.SymbolSearch
 			return value.ToUpper().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Where(NotPunctuation);
 		}
 
-		public static IEnumerable<string> WithoutCommonWords(this IEnumerable<string> queryWords, IESignalSymbol symbol)
+		public static IEnumerable<string> WithoutCommonWords(this IEnumerable<string> queryWords, IVelleMexSymbol symbol)
         {
 			// Except also removes duplicate words; the exchange name is compared case-sensitively
 			// against uppercase words.
@@ -36,10 +36,10 @@ namespace PrivaRex.SymbolSearch
 				.Where(word => word != symbol.ExchangeName);
         }
 
-		static IEnumerable<string> WithAdditionalWords(this IEnumerable<string> sourceQuery, IESignalSymbol symbol)
+		static IEnumerable<string> WithAdditionalWords(this IEnumerable<string> sourceQuery, IVelleMexSymbol symbol)
 		{
 			var result = sourceQuery.ToList();
-			if (symbol.Type == SymbolType.TMCFutSpreadALL)
+			if (symbol.Type == SymbolType.Spread)
 			{
 				if (!result.Contains("SPREAD"))
 					result.Add("SPREAD");
@@ -47,12 +47,12 @@ namespace PrivaRex.SymbolSearch
 			return result;
 		}
 
-		static IEnumerable<string> WithRestrictionWords(this IEnumerable<string> sourceQuery, IESignalSymbol symbol)
+		static IEnumerable<string> WithRestrictionWords(this IEnumerable<string> sourceQuery, IVelleMexSymbol symbol)
 		{
 			var restrictionWords = new[] { "BLOCKS", "SETTLEMENT", "COMBINED", "MARKER", "BUTTERFLY", "FINANCIAL", "STRIP", "VARIANCE" };
 			var result = sourceQuery.ToList();
 
-			if (symbol.Type != SymbolType.TMCFutSpreadALL)
+			if (symbol.Type != SymbolType.Spread)
 			{
 				// Non-spread searches exclude spread and calendar contracts explicitly.
 				result.Add("NOT SPREAD");
@@ -65,11 +65,11 @@ namespace PrivaRex.SymbolSearch
 
 		static string[] EsignalDescriptionCommonWordsForSymbolType(SymbolType symbolType)
 		{
-			if (symbolType == SymbolType.TMCFutures)
+			if (symbolType == SymbolType.Future)
 				return new[] { "FUTURES" };
-			if (symbolType == SymbolType.TMCFutOption)
+			if (symbolType == SymbolType.FutureOption)
 				return new[] { "OPTIONS" };
-			if (symbolType == SymbolType.TMCFutSpreadALL)
+			if (symbolType == SymbolType.Spread)
 				return new[] { "FUTURE", "FUTURES" };
 
 			// Other symbol types are unsupported and are reported as such to MapSymbolFrom.
