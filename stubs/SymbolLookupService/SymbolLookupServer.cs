@@ -69,10 +69,7 @@ namespace SymbolLookupService
 		{
 			var query = context.Request.QueryString;
 			var text = query["s"] ?? "";
-			// The client may encode the words once more; a second decoding restores them.
-			if (text.Contains("%"))
-				text = Uri.UnescapeDataString(text);
-			var words = text.ToUpperInvariant().Split(new[] { ' ', '+' }, StringSplitOptions.RemoveEmptyEntries);
+			var words = text.ToUpperInvariant().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			var wanted = new List<string>();
 			var excluded = new List<string>();
 			for (int i = 0; i < words.Length; i++)

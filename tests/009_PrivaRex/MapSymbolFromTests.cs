@@ -6,6 +6,13 @@ namespace Tests.PrivaRex
     [Collection("PrivaRex")]
     public class MapSymbolFromTests
     {
+        readonly StandIn standIn;
+
+        public MapSymbolFromTests(StandIn standIn)
+        {
+            this.standIn = standIn;
+        }
+
         sealed class Input : IInputSymbol
         {
             public string Symbol => VelleMexSymbol.Root;
@@ -18,16 +25,16 @@ namespace Tests.PrivaRex
         });
 
         [Fact]
-        public void MapsToTheMostRelevantSymbolTheServiceFinds()
+        public void MapsToTheMostRelevantSymbolTheServiceFinds() => standIn.Run(() =>
         {
             Assert.Equal("ESZ24", Map(SymbolType.Future, "E-Mini S&P 500 Futures"));
-        }
+        });
 
         [Fact]
-        public void NothingFoundOrUnsupportedTypeMapsToNull()
+        public void NothingFoundOrUnsupportedTypeMapsToNull() => standIn.Run(() =>
         {
             Assert.Null(Map(SymbolType.Future, "Lean Hogs Futures"));
             Assert.Null(Map(SymbolType.Stock, "E-Mini S&P 500"));
-        }
+        });
     }
 }

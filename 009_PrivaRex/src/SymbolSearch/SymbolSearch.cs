@@ -14,11 +14,13 @@ namespace PrivaRex.SymbolSearch
     {
         /// <summary>
         /// Every lookup goes to this single endpoint: the "PrivaRex.SymbolSearchUrl" appSettings key
-        /// of the host program's .config, else the fixed default.
+        /// of the host program's .config, else the fixed default. The file is opened itself: under
+        /// Mono, HttpUtility's first encoding swaps in System.Web's configuration, which hides it.
         /// </summary>
         const string defaultBaseUrl = "http://symbol-lookup.example/quarevia/search";
 
-        static string baseUrl => ConfigurationManager.AppSettings["PrivaRex.SymbolSearchUrl"] ?? defaultBaseUrl;
+        static readonly string baseUrl = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None)
+            .AppSettings.Settings["PrivaRex.SymbolSearchUrl"]?.Value ?? defaultBaseUrl;
 
 		/// <summary>
 		/// Built once and shared by every query.
