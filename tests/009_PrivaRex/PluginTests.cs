@@ -21,7 +21,7 @@ namespace Tests.PrivaRex
         {
             var bin = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
             var pluginDirectory = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "009_PrivaRex", "bin", bin.Parent.Name, bin.Name);
-            var adapter = (EldarelPluginAdapter)new ManagedPluginHost.ManagedPluginHost(pluginDirectory).LoadPlugin();
+            var adapter = (EldarelPluginAdapter)new global::ManagedPluginHost.ManagedPluginHost(pluginDirectory).LoadPlugin();
             adapter.OnAccountDataEventHandler += account => received.Add(account.Id);
             adapter.OnConnectionStateEventHandler += state => received.Add(state);
             adapter.OnSymbolDataEventHandler += symbol => received.Add(symbol);
@@ -42,9 +42,6 @@ namespace Tests.PrivaRex
         {
             var received = new List<object>();
             var adapter = Load(received);
-            // The in-process host does not yet hand the plug-in's order types to the bridge, whose natives did.
-            typeof(EldarelPluginAdapter).Assembly.GetType("NativeTradingPluginAdaptorAccessor").GetMethod("setSupportedOrderTypes")
-                .Invoke(null, new object[] { new global::PrivaRex.Plugin().GetSupportedOrderTypes() });
 
             adapter.Connect("");
             adapter.PumpMessages();
