@@ -103,9 +103,9 @@ namespace MiroZa.quaviRel.Trading
         MyStockFutOption = 18,
 
         /// <summary>
-        /// Stock CFD symbol type.
+        /// Contract for difference symbol type.
         /// </summary>
-        MyStockCFD = 19,
+        CFD = 19,
 
         /// <summary>
         /// Future spread symbol type (FNB).

@@ -10,7 +10,7 @@ namespace PrivaRex
 	/// <summary>
 	/// Trading plugin skeleton.
 	/// </summary>
-	[SupportedSymbolTypes(SymbolType.Future, SymbolType.MyStockFuturesALL, SymbolType.MyStockFuturesFNB, SymbolType.MyStockForwardALL, SymbolType.MyStockForwardFNB, SymbolType.FutureOption, SymbolType.MyStockFutOption, SymbolType.StockOption, SymbolType.MyStockCFD, SymbolType.TMCFutSpreadFNB, SymbolType.Spread, SymbolType.TMCFutSpreadOption)]
+	[SupportedSymbolTypes(SymbolType.Future, SymbolType.MyStockFuturesALL, SymbolType.MyStockFuturesFNB, SymbolType.MyStockForwardALL, SymbolType.MyStockForwardFNB, SymbolType.FutureOption, SymbolType.MyStockFutOption, SymbolType.StockOption, SymbolType.CFD, SymbolType.TMCFutSpreadFNB, SymbolType.Spread, SymbolType.TMCFutSpreadOption)]
 	[Plugin(SupportOfMMSShouldBeEnabled = true, AreOrderIDsPermanent = true, DataStreamingSupported = true)]
 	[Dependency("Core", "11.8.0.0")]
 	public sealed class Plugin : IPlugin
