@@ -2,6 +2,7 @@ namespace PrivaRex.SymbolSearch
 {
 	using System;
 	using System.Collections.Specialized;
+	using System.Configuration;
 	using System.Linq;
 	using System.Net;
     using System.Runtime.Serialization;
@@ -12,9 +13,14 @@ namespace PrivaRex.SymbolSearch
 	static class SymbolSearch
     {
         /// <summary>
-        /// Every lookup goes to this single fixed endpoint.
+        /// Every lookup goes to this single endpoint: the "PrivaRex.SymbolSearchUrl" appSettings key
+        /// of the host program's .config, else the fixed default. The file is opened itself: under
+        /// Mono, HttpUtility's first encoding swaps in System.Web's configuration, which hides it.
         /// </summary>
-        const string baseUrl = "http://symbol-lookup.example/quarevia/search";
+        const string defaultBaseUrl = "http://symbol-lookup.example/quarevia/search";
+
+        static readonly string baseUrl = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None)
+            .AppSettings.Settings["PrivaRex.SymbolSearchUrl"]?.Value ?? defaultBaseUrl;
 
 		/// <summary>
 		/// Built once and shared by every query.
@@ -23,7 +29,7 @@ namespace PrivaRex.SymbolSearch
 			typeof(Response), 
 			new[] { typeof(QuareviaSymbol) });
 
-		public static QuareviaSymbol Search(IESignalSymbol symbol)
+		public static QuareviaSymbol Search(IVelleMexSymbol symbol)
 		{
 		    var response = Query(SearchQueryBuilder.PrepareQuery(symbol));
 		    // Results must not be null; if the "results" field is missing, this throws
