@@ -18,6 +18,16 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// The Place Multileg Order mode.
         /// </summary>
-        PlaceMultilegOrder = 2
+        PlaceMultilegOrder = 2,
+
+        /// <summary>
+        /// The ticket acts on a subject (an order or a position) the user picked.
+        /// </summary>
+        TicketSubject = 3,
+
+        /// <summary>
+        /// The ticket edits an order template, bound to no account.
+        /// </summary>
+        TicketTemplate = 4
     }
 }

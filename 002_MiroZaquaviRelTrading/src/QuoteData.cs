@@ -70,7 +70,7 @@ namespace MiroZa.quaviRel.Trading
             set { m_data.Low = value; }
         }
 
-        public string Id { get { return m_data.Id; } }
+        public string Id { get { return m_data.Id; } set { m_data.Id = value; } }
         IRecordDataContent IRecordData.Content { get { return m_data.Content; } }
     }
 }

@@ -75,6 +75,11 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// Other symbol type.
         /// </summary>
-        Other = 13
+        Other = 13,
+
+        /// <summary>
+        /// Contract for difference symbol type.
+        /// </summary>
+        CFD = 14
     }
 }

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Net;
 using System.Collections.Specialized;
 
+using Norbefen.ESignal.Plugin.Common;
 using Norbefen.ESignal.Plugin.Models;
 
 
@@ -17,7 +18,7 @@ namespace Norbefen.ESignal.Plugin
         {
             NorbefenAccessToken accessToken = null;
 
-            string url = "https://api.norbefen.example/v1/oauth/accesstoken?grant_type=authorization_code";
+            string url = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_ACCESS_CODE;
 
             if (String.IsNullOrEmpty(authCode))
             {

@@ -86,7 +86,7 @@ namespace Norbefen.ESignal.Plugin
             try
             {
                 currentConnSettings = (NorbefenConnectionSettings)connectionSettings;
-                PluginHost.SendConnectionState(ConnectionState.InProgress);
+                PluginHost.SendConnectionState(ConnectionState.Connecting);
 
                 if (currentConnSettings == null || string.IsNullOrEmpty(currentConnSettings.AccessToken)
                      || DateTime.Now.CompareTo(currentConnSettings.IssuedAt.AddSeconds(currentConnSettings.ExpiresIn)) > 0)
@@ -377,7 +377,7 @@ namespace Norbefen.ESignal.Plugin
                     orderTicket.Action.IsReadonly = true;
                 }
 
-                orderTicket.Expiry.Domain = new OrderExpiry[] { OrderExpiry.Day , OrderExpiry.GoodUntilCancel };
+                orderTicket.Expiry.Domain = new OrderExpiry[] { OrderExpiry.DayOrder, OrderExpiry.GoodTillCancel };
                 orderTicket.Expiry.IsReadonly = false;
             }
             catch(Exception ex)
@@ -507,7 +507,7 @@ namespace Norbefen.ESignal.Plugin
             symData.MinMovement = 1;
             symData.PriceScale = 100;
             symData.PointValue = 1.00;
-            symData.PriceType = SymbolPriceType.Default;
+            symData.PriceType = SymbolPriceType.Neutral;
             symData.Valid = true;
             PluginHost.SendSymbol(symbolId, symData);
 

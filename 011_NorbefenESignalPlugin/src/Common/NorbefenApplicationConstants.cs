@@ -2,7 +2,8 @@ namespace Norbefen.ESignal.Plugin.Common
 {
     public static class NorbefenApplicationConstants
     {
-        public const string BASE_URI = @"https://api.norbefen.com/";
+        // Properties/Settings BaseUri, by default https://api.norbefen.com/
+        public static string BASE_URI { get { return Properties.Settings.Default.BaseUri; } }
         public const string ESIGNAL_APP_USERNAME = "YOUR_CLIENT_ID";
         public const string ESIGNAL_APP_PASSWORD = "YOUR_CLIENT_SECRET";
         public const string HEADER_AUTHORIZATION_BASIC = "Basic";

@@ -14,27 +14,27 @@ namespace Norbefen.ESignal.Plugin.Common
         // Convert the Symbol model into the API symbol
         public static string ConvertToNorbefenOptionSymbol(IInputSymbol symbol)
         {
-            if (symbol == null || symbol.ESignalSymbol.Type != SymbolType.Option)
+            if (symbol == null || symbol.VelleMexSymbol.Type != SymbolType.StockOption)
                 return string.Empty;
 
             DateTime expDate;
-            if (symbol.ESignalSymbol.ExpirationDay != 0)
+            if (symbol.VelleMexSymbol.ExpirationDay != 0)
             {
-                expDate = new DateTime(symbol.ESignalSymbol.ExpirationYear, symbol.ESignalSymbol.ExpirationMonth, symbol.ESignalSymbol.ExpirationDay);
+                expDate = new DateTime(symbol.VelleMexSymbol.ExpirationYear, symbol.VelleMexSymbol.ExpirationMonth, symbol.VelleMexSymbol.ExpirationDay);
             }
             else
             {
-                DateTime mid = new DateTime(symbol.ESignalSymbol.ExpirationYear, symbol.ESignalSymbol.ExpirationMonth, 15);
+                DateTime mid = new DateTime(symbol.VelleMexSymbol.ExpirationYear, symbol.VelleMexSymbol.ExpirationMonth, 15);
                 while (mid.DayOfWeek != DayOfWeek.Saturday) mid = mid.AddDays(1);
                 expDate = mid;
             }
 
             StringBuilder newSymbol = new StringBuilder();
-            newSymbol.Append(symbol.ESignalSymbol.Root);
+            newSymbol.Append(symbol.VelleMexSymbol.Root);
             newSymbol.Append(expDate.ToString("yyMMdd"));
 
-            newSymbol.Append(symbol.ESignalSymbol.OptionIsCall ? "C" : "P");
-            newSymbol.Append(Convert.ToInt32(symbol.ESignalSymbol.OptionStrike * 1000d).ToString("D8"));
+            newSymbol.Append(symbol.VelleMexSymbol.OptionIsCall ? "C" : "P");
+            newSymbol.Append(Convert.ToInt32(symbol.VelleMexSymbol.OptionStrike * 1000d).ToString("D8"));
             return newSymbol.ToString();
         }
 

@@ -113,11 +113,11 @@ namespace Norbefen.ESignal.Plugin.Common
         public static Dictionary<string, OrderAction> ORDER_ACTIONS = new Dictionary<string, OrderAction>{
             {ORDER_SIDE_BUY,OrderAction.Buy},
             {ORDER_SIDE_SELL,OrderAction.Sell},
-            {ORDER_SIDE_BUY_TO_COVER,OrderAction.Cover},
-            {ORDER_SIDE_SELL_SHORT,OrderAction.Short},
+            {ORDER_SIDE_BUY_TO_COVER,OrderAction.BuyToCover},
+            {ORDER_SIDE_SELL_SHORT,OrderAction.SellShort},
             {ORDER_SIDE_BUY_TO_OPEN,OrderAction.Buy},
-            {ORDER_SIDE_BUY_TO_CLOSE,OrderAction.Cover},
-            {ORDER_SIDE_SELL_TO_OPEN,OrderAction.Short},
+            {ORDER_SIDE_BUY_TO_CLOSE,OrderAction.BuyToCover},
+            {ORDER_SIDE_SELL_TO_OPEN,OrderAction.SellShort},
             {ORDER_SIDE_SELL_TO_CLOSE,OrderAction.Sell}
         };
 
@@ -152,15 +152,15 @@ namespace Norbefen.ESignal.Plugin.Common
         /// </summary>
         public static Dictionary<string, OrderState> ORDER_STATES = new Dictionary<string, OrderState>{
             {ORDER_STATUS_FILLED,OrderState.Filled},
-            {ORDER_STATUS_CANCELLED,OrderState.Cancelled},
-            {ORDER_STATUS_EXPIRED,OrderState.Cancelled},
+            {ORDER_STATUS_CANCELLED,OrderState.Canceled},
+            {ORDER_STATUS_EXPIRED,OrderState.Canceled},
             {ORDER_STATUS_REJECTED,OrderState.Rejected},
-            {ORDER_STATUS_WORKING,OrderState.Submitted},
-            {ORDER_STATUS_OPEN,OrderState.Submitted},
-            {ORDER_STATUS_SUBMITTED,OrderState.Submitted},
-            {ORDER_STATUS_PENDING,OrderState.Submitted},
+            {ORDER_STATUS_WORKING,OrderState.Working},
+            {ORDER_STATUS_OPEN,OrderState.Working},
+            {ORDER_STATUS_SUBMITTED,OrderState.Working},
+            {ORDER_STATUS_PENDING,OrderState.Working},
             {ORDER_STATUS_PARTIALLY_FILLED,OrderState.Filled},
-            {ORDER_STATUS_PLACING,OrderState.PendingSubmit},
+            {ORDER_STATUS_PLACING,OrderState.Queue},
             {ORDER_STATUS_FAILED,OrderState.Rejected}
         };
 
@@ -169,8 +169,8 @@ namespace Norbefen.ESignal.Plugin.Common
         /// Only day and gtc are known, and the caller turns any other duration into day.
         /// </summary>
         public static Dictionary<string, OrderExpiry> ORDER_DURATIONS = new Dictionary<string, OrderExpiry>{
-    {ORDER_DURATION_DAY,OrderExpiry.Day},
-    {ORDER_DURATION_GTC,OrderExpiry.GoodTilCanceled}
+    {ORDER_DURATION_DAY,OrderExpiry.DayOrder},
+    {ORDER_DURATION_GTC,OrderExpiry.GoodTillCancel}
 };
 
 
@@ -178,8 +178,8 @@ namespace Norbefen.ESignal.Plugin.Common
         /// Inverse of ORDER_DURATIONS; any other expiry throws KeyNotFoundException on lookup.
         /// </summary>
         public static Dictionary<OrderExpiry, string> ORDER_DURATIONS_REVERSE = new Dictionary<OrderExpiry, string>{
-    {OrderExpiry.Day,ORDER_DURATION_DAY},
-    {OrderExpiry.GoodTilCanceled,ORDER_DURATION_GTC}
+    {OrderExpiry.DayOrder,ORDER_DURATION_DAY},
+    {OrderExpiry.GoodTillCancel,ORDER_DURATION_GTC}
 };
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
+using Norbefen.ESignal.Plugin.Common;
 using Norbefen.ESignal.Plugin.Extensions;
 using Norbefen.ESignal.Plugin.Models;
 
@@ -41,7 +42,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
         /// <returns>List of Quotes</returns>
         public static List<NorbefenQuote> GetQuotesForSymbols(List<String> symbols, NorbefenConnectionSettings settings)
         {
-            string URL = "https://api.norbefen.com//v1/markets/quotes";
+            string URL = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_QUOTES;
 
             List<NorbefenQuote> quotes = new List<NorbefenQuote>();
 

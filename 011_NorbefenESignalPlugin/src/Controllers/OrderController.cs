@@ -14,6 +14,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
+using Norbefen.ESignal.Plugin.Common;
 using Norbefen.ESignal.Plugin.Exceptions;
 using Norbefen.ESignal.Plugin.Extensions;
 using Norbefen.ESignal.Plugin.Models;
@@ -37,7 +38,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
      */
     public static NorbefenOrder CreateOrder(NorbefenOrder order, NorbefenConnectionSettings settings)
     {
-      String uriTemplate = "https://api.norbefen.com/v1/accounts/{account_id}/orders";
+      String uriTemplate = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_CREATE_ORDER;
       // The account number is substituted as plain text, so account 12345 gives a URI ending in
       // /accounts/12345/orders.
       string uri = uriTemplate.Replace("{account_id}", Convert.ToString(order.AccountNumber));
@@ -152,7 +153,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
 
       }
 
-      String uriTemplate = "https://api.norbefen.com/v1/accounts/{account_id}/orders/{id}";
+      String uriTemplate = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_CHANGE_ORDER;
       string uri = uriTemplate.Replace("{account_id}", Convert.ToString(order.AccountNumber));
       // Both placeholders are filled before the request, so the order's own id and account select
       // the resource to update.
@@ -234,7 +235,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
     */
     public static Boolean CancelOrder(long orderId, NorbefenConnectionSettings settings)
     {
-      String uriTemplate = "https://api.norbefen.com/v1/accounts/{account_id}/orders/{id}";
+      String uriTemplate = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_CANCEL_ORDER;
 
       // Need account number associated with the order, so first get user data of all orders
       long accountNumber = 0;
@@ -330,7 +331,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
      */
     public static NorbefenOrder GetOrder(long orderID, long accountNumber, NorbefenConnectionSettings settings)
     {
-      String uriTemplate = "https://api.norbefen.com//v1/accounts/{account_id}/orders/{id}";
+      String uriTemplate = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_ORDER;
       NorbefenOrder order = null;
 
       try

@@ -13,6 +13,7 @@ using System.Globalization;
 using System.Net;
 using System.Text;
 using System.Xml.Linq;
+using Norbefen.ESignal.Plugin.Common;
 using Norbefen.ESignal.Plugin.Extensions;
 using Norbefen.ESignal.Plugin.Models;
 
@@ -27,7 +28,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
         /// </summary>
         public static NorbefenUserProfile GetUserProfile(NorbefenConnectionSettings settings)
         {
-            string sUrl = "https://api.norbefen.com//v1/user/profile";
+            string sUrl = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_USER_PROFILE;
             NorbefenUserProfile profile = null;
             try
             {
@@ -118,7 +119,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
         /// </summary>
         public static List<NorbefenOrder> GetUserOrders(NorbefenConnectionSettings settings)
         {
-            string sUrl = "https://api.norbefen.com//v1/user/orders";
+            string sUrl = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_USER_ORDERS;
             // Starts empty, so a reply with no accounts, or with accounts that have no orders,
             // returns an empty list.
             List<NorbefenOrder> orders = new List<NorbefenOrder>();
@@ -349,7 +350,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
         /// </summary>
         public static List<NorbefenPosition> GetUserPositions(NorbefenConnectionSettings settings)
         {
-            string sUrl = "https://api.norbefen.com//v1/user/positions";
+            string sUrl = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_USER_POSITIONS;
             List<NorbefenPosition> positions = new List<NorbefenPosition>();
             try
             {
@@ -435,7 +436,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
         /// </summary>
         public static List<NorbefenBalance> GetUserBalances(NorbefenConnectionSettings settings)
         {
-            string sUrl = "https://api.norbefen.com//v1/user/balances";
+            string sUrl = NorbefenApplicationConstants.BASE_URI + NorbefenApplicationConstants.URI_GET_USER_BALANCES;
             List<NorbefenBalance> balances = new List<NorbefenBalance>();
             try
             {

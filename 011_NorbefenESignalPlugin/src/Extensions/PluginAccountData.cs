@@ -19,16 +19,16 @@ namespace Norbefen.ESignal.Plugin.Extensions
         /// <summary>
         /// Each CustomField gives a column id, its display label and currency formatting.
         /// </summary>
-        [CustomField("Account_Value_Total", "Total Account Value", Format = FormatType.CURRENCY)]
+        [CustomField("Account_Value_Total", "Total Account Value", Format = FormatType.Currency)]
         public double? TotalAccountValue { get; set; }
 
-        [CustomField("Account_Value_Cash", "Cash Balance", Format = FormatType.CURRENCY)]
+        [CustomField("Account_Value_Cash", "Cash Balance", Format = FormatType.Currency)]
         public double? CashBalance { get; set; }
 
-        [CustomField("BuyingPower_Option", "Opt Buying Power", Format = FormatType.CURRENCY)]
+        [CustomField("BuyingPower_Option", "Opt Buying Power", Format = FormatType.Currency)]
         public double? OptionBuyingPower { get; set; }
 
-        [CustomField("BuyingPower_Stock", "Stock Buying Power", Format = FormatType.CURRENCY)]
+        [CustomField("BuyingPower_Stock", "Stock Buying Power", Format = FormatType.Currency)]
         public double? StockBuyingPower { get; set; }
 
         public static PluginAccountData getDataAsPluginData(NorbefenBalance norbefenBalance)
@@ -40,7 +40,7 @@ namespace Norbefen.ESignal.Plugin.Extensions
             pluginAccountData.Id = System.Convert.ToString(norbefenBalance.AccountNumber);
             // Balance and CashBalance both take TotalCash, and the currency is always USD.
             pluginAccountData.Balance = norbefenBalance.TotalCash;
-            pluginAccountData.Currency = MiroZa.quaviRel.Trading.Currency.USD;
+            pluginAccountData.Currency = MiroZa.quaviRel.Trading.Currency.Dollar;
             pluginAccountData.TotalAccountValue = norbefenBalance.TotalEquity;
             pluginAccountData.CashBalance = norbefenBalance.TotalCash;
             

@@ -14,6 +14,22 @@ namespace Norbefen.ESignal.Plugin.Properties
             }
         }
 
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.norbefen.com/")]
+        public string BaseUri {
+            get {
+                return ((string)(this["BaseUri"]));
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://brokerage.example/oauth/authorize?")]
+        public string SigninUri {
+            get {
+                return ((string)(this["SigninUri"]));
+            }
+        }
+
         private void SettingChangingEventHandler(object sender, global::System.Configuration.SettingChangingEventArgs e) {
         }
 

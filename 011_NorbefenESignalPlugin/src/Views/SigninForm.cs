@@ -8,7 +8,8 @@ namespace Norbefen.ESignal.Plugin.Views
     public partial class SigninForm : Form
     {
 
-        private static String AUTHENTICATION_FORM_URI = "https://brokerage.example/oauth/authorize?";
+        // Properties/Settings SigninUri, by default https://brokerage.example/oauth/authorize?
+        private static String AUTHENTICATION_FORM_URI { get { return Properties.Settings.Default.SigninUri; } }
         private static String CLIENT_ID_KEY = "client_id";
         private static String SCOPE_KEY = "scope";
         private static String STATE_KEY = "state";
