@@ -63,7 +63,7 @@ namespace Tests.Norbefen
                 h.ClosingMessageBoxes(() => h.Plugin.Connect(h.Settings("anything", DateTime.Now.AddHours(-2))));
                 h.ClosingMessageBoxes(() => h.Plugin.Connect(h.Settings("unknown", DateTime.Now)));
 
-                Assert.Equal(2, h.MessageBoxes.Count);
+                Assert.Equal(new[] { "Norbefen Brokerage Authorization Expired.", "Norbefen Brokerage" }, h.MessageBoxes);
                 Assert.Equal(2, h.Records<ConnectionStateData>().Count(s => s.State == ConnectionState.Disconnected));
                 Assert.DoesNotContain(h.Records<ConnectionStateData>(), s => s.State == ConnectionState.Connected);
                 Assert.Empty(h.Records<AccountData>());
