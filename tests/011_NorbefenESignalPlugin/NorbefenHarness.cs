@@ -7,40 +7,58 @@ using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
-using MiroZa.quaviRel.Trading.Internals;
 using Stubs.Norbefen;
+using Trading;
 
 namespace Tests.Norbefen
 {
-    // Loads the built plug-in from its own output folder, beside its manifest, points its settings at a
-    // NorbefenServer on a free loopback port, and records what the plug-in sends to its host.
-    sealed class NorbefenHarness : IPluginHost, IDisposable
+    // The plug-in as the host loads it: ManagedPluginHost on 011's build output folder (dll and
+    // manifest), its settings pointed at a NorbefenServer on a free loopback port. Records what the
+    // adapter raises.
+    sealed class NorbefenHarness : IDisposable
     {
         public readonly NorbefenServer Server = new NorbefenServer();
-        public readonly Assembly PluginAssembly;
-        public readonly IPlugin Plugin;
-        public readonly List<IRecordData> Sent = new List<IRecordData>();
+        public readonly ManagedPluginHost.ManagedPluginHost Host;
+        public readonly IEldarelPluginAdapter Adapter;
+        public readonly List<object> Events = new List<object>();
         public readonly List<string> MessageBoxes = new List<string>();
 
         public NorbefenHarness()
         {
             string testDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             string config = Path.GetFileName(Path.GetDirectoryName(testDir));
-            string root = Path.GetFullPath(Path.Combine(testDir, "..", "..", "..", ".."));
-            string pluginDir = Path.Combine(root, "011_NorbefenESignalPlugin", "bin", config, "net48");
-            PluginAssembly = Assembly.LoadFile(Path.Combine(pluginDir, "NorbefenESignalPlugin.dll"));
-            var settings = (ApplicationSettingsBase)PluginAssembly.GetType("Norbefen.ESignal.Plugin.Properties.Settings")
-                .GetProperty("Default").GetValue(null, null);
+            Host = new ManagedPluginHost.ManagedPluginHost(Path.Combine(testDir, "..", "..", "..", "..", "011_NorbefenESignalPlugin", "bin", config, "net48"));
+            Adapter = Host.LoadPlugin();
+            Assembly plugin = AppDomain.CurrentDomain.GetAssemblies().Single(a => a.GetName().Name == "NorbefenESignalPlugin");
+            var settings = (ApplicationSettingsBase)plugin.GetType("Norbefen.ESignal.Plugin.Properties.Settings").GetProperty("Default").GetValue(null, null);
             settings["BaseUri"] = Server.BaseUri;
             settings["SigninUri"] = Server.SigninUri;
-            Plugin = (IPlugin)Activator.CreateInstance(PluginAssembly.GetType("Norbefen.ESignal.Plugin.NorbefenPlugin"));
-            Plugin.OnHostAttach(this);
+
+            // Work-around: the host's Connect reads the supported order types from the bridge, which
+            // only the native half (not built) fills; hand it the plug-in's own.
+            var orderTypes = ((IPlugin)Activator.CreateInstance(plugin.GetType("Norbefen.ESignal.Plugin.NorbefenPlugin"))).GetSupportedOrderTypes();
+            typeof(IEldarelPluginAdapter).Assembly.GetType("NativeTradingPluginAdaptorAccessor").GetMethod("setSupportedOrderTypes").Invoke(null, new object[] { orderTypes });
+
+            Adapter.OnConnectionStateEventHandler += s => Record(s);
+            Adapter.OnOrderDataEventHandler += Record;
+            Adapter.OnPositionDataEventHandler += d => Record(new Position(d));
+            Adapter.OnExecutionDataEventHandler += d => Record(new Execution(d));
+            Adapter.OnAccountDataEventHandler += d => Record(new Account(d));
+            Adapter.OnOrderOperationCompletedEventHandler += (d, error) => Record(new Completed(d.Id, error));
         }
+
+        public sealed class Position { public readonly ApplicationSideRecordData D; public Position(ApplicationSideRecordData d) { D = d; } }
+        public sealed class Execution { public readonly ApplicationSideRecordData D; public Execution(ApplicationSideRecordData d) { D = d; } }
+        public sealed class Account { public readonly ApplicationSideRecordData D; public Account(ApplicationSideRecordData d) { D = d; } }
+        public sealed class Completed { public readonly string Id, Error; public Completed(string id, string error) { Id = id; Error = error; } }
+
+        void Record(object record) { lock (Events) Events.Add(record); }
 
         public void Dispose()
         {
-            Plugin.OnHostDetach();
+            Host.FreePlugin();
             Server.Dispose();
         }
 
@@ -51,94 +69,75 @@ namespace Tests.Norbefen
                 return client.DownloadString(Server.SigninUri + "client_id=x").Split(':').Last().Trim();
         }
 
-        /// <summary>The sign-in flow on the connection-settings page: code entered, applied.</summary>
-        public ConnectionSettings SignIn()
+        public static IEnumerable<Control> All(Control parent)
         {
-            IConnectionSettingsPage page = Plugin.CreateConnectionSettingsPage();
-            page.Form.Controls.OfType<TextBox>().Single().Text = SigninCode();
-            return page.OnApply() ? page.Data : null;
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
-        public ConnectionSettings Settings(string accessToken, DateTime issuedAt)
+        /// <summary>The connection-settings dialog: opened, "Sign in" clicked, the code entered, OK clicked.</summary>
+        public string SignIn(string code = null)
         {
-            var settings = (ConnectionSettings)Activator.CreateInstance(PluginAssembly.GetType("Norbefen.ESignal.Plugin.Extensions.NorbefenConnectionSettings"));
-            dynamic d = settings;
-            d.AccessToken = accessToken; d.IssuedAt = issuedAt; d.ExpiresIn = 3600L;
-            return settings;
+            using (ConnectionSettingsPropertyPageHost dialog = Host.CreateConnectionSettingsPropertyPage(""))
+            {
+                dialog.Show();
+                All(dialog).OfType<Button>().Single(b => b.Text == "Sign in").PerformClick();
+                All(dialog).OfType<TextBox>().Single().Text = code ?? SigninCode();
+                All(dialog).OfType<Button>().Single(b => b.Text == "OK").PerformClick();
+                return dialog.DialogResult == DialogResult.OK ? dialog.Value() : null;
+            }
         }
 
-        /// <summary>Runs the action; closes and records any message box it shows on this thread.</summary>
-        public void ClosingMessageBoxes(Action action)
+        public NorbefenHarness Connect(string connectionString = null)
         {
+            connectionString = connectionString ?? SignIn();
             using (var timer = new System.Windows.Forms.Timer { Interval = 20 })
             {
+                // closes the plug-in's message boxes, noting their captions
                 timer.Tick += (s, e) =>
                 {
                     foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        lock (Sent) MessageBoxes.Add(form.Text);
+                        MessageBoxes.Add(form.Text);
                         form.Close();
                     }
                 };
                 timer.Start();
-                action();
+                Adapter.Connect(connectionString);
             }
+            Host.PumpMessages();
+            return this;
         }
 
-        public OrderData NewOrder(string account, string symbol, OrderAction action, int quantity, StandardOrderType type, double? limit = null, string id = null)
+        public ApplicationSideRecordData Order(string account, string symbol, OrderAction action, int quantity, string type, double? limit = null, string id = null)
         {
-            var order = (OrderData)Activator.CreateInstance(PluginAssembly.GetType("Norbefen.ESignal.Plugin.Extensions.PluginOrderData"), id, symbol);
-            order.Account = account; order.Action = action; order.TotalQuantity = quantity; order.Type = new OrderType(type); order.LimitPrice = limit;
-            ((dynamic)order).Expiry = OrderExpiry.DayOrder;
+            var order = new ApplicationSideRecordData { Id = id };
+            order["symbol"] = symbol; order["account"] = account; order["action"] = action; order["quantity"] = quantity;
+            order["type"] = type; order["expiry"] = OrderExpiry.DayOrder;
+            if (limit != null) order["limit-price"] = limit;
             return order;
         }
 
-        public Request Run(Action<IMethodRequest> call)
+        /// <summary>Runs a place, replace or cancel and pumps until its completion comes back.</summary>
+        public Completed Run(Action<OrderOperationCompletedEventHandler> call)
         {
-            Request request = new Request();
-            call(request);
-            return request;
+            Completed completed = null;
+            call((d, error) => completed = new Completed(d.Id, error));
+            Host.PumpMessages();
+            return completed;
         }
 
-        public List<T> Records<T>() { lock (Sent) return Sent.OfType<T>().ToList(); }
+        public List<T> Records<T>() { lock (Events) return Events.OfType<T>().ToList(); }
 
-        /// <summary>Waits (bounded) until a record the plug-in sent matches.</summary>
+        /// <summary>Pumps (bounded) until a record the host raised matches.</summary>
         public T WaitFor<T>(Func<T, bool> match, int millis = 5000)
         {
             for (DateTime end = DateTime.Now.AddMilliseconds(millis); ; Thread.Sleep(50))
             {
+                Host.PumpMessages();
                 T found = Records<T>().LastOrDefault(match);
                 if (found != null || DateTime.Now > end)
                     return found;
             }
         }
-
-        public sealed class Request : IMethodRequest
-        {
-            public string OrderId, Error;
-            public void Succeeded(string OrderId) { this.OrderId = OrderId; }
-            public void Failed(string Error) { this.Error = Error; }
-        }
-
-        #region IPluginHost
-        void Record(IRecordData data) { lock (Sent) Sent.Add(data); }
-        public event SymbolEventHandler SymbolSubscribed, SymbolUnsubscribed, SymbolQuoteSubscribed, SymbolQuoteUnsubscribed,
-            SymbolMarketDepthSubscribed, SymbolMarketDepthUnsubscribed;
-        public event PumpMessagesEventHandler PumpMessages;
-        public void SendSymbol(string OriginalSymbolId, SymbolData symbol) { Record(symbol); }
-        public void SendQuote(QuoteData daily) { Record(daily); }
-        public void SendMarketDepth(MarketDepthData marketDepth) { Record(marketDepth); }
-        public void SendConnectionState(ConnectionStateData value) { Record(value); }
-        public void SendMessage(MessageData value) { Record(value); }
-        public void SendAccount(AccountData value) { Record(value); }
-        public void EndAccountHistory() { }
-        public void SendOrder(OrderData value) { Record(value); }
-        public void EndOrderHistory() { }
-        public void SendPosition(PositionData value) { Record(value); }
-        public void EndPositionHistory() { }
-        public void SendExecution(ExecutionData value) { Record(value); }
-        public void EndExecutionHistory() { }
-        public void SetCustomLogsDirectory(string Value) { }
-        #endregion
     }
 }

@@ -1,20 +1,19 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
+using Trading;
 using Xunit;
 
 namespace Tests.Norbefen
 {
     public class NorbefenPluginTests
     {
-        static dynamic D(object o) { return o; }
-
-        NorbefenHarness Connected(NorbefenHarness h)
+        static ApplicationSideRecordData Order(NorbefenHarness h, string id, OrderState state)
         {
-            h.ClosingMessageBoxes(() => h.Plugin.Connect(h.SignIn()));
-            Assert.Equal(ConnectionState.Connected, h.Records<ConnectionStateData>().Last().State);
-            return h;
+            return h.WaitFor<ApplicationSideRecordData>(o => o.Id == id && (OrderState)o["state"] == state);
         }
 
         [Fact]
@@ -22,36 +21,29 @@ namespace Tests.Norbefen
         {
             using (var h = new NorbefenHarness())
             {
-                IConnectionSettingsPage page = h.Plugin.CreateConnectionSettingsPage();
-                page.Form.Show();
-                page.Form.Controls.OfType<Button>().Single().PerformClick();
-                Assert.Contains(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "SigninForm");
-
                 string code = h.SigninCode();
-                TextBox codeBox = page.Form.Controls.OfType<TextBox>().Single();
-                codeBox.Text = code;
-                Assert.True(page.OnApply());
-                Assert.Equal(32, ((string)D(page.Data).AccessToken).Length);
-                Assert.Equal(code, (string)D(page.Data).AuthCode);
+                string settings = h.SignIn(code);
+                Assert.Contains(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "SigninForm");
+                Assert.Matches("AuthCode=\"" + code + "\" AccessToken=\"[0-9a-f]{32}\" ExpiresIn=\"86400\"", settings);
 
-                codeBox.Text = code;
-                Assert.False(page.OnApply());
-                page.Form.Close();
+                Assert.Null(h.SignIn(code));
             }
         }
 
         [Fact]
-        public void Connect_ValidToken_SendsAccountsOrdersPositions_ThenDisconnects()
+        public void Connect_ValidToken_SendsAccountsAndPositions_ThenDisconnects()
         {
-            using (var h = Connected(new NorbefenHarness()))
+            using (var h = new NorbefenHarness().Connect())
             {
-                Assert.Equal(new[] { "10001", "10002" }, h.Records<AccountData>().Select(a => a.Id).Take(2));
-                Assert.Equal(100000, h.Records<AccountData>().First().Balance);
-                PositionData ibm = h.Records<PositionData>().Single();
-                Assert.Equal(("IBM", 100, 135.0), (ibm.Symbol, ibm.Quantity, ibm.AveragePrice));
+                Assert.Equal(ConnectionState.Connected, h.Records<ConnectionState>().Last());
+                var accounts = h.Records<NorbefenHarness.Account>().Select(a => a.D).ToList();
+                Assert.Equal(new object[] { "10001", 100000.0, 228000.0 }, new[] { accounts[0]["id"], accounts[0]["balance"], accounts[0]["BuyingPower_Stock"] });
+                Assert.Equal(new object[] { "10002", 25000.0, null }, new[] { accounts[1]["id"], accounts[1]["balance"], accounts[1]["BuyingPower_Option"] });
+                var ibm = h.Records<NorbefenHarness.Position>().Single().D;
+                Assert.Equal(new object[] { "IBM", 100, 135.0 }, new[] { ibm["symbol"], ibm["quantity"], ibm["average-price"] });
 
-                h.Plugin.Disconnect();
-                Assert.Equal(ConnectionState.Disconnected, h.Records<ConnectionStateData>().Last().State);
+                h.Adapter.Disconnect();
+                Assert.Equal(ConnectionState.Disconnected, h.WaitFor<ConnectionState?>(s => s == ConnectionState.Disconnected));
             }
         }
 
@@ -60,95 +52,101 @@ namespace Tests.Norbefen
         {
             using (var h = new NorbefenHarness())
             {
-                h.ClosingMessageBoxes(() => h.Plugin.Connect(h.Settings("anything", DateTime.Now.AddHours(-2))));
-                h.ClosingMessageBoxes(() => h.Plugin.Connect(h.Settings("unknown", DateTime.Now)));
+                string format = "AccessToken=\"{0}\" IssuedAt=\"{1}\" ExpiresIn=\"3600\"";
+                h.Connect(string.Format(CultureInfo.InvariantCulture, format, "anything", DateTime.Now.AddHours(-2)));
+                h.Connect(string.Format(CultureInfo.InvariantCulture, format, "unknown", DateTime.Now));
 
                 Assert.Equal(new[] { "Norbefen Brokerage Authorization Expired.", "Norbefen Brokerage" }, h.MessageBoxes);
-                Assert.Equal(2, h.Records<ConnectionStateData>().Count(s => s.State == ConnectionState.Disconnected));
-                Assert.DoesNotContain(h.Records<ConnectionStateData>(), s => s.State == ConnectionState.Connected);
-                Assert.Empty(h.Records<AccountData>());
+                Assert.Equal(ConnectionState.Disconnected, h.Records<ConnectionState>().Last());
+                Assert.DoesNotContain(ConnectionState.Connected, h.Records<ConnectionState>());
+                Assert.Empty(h.Records<NorbefenHarness.Account>());
             }
         }
 
         [Fact]
-        public void PlaceOrder_LimitBelowMarket_StaysOpen_UnknownSymbol_Fails()
+        public void PlaceOrder_LimitBelowMarketStaysOpen_UnknownSymbolFails()
         {
-            using (var h = Connected(new NorbefenHarness()))
+            using (var h = new NorbefenHarness().Connect())
             {
-                var placed = h.Run(r => h.Plugin.PlaceOrder(h.NewOrder("10001", "AAPL", OrderAction.Buy, 10, StandardOrderType.Limit, 180), r));
+                var placed = h.Run(c => h.Adapter.PlaceOrder(h.Order("10001", "AAPL", OrderAction.Buy, 10, "Limit", 180), c));
                 Assert.Null(placed.Error);
-                OrderData sent = h.Records<OrderData>().Last();
-                Assert.Equal((placed.OrderId, OrderState.Working, 180.0), (sent.Id, sent.State, sent.LimitPrice.Value));
+                Assert.Equal(180.0, Order(h, placed.Id, OrderState.Working)["limit-price"]);
 
-                var failed = h.Run(r => h.Plugin.PlaceOrder(h.NewOrder("10001", "ZZZZ", OrderAction.Buy, 10, StandardOrderType.Market), r));
+                var failed = h.Run(c => h.Adapter.PlaceOrder(h.Order("10001", "ZZZZ", OrderAction.Buy, 10, "Market"), c));
                 Assert.Contains("Unknown symbol", failed.Error);
             }
         }
-    
+
         [Fact]
         public void ReplaceOrder_PriceInPlace_QuantityAsCancelAndNewOrder()
         {
-            using (var h = Connected(new NorbefenHarness()))
+            using (var h = new NorbefenHarness().Connect())
             {
-                string id = h.Run(r => h.Plugin.PlaceOrder(h.NewOrder("10001", "AAPL", OrderAction.Buy, 10, StandardOrderType.Limit, 180), r)).OrderId;
+                string id = h.Run(c => h.Adapter.PlaceOrder(h.Order("10001", "AAPL", OrderAction.Buy, 10, "Limit", 180), c)).Id;
 
-                var repriced = h.Run(r => h.Plugin.ReplaceOrder(h.NewOrder("10001", "AAPL", OrderAction.Buy, 10, StandardOrderType.Limit, 185, id), r));
-                Assert.Equal(id, repriced.OrderId);
-                OrderData sent = h.Records<OrderData>().Last();
-                Assert.Equal((id, 185.0, OrderState.Working), (sent.Id, sent.LimitPrice.Value, sent.State));
+                Assert.Null(h.Run(c => h.Adapter.ReplaceOrder(h.Order("10001", "AAPL", OrderAction.Buy, 10, "Limit", 185, id), c)).Error);
+                Assert.NotNull(h.WaitFor<ApplicationSideRecordData>(o => o.Id == id && (double?)o["limit-price"] == 185));
 
-                var resized = h.Run(r => h.Plugin.ReplaceOrder(h.NewOrder("10001", "AAPL", OrderAction.Buy, 20, StandardOrderType.Limit, 185, id), r));
-                Assert.Null(resized.Error);
-                var last = h.Records<OrderData>().Skip(h.Records<OrderData>().Count - 2).ToList();
-                Assert.NotEqual(id, last[0].Id);
-                Assert.Equal((20, OrderState.Working), (last[0].TotalQuantity, last[0].State));
-                Assert.Equal((id, OrderState.Canceled), (last[1].Id, last[1].State));
+                Assert.Null(h.Run(c => h.Adapter.ReplaceOrder(h.Order("10001", "AAPL", OrderAction.Buy, 20, "Limit", 185, id), c)).Error);
+                Assert.NotNull(Order(h, id, OrderState.Canceled));
+                var replacement = h.WaitFor<ApplicationSideRecordData>(o => o.Id != id && (int)o["quantity"] == 20);
+                Assert.Equal(new object[] { OrderState.Working, 185.0 }, new[] { replacement["state"], replacement["limit-price"] });
             }
         }
 
         [Fact]
         public void CancelOrder_OpenOrderCancelled_SecondCancelFails()
         {
-            using (var h = Connected(new NorbefenHarness()))
+            using (var h = new NorbefenHarness().Connect())
             {
-                string id = h.Run(r => h.Plugin.PlaceOrder(h.NewOrder("10002", "MSFT", OrderAction.Buy, 5, StandardOrderType.Limit, 400), r)).OrderId;
+                var order = h.Order("10002", "MSFT", OrderAction.Buy, 5, "Limit", 400);
+                string id = h.Run(c => h.Adapter.PlaceOrder(order, c)).Id;
 
-                Assert.Equal(id, h.Run(r => h.Plugin.CancelOrder(id, r)).OrderId);
-                OrderData sent = h.Records<OrderData>().Last();
-                Assert.Equal((id, "10002", OrderState.Canceled), (sent.Id, sent.Account, sent.State));
+                Assert.Null(h.Run(c => h.Adapter.CancelOrder(order, c)).Error);
+                Assert.Equal("10002", Order(h, id, OrderState.Canceled)["account"]);
 
-                Assert.NotNull(h.Run(r => h.Plugin.CancelOrder(id, r)).Error);
+                Assert.NotNull(h.Run(c => h.Adapter.CancelOrder(order, c)).Error);
             }
         }
 
         [Fact]
         public void MarketOrders_Fill_AndTheRefreshSendsExecutionsAndPositions()
         {
-            using (var h = Connected(new NorbefenHarness()))
+            using (var h = new NorbefenHarness().Connect())
             {
-                string buy = h.Run(r => h.Plugin.PlaceOrder(h.NewOrder("10001", "AAPL", OrderAction.Buy, 10, StandardOrderType.Market), r)).OrderId;
-                h.Run(r => h.Plugin.PlaceOrder(h.NewOrder("10001", "IBM", OrderAction.Sell, 100, StandardOrderType.Market), r));
+                string buy = h.Run(c => h.Adapter.PlaceOrder(h.Order("10001", "AAPL", OrderAction.Buy, 10, "Market"), c)).Id;
+                h.Run(c => h.Adapter.PlaceOrder(h.Order("10001", "IBM", OrderAction.Sell, 100, "Market"), c));
 
-                ExecutionData fill = h.WaitFor<ExecutionData>(e => e.Order == buy);
-                Assert.Equal((10, 190.01, true), (fill.Quantity, fill.Price, fill.Buy));
-                Assert.NotNull(h.WaitFor<PositionData>(p => p.Symbol == "AAPL" && p.Quantity == 10));
-                Assert.NotNull(h.WaitFor<PositionData>(p => p.Symbol == "IBM" && p.Quantity == 0));
+                var fill = h.WaitFor<NorbefenHarness.Execution>(e => (string)e.D["order"] == buy).D;
+                Assert.Equal(new object[] { 10, 190.01, true }, new[] { fill["quantity"], fill["price"], fill["buy"] });
+                Assert.NotNull(h.WaitFor<NorbefenHarness.Position>(p => (string)p.D["symbol"] == "AAPL" && (int)p.D["quantity"] == 10));
+                Assert.NotNull(h.WaitFor<NorbefenHarness.Position>(p => (string)p.D["symbol"] == "IBM" && (int)p.D["quantity"] == 0));
             }
-        }
-
-        class Input : IInputSymbol
-        {
-            public string Symbol { get; set; }
-            public IVelleMexSymbol VelleMexSymbol { get { return null; } }
         }
 
         [Fact]
         public void MapSymbolFrom_KnownSymbolQuoted_UnknownEmpty()
         {
-            using (var h = Connected(new NorbefenHarness()))
+            using (var h = new NorbefenHarness().Connect())
             {
-                Assert.Equal("AAPL", h.Plugin.MapSymbolFrom(new Input { Symbol = "AAPL" }));
-                Assert.Equal("", h.Plugin.MapSymbolFrom(new Input { Symbol = "ZZZZ" }));
+                Assert.Equal("AAPL", h.Adapter.MapSymbolFrom(new TestUserInput { OriginalUserInput = "AAPL" }));
+                Assert.Equal("", h.Adapter.MapSymbolFrom(new TestUserInput { OriginalUserInput = "ZZZZ" }));
+            }
+        }
+
+        [Fact]
+        public void UpdateControls_AccountsFromProfile_PriceFieldsFollowTheType()
+        {
+            using (var h = new NorbefenHarness().Connect())
+            {
+                DomainsAndReadonly market = h.Adapter.GetDomains(h.Order("10001", "AAPL", OrderAction.Buy, 10, "Market"), true);
+                Assert.Equal(new object[] { "10001", "10002" }, market.GetDomain("account"));
+                Assert.Equal(new object[] { "Market", "Limit", "Stop", "StopLimit" }, market.GetDomain("type"));
+                Assert.Equal(new object[] { OrderExpiry.DayOrder, OrderExpiry.GoodTillCancel }, market.GetDomain("expiry"));
+                Assert.True(market.GetReadonly("limit-price") && market.GetReadonly("stop-price"));
+
+                DomainsAndReadonly stopLimit = h.Adapter.GetDomains(h.Order("10001", "AAPL", OrderAction.Buy, 10, "StopLimit", 180), true);
+                Assert.False(stopLimit.GetReadonly("limit-price") || stopLimit.GetReadonly("stop-price"));
             }
         }
     }
