@@ -149,5 +149,20 @@ namespace Tests.Norbefen
                 Assert.False(stopLimit.GetReadonly("limit-price") || stopLimit.GetReadonly("stop-price"));
             }
         }
+
+        [Fact]
+        public void SubscribeSymbol_StockOrOptionType()
+        {
+            using (var h = new NorbefenHarness())
+            {
+                h.Adapter.OnSymbolDataEventHandler += d => { lock (h.Events) h.Events.Add(d); };
+                h.Adapter.SubscribeSymbol("AAPL");
+                h.Adapter.SubscribeSymbol("O:AAPL 26C190");
+                h.Host.PumpMessages();
+
+                Assert.Equal(new SymbolType?[] { SymbolType.Stock, SymbolType.CFD }, h.Records<SymbolData>().Select(d => d.Type));
+                Assert.All(h.Records<SymbolData>(), d => Assert.True(d.Valid));
+            }
+        }
     }
 }
