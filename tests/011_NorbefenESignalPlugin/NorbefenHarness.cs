@@ -20,7 +20,7 @@ namespace Tests.Norbefen
     sealed class NorbefenHarness : IDisposable
     {
         public readonly NorbefenServer Server = new NorbefenServer();
-        public readonly ManagedPluginHost.ManagedPluginHost Host;
+        public readonly global::ManagedPluginHost.ManagedPluginHost Host;
         public readonly IEldarelPluginAdapter Adapter;
         public readonly List<object> Events = new List<object>();
         public readonly List<string> MessageBoxes = new List<string>();
@@ -29,17 +29,12 @@ namespace Tests.Norbefen
         {
             string testDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             string config = Path.GetFileName(Path.GetDirectoryName(testDir));
-            Host = new ManagedPluginHost.ManagedPluginHost(Path.Combine(testDir, "..", "..", "..", "..", "011_NorbefenESignalPlugin", "bin", config, "net48"));
+            Host = new global::ManagedPluginHost.ManagedPluginHost(Path.Combine(testDir, "..", "..", "..", "..", "011_NorbefenESignalPlugin", "bin", config, "net48"));
             Adapter = Host.LoadPlugin();
             Assembly plugin = AppDomain.CurrentDomain.GetAssemblies().Single(a => a.GetName().Name == "NorbefenESignalPlugin");
             var settings = (ApplicationSettingsBase)plugin.GetType("Norbefen.ESignal.Plugin.Properties.Settings").GetProperty("Default").GetValue(null, null);
             settings["BaseUri"] = Server.BaseUri;
             settings["SigninUri"] = Server.SigninUri;
-
-            // Work-around: the host's Connect reads the supported order types from the bridge, which
-            // only the native half (not built) fills; hand it the plug-in's own.
-            var orderTypes = ((IPlugin)Activator.CreateInstance(plugin.GetType("Norbefen.ESignal.Plugin.NorbefenPlugin"))).GetSupportedOrderTypes();
-            typeof(IEldarelPluginAdapter).Assembly.GetType("NativeTradingPluginAdaptorAccessor").GetMethod("setSupportedOrderTypes").Invoke(null, new object[] { orderTypes });
 
             Adapter.OnConnectionStateEventHandler += s => Record(s);
             Adapter.OnOrderDataEventHandler += Record;
