@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
@@ -26,17 +25,6 @@ namespace Tests.TalnoDor
         readonly IEldarelPluginAdapter plugin;
         readonly List<string> events = new List<string>();
         readonly List<ApplicationSideRecordData> orders = new List<ApplicationSideRecordData>();
-
-        // The host resolves a plug-in's own references beside it only for a provider set from outside,
-        // so the broker library beside the plug-in is resolved here.
-        static TalnoDorTests()
-        {
-            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
-            {
-                string path = Path.Combine(PluginDirectory, new AssemblyName(args.Name).Name + ".dll");
-                return File.Exists(path) ? Assembly.LoadFile(path) : null;
-            };
-        }
 
         public TalnoDorTests()
         {
