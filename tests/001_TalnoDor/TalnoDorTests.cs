@@ -151,7 +151,12 @@ namespace Tests.TalnoDor
             plugin.OnExecutionDataEventHandler += execution => executions.Add(execution);
             plugin.OnPositionDataEventHandler += position => positions.Add(position);
             plugin.OnAccountDataEventHandler += account => accounts.Add(account);
+            var symbols = new List<SymbolData>();
+            plugin.OnSymbolDataEventHandler += symbol => symbols.Add(symbol);
             Connect();
+            // The contract's price scale gives the open P&L in points.
+            plugin.SubscribeSymbol("NQZ6.CME");
+            PumpUntil(() => symbols.Count > 0);
 
             string id = Request(plugin.PlaceOrder, Order("NQZ6.CME", "SIM-1002", "Market", 2, OrderAction.Buy));
             PumpUntil(() => executions.Count > 0 && positions.Count > 1);
@@ -165,6 +170,7 @@ namespace Tests.TalnoDor
             Assert.All(positions, position => Assert.Equal("SIM-1002NQZ6.CME", position.Id));
             Assert.Equal(2, positions.Last()["quantity"]);
             Assert.Equal(execution["price"], positions.Last()["average-price"]);
+            Assert.Equal(Convert.ToInt32((double)positions.Last()["open-pl"] * 100 / 25), positions.Last()["open-pl-points"]);
             // 50000 cash less a commission of 2.5 a contract.
             Assert.Equal(49995.0, accounts.Last(account => account.Id == "SIM-1002")["balance"]);
         }
