@@ -23,6 +23,16 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// Buy to cover order.
         /// </summary>
-        BuyToCover = 3
+        BuyToCover = 3,
+
+        /// <summary>
+        /// Closes the whole position.
+        /// </summary>
+        CloseAll = 4,
+
+        /// <summary>
+        /// No action chosen yet.
+        /// </summary>
+        Undefined = 5
     }
 }

@@ -57,7 +57,12 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// On The Open.
         /// </summary>
-        OPG = 14
+        OPG = 14,
+
+        /// <summary>
+        /// No expiry chosen yet.
+        /// </summary>
+        Undefined = 15
 
     }
 }

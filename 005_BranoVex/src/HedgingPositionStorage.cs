@@ -57,6 +57,7 @@ namespace BranoVex
         private void InitPositions()
         {
             var workingPositions = from row in session.TradesAsEnumerable()
+                                   where row.AccountID == accountID
                                    select CreatePosition(row);
 
             // ToDictionary throws if two rows share a trade ID.
@@ -69,6 +70,7 @@ namespace BranoVex
             }
 
             var closedPositions = from row in session.ClosedTradesAsEnumerable()
+                                  where row.AccountID == accountID
                                   select CreatePosition(row);
 
             var closedDictionary = closedPositions.ToDictionary(position => position.TradeId,
@@ -88,6 +90,7 @@ namespace BranoVex
 
         private void OnRowAdded(object sender, RowEventArgs e)
         {
+            if (((O2GTradeRow)e.RowData).AccountID != accountID) return;
             synchronizationContext.Post(state => OnRowAdded((O2GTradeTableRow)e.RowData), null);
         } 
 
@@ -104,6 +107,7 @@ namespace BranoVex
         
         private void OnRowChanged(object sender, RowEventArgs e)
         {
+            if (((O2GTradeRow)e.RowData).AccountID != accountID) return;
             synchronizationContext.Post(state => OnRowChanged((O2GTradeTableRow)e.RowData), null);
         }
 
@@ -111,6 +115,7 @@ namespace BranoVex
         {
             // Deletions go through the same update as changes, so the position stays in the
             // dictionary.
+            if (((O2GTradeRow)e.RowData).AccountID != accountID) return;
             synchronizationContext.Post(state => OnRowChanged((O2GTradeTableRow)e.RowData), null);
         }
 

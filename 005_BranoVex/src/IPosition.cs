@@ -40,6 +40,8 @@ namespace BranoVex
         Treasuries,
         Bullion,
         Shares,
-        Cryptocurrency
+        Cryptocurrency,
+        CFD,
+        Unknown
     }
 }

@@ -31,6 +31,11 @@ namespace BranoVex
         Rejected,
         Expired,
         Executed,
-        NotAvailable
+        NotAvailable,
+        Created,
+        PartialyExecuted,
+        PendingChange,
+        ChangeRejected,
+        Changed
     }
 }

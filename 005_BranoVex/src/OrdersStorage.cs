@@ -65,7 +65,11 @@ namespace BranoVex
         private void OnOrderChangedOrDeleted(object sender, OnOrderRowEventEventArgs onOrderRowEventEventArgs)
         {
             var row = onOrderRowEventEventArgs.Row;
-            var order = orders[row.OrderID];
+            Order order;
+            if (!orders.TryGetValue(row.OrderID, out order))
+            {
+                return;
+            }
             var oldFilledQuantity = order.FilledQuantity;
             order.Update(row);
             var newFilledQuantity = order.FilledQuantity;
@@ -106,7 +110,7 @@ namespace BranoVex
         private void CreateOrder(O2GOrderTableRow row)
         {
             var symbolDescription = symbols.SingleOrDefault(symbolDescr => symbolDescr.OfferId == row.OfferID);
-            if (symbolDescription == null)
+            if (symbolDescription == null || row.AccountID != account)
             {
                 return;
             }

@@ -18,7 +18,7 @@ namespace VelraNor
         [CustomField("BaseUnitSize", "Base Unit Size")]
         public int BaseUnitSize { get; set; }
 
-        [CustomField("LastMarginCallDate", "Last Margin Call Date", Format = FormatType.DateTime)]
+        [CustomField("LastMarginCallDate", "Last Margin Call Date", Format = FormatType.Date)]
         public DateTime LastMarginCallDate { get; set; }
 
         [CustomField("LeverageProfileID", "Leverage Profile ID")]

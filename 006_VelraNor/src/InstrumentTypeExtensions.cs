@@ -10,14 +10,16 @@ namespace VelraNor
             switch (instrumentType)
             {
                 case BranoVex.InstrumentType.CFD:
-                case BranoVex.InstrumentType.Index:
+                case BranoVex.InstrumentType.Indices:
                     return SymbolType.Index;
-                case BranoVex.InstrumentType.Commodity:
-                case BranoVex.InstrumentType.BondOil:
-                case BranoVex.InstrumentType.DigitalCoin:
+                case BranoVex.InstrumentType.Forex:
+                case BranoVex.InstrumentType.Bullion:
+                case BranoVex.InstrumentType.Commodities:
+                case BranoVex.InstrumentType.Treasuries:
+                case BranoVex.InstrumentType.Cryptocurrency:
                 case BranoVex.InstrumentType.Unknown:
-                case BranoVex.InstrumentType.Stock:
-                    return SymbolType.Currency;
+                case BranoVex.InstrumentType.Shares:
+                    return SymbolType.Forex;
                 default:
                     throw new ArgumentOutOfRangeException("instrumentType", "Unsupported instrument type");
             }

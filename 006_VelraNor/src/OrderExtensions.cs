@@ -17,21 +17,21 @@ namespace VelraNor
             switch (state)
             {
                 case BranoVex.OrderState.Created:
-                case BranoVex.OrderState.Pending:
-                case BranoVex.OrderState.WaitingForTrigger:
+                case BranoVex.OrderState.InProcess:
+                case BranoVex.OrderState.Waiting:
                 case BranoVex.OrderState.Executing:
                 case BranoVex.OrderState.PartialyExecuted:
-                case BranoVex.OrderState.PendingCancel:
+                case BranoVex.OrderState.PendingCancelled:
                 case BranoVex.OrderState.PendingChange:
-                    return OrderState.Pending;
+                    return OrderState.Working;
                 case BranoVex.OrderState.Executed:
                     return OrderState.Filled;
-                case BranoVex.OrderState.Canceled:
+                case BranoVex.OrderState.Cancelled:
                 case BranoVex.OrderState.ChangeRejected:
                 case BranoVex.OrderState.Rejected:
                     return OrderState.Canceled;
                 case BranoVex.OrderState.Changed:
-                    return OrderState.Replaced;
+                    return OrderState.Working;
 
                 default:
                     throw new ArgumentOutOfRangeException("state", string.Format("Unknown state: {0}", state));
@@ -42,11 +42,11 @@ namespace VelraNor
         {
             switch (orderType)
             {
-                case BranoVex.OrderType.AtMarket:
+                case BranoVex.OrderType.Market:
                     return new OrderType(StandardOrderType.Market);
                 case BranoVex.OrderType.Limit:
                     return new OrderType(StandardOrderType.Limit);
-                case BranoVex.OrderType.StopMarket:
+                case BranoVex.OrderType.Stop:
                     return new OrderType(StandardOrderType.Stop);
                 default:
                     throw new ArgumentOutOfRangeException("orderType");
@@ -58,7 +58,7 @@ namespace VelraNor
             switch (orderTIF)
             {
                 case BranoVex.OrderTIF.DAY:
-                    return OrderExpiry.Day;
+                    return OrderExpiry.DayOrder;
                 case BranoVex.OrderTIF.GTC:
                     return OrderExpiry.GoodTillCancel;
                 case BranoVex.OrderTIF.FOK:
@@ -66,7 +66,7 @@ namespace VelraNor
                 case BranoVex.OrderTIF.IOC:
                     return OrderExpiry.ImmediateOrCancel;
                 case BranoVex.OrderTIF.GTD:
-                    return OrderExpiry.GoodTill;
+                    return OrderExpiry.GoodTillDate;
                 default:
                     throw new ArgumentOutOfRangeException("orderTIF");
             }
@@ -76,9 +76,9 @@ namespace VelraNor
         {
             switch (expiry)
             {
-                case OrderExpiry.GoodTill:
+                case OrderExpiry.GoodTillDate:
                     return BranoVex.OrderTIF.GTD;
-                case OrderExpiry.Day:
+                case OrderExpiry.DayOrder:
                     return BranoVex.OrderTIF.DAY;
                 case OrderExpiry.ImmediateOrCancel:
                     return BranoVex.OrderTIF.IOC;
@@ -100,11 +100,11 @@ namespace VelraNor
             switch (standardOrderType)
             {
                 case StandardOrderType.Market:
-                    return BranoVex.OrderType.AtMarket;
+                    return BranoVex.OrderType.Market;
                 case StandardOrderType.Limit:
                     return BranoVex.OrderType.Limit;
                 case StandardOrderType.Stop:
-                    return BranoVex.OrderType.StopMarket;
+                    return BranoVex.OrderType.Stop;
                 default:
                     throw new ArgumentOutOfRangeException("orderType");
             }
@@ -159,11 +159,11 @@ namespace VelraNor
         {
             switch (orderData.Type.ToJALMEREXOrderType())
             {
-                case BranoVex.OrderType.AtMarket:
+                case BranoVex.OrderType.Market:
                     return null;
                 case BranoVex.OrderType.Limit:
                     return orderData.LimitPrice;
-                case BranoVex.OrderType.StopMarket:
+                case BranoVex.OrderType.Stop:
                     return orderData.StopPrice;
                 default:
                     throw new ArgumentOutOfRangeException("orderData");

@@ -19,7 +19,7 @@ namespace VelraNor
       orderTicket.Type.Domain    = OrderTypes.OrderTypesForPlacingOrder;
       orderTicket.Expiry.Domain  = ExpiryDomain(orderTicket);
 
-      if (orderTicket.Mode == OrderTicketMode.Placing)
+      if (orderTicket.Mode == OrderTicketMode.PlaceOrder)
         UpdateControlsForPlacing(orderTicket, connection);
       else
         UpdateControlsForReplacing(orderTicket, connection);
@@ -30,8 +30,8 @@ namespace VelraNor
       if (orderTicket.Expiry.Value == OrderExpiry.FillOrKill)
         return new[] { OrderExpiry.FillOrKill };
       if (!orderTicket.Type.Value.IsValid || (StandardOrderType) orderTicket.Type.Value.Value == StandardOrderType.Market)
-        return new[] { OrderExpiry.Undefined, OrderExpiry.GoodForDay, OrderExpiry.GoodTillCancel, OrderExpiry.ImmediateOrCancel };
-      return new[] { OrderExpiry.Undefined, OrderExpiry.GoodForDay };
+        return new[] { OrderExpiry.Undefined, OrderExpiry.DayOrder, OrderExpiry.GoodTillCancel, OrderExpiry.ImmediateOrCancel };
+      return new[] { OrderExpiry.Undefined, OrderExpiry.DayOrder };
     }
 
     private static OrderAction[] ActionDomain(IOrderTicket orderTicket, Connection connection)

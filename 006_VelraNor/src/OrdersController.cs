@@ -106,7 +106,7 @@ namespace VelraNor
                 return;
             }
 
-            if (existentOrder.Status.ToOrderState() != OrderState.Pending)
+            if (existentOrder.Status.ToOrderState() != OrderState.Working)
             {
                 request.Failed(string.Format("Order already in final state {0}", orderId));
                 return;

@@ -16,7 +16,7 @@ namespace VelraNor
     AreOrderIDsPermanent = true, 
     DataStreamingSupported = true,
     EntitlementBit = "JALMEREX")]
-  [SupportedSymbolTypes(SymbolType.ForexPair, SymbolType.ForexFutureContinuation)]
+  [SupportedSymbolTypes(SymbolType.Forex, SymbolType.Future)]
   [DependencyAttribute("Core", "12.1.3675.0")]
   internal sealed class Plugin : IPlugin
   {
@@ -197,7 +197,7 @@ namespace VelraNor
 
       var environment = description.Name == "Demo" 
                         ? ConnectionEnvironment.Demo 
-                        : ConnectionEnvironment.Real;
+                        : ConnectionEnvironment.Live;
 
       connectionOperation = ConnectionFactory.Connect(new ConnectionArgs
       {

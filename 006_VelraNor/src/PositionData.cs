@@ -9,13 +9,13 @@ namespace VelraNor
     {
     }
 
-    [CustomField("Commission", "Commission", Format = FormatType.Money)]
+    [CustomField("Commission", "Commission", Format = FormatType.Currency)]
     public double Commission { get; set; }
 
-    [CustomField("UsedMargin", "Used Margin", Format = FormatType.Money)]
+    [CustomField("UsedMargin", "Used Margin", Format = FormatType.Currency)]
     public double UsedMargin { get; set; }
 
-    [CustomField("RolloverInterest", "Rollover Interest", Format = FormatType.Money)]
+    [CustomField("RolloverInterest", "Rollover Interest", Format = FormatType.Currency)]
     public double RolloverInterest { get; set; }
 
     [PositionUnrealizedProfitLoss]

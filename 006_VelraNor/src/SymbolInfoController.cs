@@ -31,20 +31,20 @@ namespace VelraNor
                 return SymbolInRightCase(symbol);
             }
 
-            if (symbol.ESignalSymbol == null || symbol.ESignalSymbol.Type != SymbolType.CurrencyPair)
+            if (symbol.VelleMexSymbol == null || symbol.VelleMexSymbol.Type != SymbolType.Forex)
             {
                 return string.Empty;
             }
 
             string resultSymbol;
 
-            resultSymbol = symbol.ESignalSymbol.BaseCurrency + "/" + symbol.ESignalSymbol.QuoteCurrency;
+            resultSymbol = symbol.VelleMexSymbol.BaseCurrency + "/" + symbol.VelleMexSymbol.QuoteCurrency;
             if (IsJALMEREXSymbol(resultSymbol))
             {
                 return resultSymbol;
             }
 
-            resultSymbol = symbol.ESignalSymbol.Root + "/" + symbol.ESignalSymbol.BaseCurrency;
+            resultSymbol = symbol.VelleMexSymbol.Root + "/" + symbol.VelleMexSymbol.BaseCurrency;
             if (IsJALMEREXSymbol(resultSymbol))
             {
                 return resultSymbol;
@@ -71,7 +71,7 @@ namespace VelraNor
                         MinMovement = jalmerexSymbol.MinMovement,
                         PriceScale = jalmerexSymbol.PriceScale,
                         PointValue = jalmerexSymbol.BigPointValue,
-                        PriceType = SymbolPriceType.Raw,
+                        PriceType = SymbolPriceType.Decimal,
                         Type = jalmerexSymbol.InstrumentType.ToSymbolType(),
                         Valid = true
                     });
