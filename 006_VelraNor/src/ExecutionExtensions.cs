@@ -13,7 +13,7 @@ namespace VelraNor
                    {
                        Account = execution.Account,
                        Buy = execution.Buy,
-                       Order = execution.OrderId,
+                       Order = execution.Account + execution.OrderId,
                        Symbol = execution.Symbol,
                        Quantity = execution.Quantity,
                        Price = execution.Price,

@@ -173,6 +173,7 @@ namespace VelraNor
         SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
       }
       var connectionSettings = (ConnectionSettings) settings;
+      connectionBlocked = false;
 
       SendStateAndMessage(ConnectionState.Connecting, "Connecting");
 

@@ -251,8 +251,8 @@ namespace fxcore2
                 tradeId = trade.TradeID;
                 realized += Close(trade, offer, amount, price);
             }
-            if (order.TradeID != "") left = 0;
-            else if (left > 0)
+            var filled = order.TradeID != "" ? order.Amount - left : order.Amount;
+            if (order.TradeID == "" && left > 0)
             {
                 tradeId = NextId();
                 tables.Add(O2GTableType.Trades, new O2GTradeTableRow
@@ -263,7 +263,7 @@ namespace fxcore2
             }
             tables.Change<O2GOrderTableRow>(O2GTableType.Orders, order.OrderID, o =>
             {
-                o.FilledAmount = o.Amount - left; o.ExecutionRate = price; o.Status = "F"; o.TradeID = tradeId; o.StatusTime = DateTime.UtcNow;
+                o.FilledAmount = filled; o.ExecutionRate = price; o.Status = "F"; o.TradeID = tradeId; o.StatusTime = DateTime.UtcNow;
             });
             tables.Delete(O2GTableType.Orders, order.OrderID);
             tables.Change<O2GAccountTableRow>(O2GTableType.Accounts, account.AccountID, a => { a.Balance += realized; a.DayPL += realized; });
