@@ -15,6 +15,7 @@ namespace VelraNor
             mutex = new Mutex(true, SettingsHash(connectionSettings), out isNew);
             if (!isNew)
             {
+                mutex.Dispose();
                 throw new InvalidOperationException("A live broker connection with the same credentials exists. " +
                                                     "Please, disconnect the other broker connection prior to proceed.");
             }
@@ -22,6 +23,8 @@ namespace VelraNor
 
         public void Dispose()
         {
+            // Released first: under Mono a named mutex closed while owned keeps its name taken.
+            mutex.ReleaseMutex();
             mutex.Dispose();
         }
 

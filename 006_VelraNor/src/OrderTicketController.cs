@@ -117,7 +117,7 @@ namespace VelraNor
 
     private static string[] PositionDomains(Account currentAccount, string symbol, OrderAction? action)
     {
-      var closingLongPosition = action == OrderAction.Buy;
+      var closingLongPosition = action == OrderAction.Sell;
 
       return currentAccount.PositionsStorage.Positions
                            .Where(p => (p.Symbol == symbol) && !p.IsClosed() && (p.IsLong() == closingLongPosition))
