@@ -60,6 +60,7 @@ namespace Tests.VelraNor
                 string otherPosition = (string)session.Last(session.Orders, second)["position-id"];
                 Assert.NotEqual(position, otherPosition);
                 Assert.Equal(10000, session.Last(session.Positions, position)["quantity"]);
+                session.Pump(() => (double)session.Last(session.Accounts, "1001")["UsedMargin"] > 0);
 
                 Assert.StartsWith("ok 1001", session.Place("1001", "EUR/USD", OrderAction.Sell, "Market", 10000, positionId: position));
                 session.Pump(() => (int)session.Last(session.Positions, position)["quantity"] == 0);
