@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ManagedPluginHost;
@@ -22,16 +21,6 @@ namespace Tests.VelraNor
         static readonly string PluginDirectory = Path.Combine(
             new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Parent.Parent.Parent.FullName,
             "006_VelraNor", "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48");
-
-        static PluginSession()
-        {
-            // The host resolves a plug-in's own dependencies only when given a meta-information provider.
-            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
-            {
-                string path = Path.Combine(PluginDirectory, new AssemblyName(args.Name).Name + ".dll");
-                return File.Exists(path) ? Assembly.LoadFile(path) : null;
-            };
-        }
 
         readonly SynchronizationContext previousContext = SynchronizationContext.Current;
         public readonly global::ManagedPluginHost.ManagedPluginHost Host = new global::ManagedPluginHost.ManagedPluginHost(PluginDirectory);
