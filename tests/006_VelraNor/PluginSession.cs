@@ -34,7 +34,7 @@ namespace Tests.VelraNor
         public readonly List<QuoteData> Quotes = new List<QuoteData>();
         public readonly List<SymbolData> Symbols = new List<SymbolData>();
 
-        public PluginSession(string password = "demo")
+        public PluginSession(string password = "demo", string connection = "Demo")
         {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Plugin = Host.LoadPlugin();
@@ -46,7 +46,7 @@ namespace Tests.VelraNor
             Plugin.OnExecutionDataEventHandler += Executions.Add;
             Plugin.OnQuoteDataEventHandler += Quotes.Add;
             Plugin.OnSymbolDataEventHandler += Symbols.Add;
-            Plugin.Connect("Login=\"demo\" Password=\"" + password + "\" CurrentConnection=\"Demo\"");
+            Plugin.Connect("Login=\"demo\" Password=\"" + password + "\" CurrentConnection=\"" + connection + "\"");
             Pump(() => States.Contains(ConnectionState.Connected) || States.Contains(ConnectionState.Blocked));
         }
 

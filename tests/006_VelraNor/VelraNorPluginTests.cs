@@ -23,7 +23,7 @@ namespace Tests.VelraNor
         }
 
         [Fact]
-        public void AWrongPasswordBlocksTheConnection()
+        public void AWrongPasswordOrConnectionBlocksTheConnection()
         {
             using (var session = new PluginSession("wrong"))
             {
@@ -31,6 +31,8 @@ namespace Tests.VelraNor
                 Assert.Equal("Invalid user name or password", session.Messages.Last());
                 Assert.Empty(session.Accounts);
             }
+            using (var session = new PluginSession(connection: "Nowhere"))
+                Assert.Equal("Invalid connection, please review your connection settings", session.Messages.Last());
         }
 
         [Fact]
@@ -78,16 +80,16 @@ namespace Tests.VelraNor
                 session.Run(300);
                 Assert.Equal(OrderState.Working, session.Last(session.Orders, id)["state"]);
 
-                ApplicationSideRecordData change = Order(id, "1002", OrderAction.Sell, "Limit", 20000);
+                ApplicationSideRecordData change = Order(id, "1002", OrderAction.Sell, "Limit", 10000);
                 change["limit-price"] = 1.0;
                 Assert.Equal("ok " + id, session.Request(handler => session.Plugin.ReplaceOrder(change, handler)));
                 FilledOrder(session, "ok " + id);
                 Assert.Equal(1.0, session.Last(session.Orders, id)["limit-price"]);
                 session.Pump(() => session.Last(session.Positions, "1002EUR/USD") != null);
-                Assert.Equal(-20000, session.Last(session.Positions, "1002EUR/USD")["quantity"]);
+                Assert.Equal(-10000, session.Last(session.Positions, "1002EUR/USD")["quantity"]);
 
                 FilledOrder(session, session.Place("1002", "EUR/USD", OrderAction.Buy, "Market", 5000));
-                session.Pump(() => (int)session.Last(session.Positions, "1002EUR/USD")["quantity"] == -15000);
+                session.Pump(() => (int)session.Last(session.Positions, "1002EUR/USD")["quantity"] == -5000);
                 Assert.Equal(new[] { "1002EUR/USD" }, session.Positions.Select(p => p.Id).Where(p => p.StartsWith("1002")).Distinct());
             }
         }
