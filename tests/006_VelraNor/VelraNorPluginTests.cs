@@ -67,6 +67,7 @@ namespace Tests.VelraNor
                 Assert.StartsWith("ok 1001", session.Place("1001", "EUR/USD", OrderAction.Sell, "Market", 10000, positionId: position));
                 session.Pump(() => (int)session.Last(session.Positions, position)["quantity"] == 0);
                 Assert.Equal(3000, session.Last(session.Positions, otherPosition)["quantity"]);
+                Assert.DoesNotContain(session.Orders.Concat(session.Positions), record => (string)record["account"] == "1002");
             }
         }
 
@@ -90,7 +91,8 @@ namespace Tests.VelraNor
 
                 FilledOrder(session, session.Place("1002", "EUR/USD", OrderAction.Buy, "Market", 5000));
                 session.Pump(() => (int)session.Last(session.Positions, "1002EUR/USD")["quantity"] == -5000);
-                Assert.Equal(new[] { "1002EUR/USD" }, session.Positions.Select(p => p.Id).Where(p => p.StartsWith("1002")).Distinct());
+                Assert.Equal(new[] { "1002EUR/USD" }, session.Positions.Select(p => p.Id).Distinct());
+                Assert.DoesNotContain(session.Orders, record => (string)record["account"] == "1001");
             }
         }
 
