@@ -75,6 +75,16 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// Other symbol type.
         /// </summary>
-        Other = 13
+        Other = 13,
+
+        /// <summary>
+        /// Interest rate symbol type.
+        /// </summary>
+        InterestRate = 14,
+
+        /// <summary>
+        /// Continuous future symbol type.
+        /// </summary>
+        FuturesContinuous = 15
     }
 }

@@ -1,4 +1,3 @@
-using eSignal.Desktop.Trading.WelveNia;
 using GF.Api;
 using GF.Api.Connection;
 using GF.Api.Contracts;
@@ -25,14 +24,14 @@ namespace GartaVia
     )]
     [SupportedSymbolTypes(
         SymbolType.Stock,
-        SymbolType.Option,
+        SymbolType.FutureOption,
         SymbolType.Index,
         SymbolType.Future,
         SymbolType.Forex,
         SymbolType.MutualFund,
         SymbolType.Spread,
-        SymbolType.SpotIndex,
-        SymbolType.SpotRate,
+        SymbolType.Index,
+        SymbolType.Forex,
         SymbolType.FutureSpot,
         SymbolType.InterestRate,
         SymbolType.FuturesContinuous
@@ -139,7 +138,7 @@ namespace GartaVia
 
         public void Connect(MiroZa.quaviRel.Trading.ConnectionSettings ConnectionSettings)
         {
-            m_pluginHost.SendConnectionState(ConnectionState.Logging);
+            m_pluginHost.SendConnectionState(ConnectionState.Connecting);
 
             var settings = ConnectionSettings as ConnectionSettings;
             if (!settings.IsValid)
@@ -246,12 +245,37 @@ namespace GartaVia
             };
         }
 
+        public void UpdateControls(IOrderTicket orderTicket)
+        {
+            orderTicket.Type.Domain = GetSupportedOrderTypes().Select(t => t.UserType).ToArray();
+            orderTicket.Action.Domain = new[] { OrderAction.Buy, OrderAction.Sell };
+            orderTicket.Account.Domain = m_gfClient == null ? new string[0]
+                : m_gfClient.Accounts.Get().Select(a => a.Spec).ToArray();
+
+            // A replace changes only the quantity and the prices.
+            bool replacing = orderTicket.Mode == OrderTicketMode.ReplaceOrder;
+            orderTicket.Account.IsReadonly = replacing;
+            orderTicket.Action.IsReadonly = replacing;
+            orderTicket.Type.IsReadonly = replacing;
+
+            var type = orderTicket.Type.Value.Value as GF.Api.Values.Orders.OrderType?;
+            bool usesLimit = type == GF.Api.Values.Orders.OrderType.Limit || type == GF.Api.Values.Orders.OrderType.StopLimit
+                || type == GF.Api.Values.Orders.OrderType.TrailStopLimit;
+            bool usesStop = type == GF.Api.Values.Orders.OrderType.Stop || type == GF.Api.Values.Orders.OrderType.StopLimit
+                || type == GF.Api.Values.Orders.OrderType.MarketIfTouched || type == GF.Api.Values.Orders.OrderType.TrailStopLoss
+                || type == GF.Api.Values.Orders.OrderType.TrailStopLimit;
+            if (orderTicket.LimitPrice != null)
+                orderTicket.LimitPrice.IsReadonly = !usesLimit;
+            if (orderTicket.StopPrice != null)
+                orderTicket.StopPrice.IsReadonly = !usesStop;
+        }
+
         public string MapSymbolFrom(IInputSymbol symbol)
         {
-            if (symbol.ESignalSymbol == null)
+            if (symbol.VelleMexSymbol == null)
                 return string.Empty;
 
-            if (symbol.ESignalSymbol.Type == SymbolType.Stock)
+            if (symbol.VelleMexSymbol.Type == SymbolType.Stock)
             {
                 return symbol.Symbol.Replace(" ", "");
             }
