@@ -1,0 +1,71 @@
+using MiroZa.quaviRel.Trading;
+using System.Linq;
+using Xunit;
+
+namespace Tests.GartaVia
+{
+    [Collection("GartaVia")]
+    public class ConnectionTests
+    {
+        [Fact]
+        public void AGoodLoginConnectsWithTheAccountHistoryAndDisconnects()
+        {
+            using (var hosted = new HostedPlugin())
+            {
+                hosted.Connect("demo", "demo");
+
+                Assert.True(hosted.PumpUntil(() => hosted.States.Contains(ConnectionState.Connected)));
+                Assert.Contains(hosted.Accounts, a => a.Id == "DEMO-1" && (double)a["balance"] > 0);
+                Assert.Contains(hosted.Positions, p => p.Id == "DEMO-1/ESZ6");
+
+                hosted.Plugin.Disconnect();
+                Assert.True(hosted.PumpUntil(() => hosted.States.Last() == ConnectionState.Disconnected));
+                Assert.Empty(hosted.Messages);
+            }
+        }
+
+        [Theory]
+        [InlineData("demo", "wrong", "Invalid user or password")]
+        [InlineData("olduser", "olduser", "Password expired")]
+        public void AFailedLoginSendsItsReasonAndDisconnects(string login, string password, string message)
+        {
+            using (var hosted = new HostedPlugin())
+            {
+                hosted.Connect(login, password);
+
+                Assert.True(hosted.PumpUntil(() => hosted.Messages.Contains(message)));
+                Assert.True(hosted.PumpUntil(() => hosted.States.LastOrDefault() == ConnectionState.Disconnected));
+                Assert.DoesNotContain(ConnectionState.Connected, hosted.States);
+            }
+        }
+
+        [Fact]
+        public void SettingsWithoutAPortAreRefusedBeforeAnyLogin()
+        {
+            using (var hosted = new HostedPlugin())
+            {
+                hosted.Plugin.Connect("Login=\"demo\" Password=\"demo\" Server=\"127.0.0.1\"");
+
+                Assert.True(hosted.PumpUntil(() => hosted.Messages.Contains("Invalid connection settings")));
+                Assert.Equal(ConnectionState.Disconnected, hosted.States.Last());
+            }
+        }
+
+        [Fact]
+        public void ALoginElsewhereDisconnectsTheFirstSessionWithAMessage()
+        {
+            using (var first = new HostedPlugin())
+            using (var second = new HostedPlugin())
+            {
+                first.Connect("demo", "demo");
+                Assert.True(first.PumpUntil(() => first.States.Contains(ConnectionState.Connected)));
+
+                second.Connect("demo", "demo");
+                Assert.True(second.PumpUntil(() => second.States.Contains(ConnectionState.Connected)));
+
+                Assert.True(first.PumpUntil(() => first.States.Last() == ConnectionState.Disconnected));
+                Assert.Contains("The user logged in from another place", first.Messages);
+            }
+        }
+    }
+}

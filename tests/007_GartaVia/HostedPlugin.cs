@@ -1,0 +1,125 @@
+using ManagedPluginHost;
+using MiroZa.quaviRel.Trading;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Trading;
+using Xunit;
+
+namespace Tests.GartaVia
+{
+    /// <summary>
+    /// 007 loaded by the host from its build folder (dll and manifest), with the records the host
+    /// hands on gathered as the program's Account Manager receives them while it pumps.
+    /// </summary>
+    sealed class HostedPlugin : IDisposable
+    {
+        readonly ManagedPluginHost.ManagedPluginHost m_host;
+        public readonly IEldarelPluginAdapter Plugin;
+        public readonly List<ConnectionState> States = new List<ConnectionState>();
+        public readonly List<string> Messages = new List<string>();
+        public readonly List<ApplicationSideRecordData> Orders = new List<ApplicationSideRecordData>();
+        public readonly List<ApplicationSideRecordData> Positions = new List<ApplicationSideRecordData>();
+        public readonly List<ApplicationSideRecordData> Executions = new List<ApplicationSideRecordData>();
+        public readonly List<ApplicationSideRecordData> Accounts = new List<ApplicationSideRecordData>();
+        public readonly List<SymbolData> Symbols = new List<SymbolData>();
+        public readonly List<QuoteData> Quotes = new List<QuoteData>();
+        public readonly List<MarketDepthData> Depths = new List<MarketDepthData>();
+
+        static readonly string s_directory;
+
+        static HostedPlugin()
+        {
+            string tests = Path.GetDirectoryName(new Uri(typeof(HostedPlugin).Assembly.CodeBase).LocalPath);
+            s_directory = Path.GetFullPath(Path.Combine(tests, "..", "..", "..", "..", "007_GartaVia", "bin", Directory.GetParent(tests).Name, "net48"));
+
+            // The host resolves a plug-in's own references only when handed a meta-information provider;
+            // loaded by its manifest, GF.Api beside the plug-in is found here.
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
+            {
+                string path = Path.Combine(s_directory, new AssemblyName(e.Name).Name + ".dll");
+                return File.Exists(path) ? Assembly.LoadFile(path) : null;
+            };
+        }
+
+        public HostedPlugin()
+        {
+            m_host = new ManagedPluginHost.ManagedPluginHost(s_directory);
+            Plugin = m_host.LoadPlugin();
+
+            // Two gaps of the host's in-process path, bridged here: it does not record the plug-in's
+            // supported order types, which Connect reads back, and it makes no order records for a
+            // plug-in that declares no OrderData type of its own.
+            var factory = m_host.DataFactory;
+            if (factory.GetType().GetProperty("OrderDataType").GetValue(factory) == null)
+                factory.GetType().GetMethod("SetOrderDataType").Invoke(factory, new object[] { typeof(OrderData) });
+            var plugin = (IPlugin)typeof(ManagedPluginHost.ManagedPluginHost)
+                .GetField("m_plugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_host);
+            typeof(ManagedPluginHost.ManagedPluginHost).Assembly.GetType("NativeTradingPluginAdaptorAccessor")
+                .GetMethod("setSupportedOrderTypes").Invoke(null, new object[] { plugin.GetSupportedOrderTypes() });
+            Plugin.OnConnectionStateEventHandler += States.Add;
+            Plugin.OnMessageDataEventHandler += m => Messages.Add((string)m["text"]);
+            Plugin.OnOrderDataEventHandler += Orders.Add;
+            Plugin.OnPositionDataEventHandler += Positions.Add;
+            Plugin.OnExecutionDataEventHandler += Executions.Add;
+            Plugin.OnAccountDataEventHandler += Accounts.Add;
+            Plugin.OnSymbolDataEventHandler += Symbols.Add;
+            Plugin.OnQuoteDataEventHandler += Quotes.Add;
+            Plugin.OnMarketDepthDataEventHandler += Depths.Add;
+        }
+
+        public void Connect(string login, string password)
+        {
+            Plugin.Connect(string.Format("Login=\"{0}\" Password=\"{1}\" Server=\"127.0.0.1\" Port=\"49000\"", login, password));
+        }
+
+        /// <summary>Sends an order request as the order ticket does; returns its error, or null once it succeeded.</summary>
+        public string Request(Action<ApplicationSideRecordData, OrderOperationCompletedEventHandler> call, ApplicationSideRecordData order)
+        {
+            string error = null;
+            bool done = false;
+            call(order, (data, e) => { error = e; done = true; });
+            Assert.True(PumpUntil(() => done));
+            return error;
+        }
+
+        public static ApplicationSideRecordData Order(string symbol, string type, OrderAction action, int quantity, double? limitPrice = null)
+        {
+            var order = new ApplicationSideRecordData();
+            order["symbol"] = symbol;
+            order["account"] = "DEMO-1";
+            order["type"] = type;
+            order["action"] = action;
+            order["quantity"] = quantity;
+            if (limitPrice != null)
+                order["limit-price"] = limitPrice;
+            return order;
+        }
+
+        /// <summary>Pumps the host's messages until the condition holds, for three seconds at most.</summary>
+        public bool PumpUntil(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                m_host.PumpMessages();
+                if (condition())
+                    return true;
+                if (watch.ElapsedMilliseconds > 3000)
+                    return false;
+                Thread.Sleep(10);
+            }
+        }
+
+        public void Dispose()
+        {
+            if (States.LastOrDefault() == ConnectionState.Connected)
+                Plugin.Disconnect();
+            m_host.FreePlugin();
+        }
+    }
+}
