@@ -98,7 +98,7 @@ namespace GartaVia
 
         static OrderData ToOrderData(Order order)
         {
-            return new OrderData(order.ID.ToString(), order.Contract.Symbol)
+            return new PluginOrderData(order.ID.ToString(), order.Contract.Symbol)
             {
                 BrokerID = order.ID.ToString(),
                 Account = order.Account.Spec,

@@ -51,12 +51,8 @@ namespace Tests.GartaVia
             m_host = new ManagedPluginHost.ManagedPluginHost(s_directory);
             Plugin = m_host.LoadPlugin();
 
-            // Two gaps of the host's in-process path, bridged here: it does not record the plug-in's
-            // supported order types, which Connect reads back, and it makes no order records for a
-            // plug-in that declares no OrderData type of its own.
-            var factory = m_host.DataFactory;
-            if (factory.GetType().GetProperty("OrderDataType").GetValue(factory) == null)
-                factory.GetType().GetMethod("SetOrderDataType").Invoke(factory, new object[] { typeof(OrderData) });
+            // The host's in-process path does not yet record the plug-in's supported order types,
+            // which Connect reads back; they are recorded here from the plug-in it loaded.
             var plugin = (IPlugin)typeof(ManagedPluginHost.ManagedPluginHost)
                 .GetField("m_plugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_host);
             typeof(ManagedPluginHost.ManagedPluginHost).Assembly.GetType("NativeTradingPluginAdaptorAccessor")

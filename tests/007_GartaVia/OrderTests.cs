@@ -63,5 +63,26 @@ namespace Tests.GartaVia
                 Assert.Equal("Unknown contract", hosted.Request(hosted.Plugin.PlaceOrder, HostedPlugin.Order("ZZZ9", "Market", OrderAction.Sell, 1)));
             }
         }
+    
+
+        [Fact]
+        public void TheOrderTicketOffersTheBrokersTypesAndThePricesTheTypeUses()
+        {
+            using (var hosted = Connected())
+            {
+                var order = HostedPlugin.Order("ESZ6", "Stop", OrderAction.Sell, 1);
+
+                var placing = hosted.Plugin.GetDomains(order, true);
+                Assert.Contains("Market If Touched", placing.GetDomain("type").Cast<string>());
+                Assert.Contains("DEMO-1", placing.GetDomain("account").Cast<string>());
+                Assert.True(placing.GetReadonly("limit-price"));
+                Assert.False(placing.GetReadonly("stop-price"));
+                Assert.False(placing.GetReadonly("type"));
+
+                var replacing = hosted.Plugin.GetDomains(order, false);
+                Assert.True(replacing.GetReadonly("type"));
+                Assert.False(replacing.GetReadonly("quantity"));
+            }
+        }
     }
 }
