@@ -1,5 +1,7 @@
 using MiroZa.quaviRel.Trading;
+using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Tests.GartaVia
@@ -66,6 +68,35 @@ namespace Tests.GartaVia
                 Assert.True(first.PumpUntil(() => first.States.Last() == ConnectionState.Disconnected));
                 Assert.Contains("The user logged in from another place", first.Messages);
             }
+        }
+    
+
+        [Fact]
+        public void TheSettingsPageEditsTheConnectionStringAndKeepsOnlyValidSettings()
+        {
+            using (var hosted = new HostedPlugin())
+            using (var dialog = hosted.Host.CreateConnectionSettingsPropertyPage("Login=\"demo\" Password=\"demo\" Server=\"127.0.0.1\" Port=\"49000\""))
+            {
+                dialog.Show();
+                var boxes = Controls(dialog).OfType<TextBox>().ToArray();
+                Assert.Equal(new[] { "demo", "demo", "127.0.0.1", "49000" }, boxes.Select(b => b.Text));
+
+                boxes[0].Text = "trader";
+                boxes[3].Text = "none";
+                ((Button)dialog.AcceptButton).PerformClick();
+                Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+
+                boxes[3].Text = "49001";
+                ((Button)dialog.AcceptButton).PerformClick();
+                Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                Assert.Contains("Login=\"trader\"", dialog.Value());
+                Assert.Contains("Port=\"49001\"", dialog.Value());
+            }
+        }
+
+        static IEnumerable<Control> Controls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
         }
     }
 }

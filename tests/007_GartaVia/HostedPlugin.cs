@@ -18,7 +18,7 @@ namespace Tests.GartaVia
     /// </summary>
     sealed class HostedPlugin : IDisposable
     {
-        readonly ManagedPluginHost.ManagedPluginHost m_host;
+        public readonly ManagedPluginHost.ManagedPluginHost Host;
         public readonly IEldarelPluginAdapter Plugin;
         public readonly List<ConnectionState> States = new List<ConnectionState>();
         public readonly List<string> Messages = new List<string>();
@@ -48,13 +48,13 @@ namespace Tests.GartaVia
 
         public HostedPlugin()
         {
-            m_host = new ManagedPluginHost.ManagedPluginHost(s_directory);
-            Plugin = m_host.LoadPlugin();
+            Host = new ManagedPluginHost.ManagedPluginHost(s_directory);
+            Plugin = Host.LoadPlugin();
 
             // The host's in-process path does not yet record the plug-in's supported order types,
             // which Connect reads back; they are recorded here from the plug-in it loaded.
             var plugin = (IPlugin)typeof(ManagedPluginHost.ManagedPluginHost)
-                .GetField("m_plugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_host);
+                .GetField("m_plugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host);
             typeof(ManagedPluginHost.ManagedPluginHost).Assembly.GetType("NativeTradingPluginAdaptorAccessor")
                 .GetMethod("setSupportedOrderTypes").Invoke(null, new object[] { plugin.GetSupportedOrderTypes() });
             Plugin.OnConnectionStateEventHandler += States.Add;
@@ -102,7 +102,7 @@ namespace Tests.GartaVia
             var watch = Stopwatch.StartNew();
             while (true)
             {
-                m_host.PumpMessages();
+                Host.PumpMessages();
                 if (condition())
                     return true;
                 if (watch.ElapsedMilliseconds > 3000)
@@ -115,7 +115,7 @@ namespace Tests.GartaVia
         {
             if (States.LastOrDefault() == ConnectionState.Connected)
                 Plugin.Disconnect();
-            m_host.FreePlugin();
+            Host.FreePlugin();
         }
     }
 }
