@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Trading;
 using Xunit;
@@ -18,7 +17,7 @@ namespace Tests.GartaVia
     /// </summary>
     sealed class HostedPlugin : IDisposable
     {
-        public readonly ManagedPluginHost.ManagedPluginHost Host;
+        public readonly global::ManagedPluginHost.ManagedPluginHost Host;
         public readonly IEldarelPluginAdapter Plugin;
         public readonly List<ConnectionState> States = new List<ConnectionState>();
         public readonly List<string> Messages = new List<string>();
@@ -30,33 +29,14 @@ namespace Tests.GartaVia
         public readonly List<QuoteData> Quotes = new List<QuoteData>();
         public readonly List<MarketDepthData> Depths = new List<MarketDepthData>();
 
-        static readonly string s_directory;
-
-        static HostedPlugin()
-        {
-            string tests = Path.GetDirectoryName(new Uri(typeof(HostedPlugin).Assembly.CodeBase).LocalPath);
-            s_directory = Path.GetFullPath(Path.Combine(tests, "..", "..", "..", "..", "007_GartaVia", "bin", Directory.GetParent(tests).Name, "net48"));
-
-            // The host resolves a plug-in's own references only when handed a meta-information provider;
-            // loaded by its manifest, GF.Api beside the plug-in is found here.
-            AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
-            {
-                string path = Path.Combine(s_directory, new AssemblyName(e.Name).Name + ".dll");
-                return File.Exists(path) ? Assembly.LoadFile(path) : null;
-            };
-        }
+        static readonly string s_tests = Path.GetDirectoryName(new Uri(typeof(HostedPlugin).Assembly.CodeBase).LocalPath);
+        static readonly string s_directory = Path.Combine(s_tests, "..", "..", "..", "..", "007_GartaVia", "bin", Directory.GetParent(s_tests).Name, "net48");
 
         public HostedPlugin()
         {
-            Host = new ManagedPluginHost.ManagedPluginHost(s_directory);
+            Host = new global::ManagedPluginHost.ManagedPluginHost(s_directory);
             Plugin = Host.LoadPlugin();
 
-            // The host's in-process path does not yet record the plug-in's supported order types,
-            // which Connect reads back; they are recorded here from the plug-in it loaded.
-            var plugin = (IPlugin)typeof(ManagedPluginHost.ManagedPluginHost)
-                .GetField("m_plugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host);
-            typeof(ManagedPluginHost.ManagedPluginHost).Assembly.GetType("NativeTradingPluginAdaptorAccessor")
-                .GetMethod("setSupportedOrderTypes").Invoke(null, new object[] { plugin.GetSupportedOrderTypes() });
             Plugin.OnConnectionStateEventHandler += States.Add;
             Plugin.OnMessageDataEventHandler += m => Messages.Add((string)m["text"]);
             Plugin.OnOrderDataEventHandler += Orders.Add;
