@@ -12,11 +12,12 @@ using Xunit;
 namespace Tests.GartaVia
 {
     /// <summary>
-    /// 007 loaded by the host from its build folder (dll and manifest), with the records the host
-    /// hands on gathered as the program's Account Manager receives them while it pumps.
+    /// 007 loaded from its build folder (dll and manifest) by the program's Connection through the
+    /// host, with the records the host hands on gathered as the Account Manager receives them.
     /// </summary>
     sealed class HostedPlugin : IDisposable
     {
+        readonly global::TradingAPITestRunner.Connection m_connection;
         public readonly global::ManagedPluginHost.ManagedPluginHost Host;
         public readonly IEldarelPluginAdapter Plugin;
         public readonly List<ConnectionState> States = new List<ConnectionState>();
@@ -34,8 +35,10 @@ namespace Tests.GartaVia
 
         public HostedPlugin()
         {
-            Host = new global::ManagedPluginHost.ManagedPluginHost(s_directory);
-            Plugin = Host.LoadPlugin();
+            m_connection = global::TradingAPITestRunner.Connection.CreateInstance(s_directory);
+            m_connection.LoadPlugin();
+            Host = m_connection.Host;
+            Plugin = m_connection.Plugin;
 
             Plugin.OnConnectionStateEventHandler += States.Add;
             Plugin.OnMessageDataEventHandler += m => Messages.Add((string)m["text"]);
@@ -95,7 +98,7 @@ namespace Tests.GartaVia
         {
             if (States.LastOrDefault() == ConnectionState.Connected)
                 Plugin.Disconnect();
-            Host.FreePlugin();
+            m_connection.DestroyInstance();
         }
     }
 }
