@@ -78,13 +78,53 @@ namespace MiroZa.quaviRel.Trading
         Other = 13,
 
         /// <summary>
+        /// Stock future symbol type (ALL).
+        /// </summary>
+        MyStockFuturesALL = 14,
+
+        /// <summary>
+        /// Stock future symbol type (FNB).
+        /// </summary>
+        MyStockFuturesFNB = 15,
+
+        /// <summary>
+        /// Stock forward symbol type (ALL).
+        /// </summary>
+        MyStockForwardALL = 16,
+
+        /// <summary>
+        /// Stock forward symbol type (FNB).
+        /// </summary>
+        MyStockForwardFNB = 17,
+
+        /// <summary>
+        /// Stock future option symbol type.
+        /// </summary>
+        MyStockFutOption = 18,
+
+        /// <summary>
+        /// Contract for difference symbol type.
+        /// </summary>
+        CFD = 19,
+
+        /// <summary>
+        /// Future spread symbol type (FNB).
+        /// </summary>
+        TMCFutSpreadFNB = 20,
+
+        /// <summary>
+        /// Future spread option symbol type.
+        /// </summary>
+        TMCFutSpreadOption = 21,
+
+        /// <summary>
         /// Interest rate symbol type.
         /// </summary>
-        InterestRate = 14,
+        InterestRate = 22,
 
         /// <summary>
         /// Continuous future symbol type.
         /// </summary>
-        FuturesContinuous = 15
+        FuturesContinuous = 23
     }
 }

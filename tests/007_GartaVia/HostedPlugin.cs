@@ -12,6 +12,13 @@ using Xunit;
 namespace Tests.GartaVia
 {
     /// <summary>
+    /// The host keeps the loaded plug-in's supported order types process-wide, so these tests run
+    /// apart from any other plug-in's.
+    /// </summary>
+    [CollectionDefinition("GartaVia", DisableParallelization = true)]
+    public sealed class GartaViaCollection { }
+
+    /// <summary>
     /// 007 loaded from its build folder (dll and manifest) by the program's Connection through the
     /// host, with the records the host hands on gathered as the Account Manager receives them.
     /// </summary>
