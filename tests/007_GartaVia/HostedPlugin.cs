@@ -58,6 +58,15 @@ namespace Tests.GartaVia
             Plugin.OnMarketDepthDataEventHandler += Depths.Add;
         }
 
+        /// <summary>A plug-in logged in as the stand-in's demo user.</summary>
+        public static HostedPlugin Connected()
+        {
+            var hosted = new HostedPlugin();
+            hosted.Connect("demo", "demo");
+            Assert.True(hosted.PumpUntil(() => hosted.States.Contains(ConnectionState.Connected)));
+            return hosted;
+        }
+
         public void Connect(string login, string password)
         {
             Plugin.Connect(string.Format("Login=\"{0}\" Password=\"{1}\" Server=\"127.0.0.1\" Port=\"49000\"", login, password));

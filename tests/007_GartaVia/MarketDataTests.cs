@@ -9,14 +9,6 @@ namespace Tests.GartaVia
     [Collection("GartaVia")]
     public class MarketDataTests
     {
-        static HostedPlugin Connected()
-        {
-            var hosted = new HostedPlugin();
-            hosted.Connect("demo", "demo");
-            Assert.True(hosted.PumpUntil(() => hosted.States.Contains(ConnectionState.Connected)));
-            return hosted;
-        }
-
         /// <summary>True when nothing more arrives for three ticks of the stand-in's market.</summary>
         static bool Stopped(HostedPlugin hosted, Func<int> count)
         {
@@ -30,7 +22,7 @@ namespace Tests.GartaVia
         [Fact]
         public void QuotesComeAfterSubscribeAndStopAfterUnsubscribe()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 hosted.Plugin.SubscribeQuote("ESZ6");
 
@@ -45,7 +37,7 @@ namespace Tests.GartaVia
         [Fact]
         public void DepthComesAfterSubscribeAndStopsAfterUnsubscribe()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 hosted.Plugin.SubscribeMarketDepth("ESZ6");
 

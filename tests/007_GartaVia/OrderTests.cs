@@ -7,18 +7,10 @@ namespace Tests.GartaVia
     [Collection("GartaVia")]
     public class OrderTests
     {
-        static HostedPlugin Connected()
-        {
-            var hosted = new HostedPlugin();
-            hosted.Connect("demo", "demo");
-            Assert.True(hosted.PumpUntil(() => hosted.States.Contains(ConnectionState.Connected)));
-            return hosted;
-        }
-
         [Fact]
         public void ALimitOrderIsPlacedReplacedAndCancelled()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 var order = HostedPlugin.Order("ESZ6", "Limit", OrderAction.Buy, 1, 1000);
                 Assert.Null(hosted.Request(hosted.Plugin.PlaceOrder, order));
@@ -40,7 +32,7 @@ namespace Tests.GartaVia
         [Fact]
         public void AMarketOrderFillsWithAnExecutionAndAPositionUpdate()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 Assert.True(hosted.PumpUntil(() => hosted.Positions.Any()));
                 int before = (int)hosted.Positions.Last(p => p.Id == "DEMO-1/ESZ6")["quantity"];
@@ -57,7 +49,7 @@ namespace Tests.GartaVia
         [Fact]
         public void TheBrokersRefusalFailsTheRequest()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 Assert.Equal("The order type needs a limit price", hosted.Request(hosted.Plugin.PlaceOrder, HostedPlugin.Order("ESZ6", "Limit", OrderAction.Sell, 1)));
                 Assert.Equal("Unknown contract", hosted.Request(hosted.Plugin.PlaceOrder, HostedPlugin.Order("ZZZ9", "Market", OrderAction.Sell, 1)));
@@ -68,7 +60,7 @@ namespace Tests.GartaVia
         [Fact]
         public void TheOrderTicketOffersTheBrokersTypesAndThePricesTheTypeUses()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 var order = HostedPlugin.Order("ESZ6", "Stop", OrderAction.Sell, 1);
 

@@ -8,18 +8,10 @@ namespace Tests.GartaVia
     [Collection("GartaVia")]
     public class SymbolTests
     {
-        static HostedPlugin Connected()
-        {
-            var hosted = new HostedPlugin();
-            hosted.Connect("demo", "demo");
-            Assert.True(hosted.PumpUntil(() => hosted.States.Contains(ConnectionState.Connected)));
-            return hosted;
-        }
-
         [Fact]
         public void AKnownContractGivesItsSymbolInfo()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 hosted.Plugin.SubscribeSymbol("ESZ6");
 
@@ -37,7 +29,7 @@ namespace Tests.GartaVia
         [Fact]
         public void AContractFoundByLookupGivesItsSymbolInfo()
         {
-            using (var hosted = Connected())
+            using (var hosted = HostedPlugin.Connected())
             {
                 hosted.Plugin.SubscribeSymbol("CLF7");
                 hosted.Plugin.SubscribeSymbol("ZZZ9");
