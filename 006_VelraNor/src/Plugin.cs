@@ -16,7 +16,7 @@ namespace VelraNor
     AreOrderIDsPermanent = true, 
     DataStreamingSupported = true,
     EntitlementBit = "JALMEREX")]
-  [SupportedSymbolTypes(SymbolType.ForexPair, SymbolType.ForexFutureContinuation)]
+  [SupportedSymbolTypes(SymbolType.Forex, SymbolType.Future)]
   [DependencyAttribute("Core", "12.1.3675.0")]
   internal sealed class Plugin : IPlugin
   {
@@ -173,6 +173,7 @@ namespace VelraNor
         SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
       }
       var connectionSettings = (ConnectionSettings) settings;
+      connectionBlocked = false;
 
       SendStateAndMessage(ConnectionState.Connecting, "Connecting");
 
@@ -197,7 +198,7 @@ namespace VelraNor
 
       var environment = description.Name == "Demo" 
                         ? ConnectionEnvironment.Demo 
-                        : ConnectionEnvironment.Real;
+                        : ConnectionEnvironment.Live;
 
       connectionOperation = ConnectionFactory.Connect(new ConnectionArgs
       {
