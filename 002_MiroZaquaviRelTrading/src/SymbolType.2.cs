@@ -115,6 +115,16 @@ namespace MiroZa.quaviRel.Trading
         /// <summary>
         /// Future spread option symbol type.
         /// </summary>
-        TMCFutSpreadOption = 21
+        TMCFutSpreadOption = 21,
+
+        /// <summary>
+        /// Interest rate symbol type.
+        /// </summary>
+        InterestRate = 22,
+
+        /// <summary>
+        /// Continuous future symbol type.
+        /// </summary>
+        FuturesContinuous = 23
     }
 }
