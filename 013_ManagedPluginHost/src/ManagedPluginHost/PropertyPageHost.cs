@@ -76,6 +76,8 @@ namespace ManagedPluginHost
             CancelButton = cancelButton;
             Text = page.Text;
             page.Show();
+            // Mono's ShowDialog disables every other open form, the page embedded here among them.
+            Shown += (sender, e) => page.Enabled = true;
         }
 
         private void onOkButtonClicked(object sender, EventArgs e)
