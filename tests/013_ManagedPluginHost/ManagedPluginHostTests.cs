@@ -109,6 +109,8 @@ namespace Tests.ManagedPluginHost
             Assert.Equal(new object[] { "Market", "Limit" }, domains.GetDomain("type"));
             Assert.True(domains.GetReadonly("limit-price"));
             Assert.False(domains.GetReadonly("account"));
+            // A new ticket with no type yet hands the plug-in an invalid order type.
+            Assert.False(plugin.GetDomains(new ApplicationSideRecordData(), true).GetReadonly("limit-price"));
         }
 
         [Fact]

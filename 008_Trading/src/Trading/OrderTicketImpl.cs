@@ -44,7 +44,7 @@ namespace Trading
     internal class OrderTypeOrderTicketControl : TopicOrderTicketControl, IOrderTypeControl
     {
         public OrderTypeOrderTicketControl(TopicField topicField, IOrderTicket orderTicket) : base(topicField, orderTicket) { }
-        OrderType IOrderTypeControl.Value { get { return (OrderType)Value; } }
+        OrderType IOrderTypeControl.Value { get { return Value == null ? new OrderType() : (OrderType)Value; } }
         OrderType[] IOrderTypeControl.Domain { get { return Domain.Cast<OrderType>().ToArray(); } set { Domain = value == null ? null : value.Cast<object>().ToArray(); } }
     }
 
