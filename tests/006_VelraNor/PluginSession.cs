@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,8 +13,9 @@ using Xunit;
 namespace Tests.VelraNor
 {
     /// <summary>
-    /// The VelraNor plug-in loaded by ManagedPluginHost from its build output, connected on a thread with a
-    /// WinForms synchronization context as in the program, and what it has sent through the host.
+    /// The VelraNor plug-in loaded by ManagedPluginHost from its build output, connected on a thread whose
+    /// synchronization context runs what is posted to it when the thread pumps, as the program's UI thread
+    /// does, and what it has sent through the host.
     /// </summary>
     sealed class PluginSession : IDisposable
     {
@@ -22,7 +24,29 @@ namespace Tests.VelraNor
             new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Parent.Parent.Parent.FullName,
             "006_VelraNor", "bin", new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name, "net48");
 
+        /// <summary>
+        /// Mono's WindowsFormsSynchronizationContext posts to the thread that made the process's first control,
+        /// which in a test run may be another test's thread that no longer pumps: this one runs its posts in Pump.
+        /// </summary>
+        sealed class PumpedContext : SynchronizationContext
+        {
+            readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                posted.Enqueue(() => callback(state));
+            }
+
+            public void Run()
+            {
+                Action action;
+                for (int count = posted.Count; count > 0 && posted.TryDequeue(out action); count--)
+                    action();
+            }
+        }
+
         readonly SynchronizationContext previousContext = SynchronizationContext.Current;
+        readonly PumpedContext context = new PumpedContext();
         public readonly global::ManagedPluginHost.ManagedPluginHost Host = new global::ManagedPluginHost.ManagedPluginHost(PluginDirectory);
         public readonly IEldarelPluginAdapter Plugin;
         public readonly List<ConnectionState> States = new List<ConnectionState>();
@@ -36,7 +60,7 @@ namespace Tests.VelraNor
 
         public PluginSession(string password = "demo", string connection = "Demo")
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            SynchronizationContext.SetSynchronizationContext(context);
             Plugin = Host.LoadPlugin();
             Plugin.OnConnectionStateEventHandler += States.Add;
             Plugin.OnMessageDataEventHandler += message => Messages.Add((string)message["text"]);
@@ -57,6 +81,7 @@ namespace Tests.VelraNor
             do
             {
                 Application.DoEvents();
+                context.Run();
                 Host.PumpMessages();
                 if (until())
                     return;
