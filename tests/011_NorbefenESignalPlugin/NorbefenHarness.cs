@@ -41,7 +41,7 @@ namespace Tests.Norbefen
             Adapter.OnPositionDataEventHandler += d => Record(new Position(d));
             Adapter.OnExecutionDataEventHandler += d => Record(new Execution(d));
             Adapter.OnAccountDataEventHandler += d => Record(new Account(d));
-            Adapter.OnOrderOperationCompletedEventHandler += (d, error) => Record(new Completed(d.Id, error));
+            Adapter.OnOrderOperationCompletedEventHandler += (d, error) => Record(new Completed(d.HasValue("id") ? d.Id : null, error));
         }
 
         public sealed class Position { public readonly ApplicationSideRecordData D; public Position(ApplicationSideRecordData d) { D = d; } }
@@ -105,7 +105,9 @@ namespace Tests.Norbefen
 
         public ApplicationSideRecordData Order(string account, string symbol, OrderAction action, int quantity, string type, double? limit = null, string id = null)
         {
-            var order = new ApplicationSideRecordData { Id = id };
+            // a new order carries no id, as the program's order ticket makes it
+            var order = new ApplicationSideRecordData();
+            if (id != null) order.Id = id;
             order["symbol"] = symbol; order["account"] = account; order["action"] = action; order["quantity"] = quantity;
             order["type"] = type; order["expiry"] = OrderExpiry.DayOrder;
             if (limit != null) order["limit-price"] = limit;
@@ -116,7 +118,7 @@ namespace Tests.Norbefen
         public Completed Run(Action<OrderOperationCompletedEventHandler> call)
         {
             Completed completed = null;
-            call((d, error) => completed = new Completed(d.Id, error));
+            call((d, error) => completed = new Completed(d.HasValue("id") ? d.Id : null, error));
             Host.PumpMessages();
             return completed;
         }

@@ -105,7 +105,7 @@ namespace Norbefen.ESignal.Plugin.Extensions
             return pluginorderexecutiondata;
         }
         // Builds a broker order from this platform order; Account and Id must be base-10 integer
-        // strings, or Convert.ToInt32 throws FormatException.
+        // strings, or Convert.ToInt32 throws FormatException. A new order has no Id yet (empty).
         public NorbefenOrder getDataAsNorbefenData()
         {
             NorbefenOrder norbefenOrder = new NorbefenOrder();
@@ -118,7 +118,7 @@ namespace Norbefen.ESignal.Plugin.Extensions
                     isOption = true;
             }
             norbefenOrder.AccountNumber = Convert.ToInt32(this.Account, 10);
-            norbefenOrder.Id = Convert.ToInt32(this.Id, 10);
+            norbefenOrder.Id = String.IsNullOrEmpty(this.Id) ? 0 : Convert.ToInt32(this.Id, 10);
             if (isOption)
             {
                 // Option orders send the converted option symbol and, as Symbol, the base symbol
