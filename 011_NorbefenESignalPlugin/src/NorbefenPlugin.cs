@@ -56,6 +56,7 @@ namespace Norbefen.ESignal.Plugin
             // plugin subscribes on symbols
             PluginHost.SymbolSubscribed += OnSymbolSubscribed;
             PluginHost.SymbolUnsubscribed += OnSymbolUnsubscribed;
+            PluginHost.SymbolQuoteSubscribed += OnSymbolQuoteSubscribed;
         }
 
         /// <summary>
@@ -514,6 +515,14 @@ namespace Norbefen.ESignal.Plugin
         }
         void OnSymbolUnsubscribed(string symbolId)
         {
+        }
+
+        // the symbol's quote, from the broker's quotes request, once per subscription
+        private void OnSymbolQuoteSubscribed(string symbolId)
+        {
+            NorbefenQuote quote = currentConnSettings == null ? null : MarketDataController.GetQuoteForSymbol(symbolId, currentConnSettings);
+            if (quote != null)
+                PluginHost.SendQuote(PluginHelper.GetQuoteAsSymbolData(quote));
         }
 
         public void SendMessage(string message)

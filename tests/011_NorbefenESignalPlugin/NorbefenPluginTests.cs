@@ -135,6 +135,18 @@ namespace Tests.Norbefen
         }
 
         [Fact]
+        public void SubscribeQuote_SendsTheQuote()
+        {
+            using (var h = new NorbefenHarness().Connect())
+            {
+                h.Adapter.OnQuoteDataEventHandler += d => { lock (h.Events) h.Events.Add(d); };
+                h.Adapter.SubscribeQuote("AAPL");
+                var quote = h.WaitFor<QuoteData>(q => q.Id == "AAPL");
+                Assert.Equal(new double?[] { 189.99, 190.01, 190 }, new[] { quote.BidPrice, quote.AskPrice, quote.TradePrice });
+            }
+        }
+
+        [Fact]
         public void UpdateControls_AccountsFromProfile_PriceFieldsFollowTheType()
         {
             using (var h = new NorbefenHarness().Connect())
