@@ -8,7 +8,7 @@ namespace TradingAPITestRunner
 {
     /// <summary>
     /// Edits one field of an order: a combo box that lists the field's domain, or takes typed text
-    /// when the domain is empty. Typed text is converted to the field's type.
+    /// when the domain is empty. Typed text is converted to the field's type where a converter reads it.
     /// </summary>
     class CommonControl
     {
@@ -48,7 +48,9 @@ namespace TradingAPITestRunner
                     return comboBox.SelectedItem;
                 if (string.IsNullOrEmpty(comboBox.Text))
                     return null;
-                return TypeDescriptor.GetConverter(Field.PropertyType).ConvertFromInvariantString(comboBox.Text);
+                // text for a type that no converter reads (the order type) stays text, as the host takes it
+                var converter = TypeDescriptor.GetConverter(Field.PropertyType);
+                return converter.CanConvertFrom(typeof(string)) ? converter.ConvertFromInvariantString(comboBox.Text) : comboBox.Text;
             }
             set
             {

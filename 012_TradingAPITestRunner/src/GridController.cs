@@ -194,7 +194,10 @@ namespace TradingAPITestRunner
 		{
 			foreach(var row in rows)
 			{
+				// a refreshed row stays selected, so Modify and Cancel still find it
+				bool selected = items[i].Selected;
 				items[i] = row;
+				row.Selected = selected;
 				i++;
 			}
 		}
