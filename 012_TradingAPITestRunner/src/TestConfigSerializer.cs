@@ -14,7 +14,7 @@ namespace TradingAPITestRunner
         {
             var localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
-            string directoryPath = Path.Combine(localAppDataPath, string.Format("Example Vendor\\quaviRel Trading Plug-in SDK\\{0}", Application.ProductName));
+            string directoryPath = Path.Combine(localAppDataPath, "Example Vendor", "quaviRel Trading Plug-in SDK", Application.ProductName);
 
             if (!Directory.Exists(directoryPath))
             {

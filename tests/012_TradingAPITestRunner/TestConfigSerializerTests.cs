@@ -37,6 +37,24 @@ namespace Tests.TradingAPITestRunner
         }
 
         [Fact]
+        public void SettingsSavedInTheUsersFolderLoadBack()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var old = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+            try
+            {
+                new TestConfigSerializer().Save(new TestConfig { ConnectionString = "user=u" });
+                Assert.Equal("user=u", new TestConfigSerializer().Load().ConnectionString);
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void MissingFileGivesDefaults()
         {
             var loaded = new TestConfigSerializer(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).Load();
