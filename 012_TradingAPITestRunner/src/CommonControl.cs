@@ -48,7 +48,9 @@ namespace TradingAPITestRunner
                     return comboBox.SelectedItem;
                 if (string.IsNullOrEmpty(comboBox.Text))
                     return null;
-                return TypeDescriptor.GetConverter(Field.PropertyType).ConvertFromInvariantString(comboBox.Text);
+                // A type that no text converts to (the order type) travels as its name on the program's side.
+                var converter = TypeDescriptor.GetConverter(Field.PropertyType);
+                return converter.CanConvertFrom(typeof(string)) ? converter.ConvertFromInvariantString(comboBox.Text) : comboBox.Text;
             }
             set
             {

@@ -10,7 +10,7 @@ namespace Tests.TradingAPITestRunner
 {
     public class ConnectionTests
     {
-        static void PumpUntil(Connection connection, Func<bool> condition)
+        internal static void PumpUntil(Connection connection, Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
             while (!condition() && watch.ElapsedMilliseconds < 5000)
