@@ -69,7 +69,17 @@ namespace TradingAPITestRunner
 
         private void UpdateDomains()
         {
-            var domains = Connection.Plugin.GetDomains(CreateRecord(), OrderData == null);
+            Trading.DomainsAndReadonly domains;
+            try
+            {
+                domains = Connection.Plugin.GetDomains(CreateRecord(), OrderData == null);
+            }
+            catch (Exception ex)
+            {
+                // A typed value that the field's type or the plug-in rejects is reported, as on submit.
+                MessageBox.Show(ex.Message);
+                return;
+            }
             foreach (var control in controls)
             {
                 var id = control.Field.Attribute.Id;
