@@ -161,9 +161,10 @@ namespace TradingAPITestRunner
 
         private bool IsDisconnected
         {
-            // Null counts as disconnected. A state such as Reconnecting matches none of the
-            // three properties, so both Connect and Disconnect are disabled then.
-            get { return connection == null || connection.State == ConnectionState.Disconnected; }
+            // Null counts as disconnected, and so does Blocked (a refused login), so Connect can
+            // try again. A state such as Reconnecting matches none of the three properties, so
+            // both Connect and Disconnect are disabled then.
+            get { return connection == null || connection.State == ConnectionState.Disconnected || connection.State == ConnectionState.Blocked; }
         }
 
         private void symbolDataWindowToolStripMenuItem_Click(object sender, EventArgs e)
