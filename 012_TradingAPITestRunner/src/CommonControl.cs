@@ -48,7 +48,9 @@ namespace TradingAPITestRunner
                     return comboBox.SelectedItem;
                 if (string.IsNullOrEmpty(comboBox.Text))
                     return null;
-                return TypeDescriptor.GetConverter(Field.PropertyType).ConvertFromInvariantString(comboBox.Text);
+                // A field the program handles as text (the order type, whose domain is its names) stays text.
+                var converter = TypeDescriptor.GetConverter(Field.PropertyType);
+                return converter.CanConvertFrom(typeof(string)) ? converter.ConvertFromInvariantString(comboBox.Text) : comboBox.Text;
             }
             set
             {

@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
 using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
 using TradingAPITestRunner;
 using TradingAPITestRunner.Tests;
+using Trading;
 using Xunit;
 
 namespace Tests.TradingAPITestRunner
@@ -56,6 +58,39 @@ namespace Tests.TradingAPITestRunner
                 PumpUntil(connection, () => reported != null);
                 Assert.Equal("broken feed", reported.InnerException.Message);
                 Assert.Equal(ConnectionState.InternalError, connection.State);
+            }
+            finally
+            {
+                connection.DestroyInstance();
+            }
+        }
+
+        static Connection Connected(TestPlugin plugin)
+        {
+            var connection = Connection.CreateInstance(new global::ManagedPluginHost.ManagedPluginHost(TestRunnerTests.PluginDirectory, plugin));
+            connection.LoadPlugin();
+            connection.Plugin.Connect(string.Empty);
+            PumpUntil(connection, () => connection.State == ConnectionState.Connected);
+            return connection;
+        }
+
+        [Fact]
+        public void TheModifyTicketHandsThePluginTheOrdersType()
+        {
+            var plugin = new TestPlugin();
+            OrderType? type = null;
+            plugin.UpdateControlsHandler = (p, ticket) => type = ticket.Type.Value;
+            var connection = Connected(plugin);
+            var order = new ApplicationSideRecordData { Id = "1" };
+            order["symbol"] = "ES";
+            order["type"] = "Limit";
+            try
+            {
+                using (var window = new OrderTicketWindow { OrderData = order, Connection = connection })
+                {
+                    window.Show();
+                    Assert.Equal(StandardOrderType.Limit, type.Value.Value);
+                }
             }
             finally
             {
