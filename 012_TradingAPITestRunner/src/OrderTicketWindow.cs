@@ -69,6 +69,11 @@ namespace TradingAPITestRunner
 
         private void UpdateDomains()
         {
+            // A ticket left open after its connection ended has no plug-in to ask.
+            if (Connection.Plugin == null)
+            {
+                return;
+            }
             var domains = Connection.Plugin.GetDomains(CreateRecord(), OrderData == null);
             foreach (var control in controls)
             {

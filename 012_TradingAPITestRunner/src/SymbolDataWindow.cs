@@ -22,6 +22,11 @@ namespace TradingAPITestRunner
 
         private void subscribeButton_Click(object sender, EventArgs e)
         {
+            // A window left open after its connection ended has no plug-in to ask.
+            if (Connection.Plugin == null)
+            {
+                return;
+            }
             Unsubscribe();
             symbolPropertyGrid.SelectedObject = null;
             quotePropertyGrid.SelectedObject = null;

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Windows.Forms;
 using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
 using TradingAPITestRunner;
@@ -95,6 +96,18 @@ namespace Tests.TradingAPITestRunner
             finally
             {
                 connection.DestroyInstance();
+            }
+        }
+
+        [Fact]
+        public void ASymbolWindowLeftOpenAfterItsConnectionEndedAsksNothing()
+        {
+            var connection = Connected(new TestPlugin());
+            using (var window = new SymbolDataWindow { Connection = connection })
+            {
+                window.Show();
+                connection.DestroyInstance();
+                window.Controls.Find("subscribeButton", true).OfType<Button>().Single().PerformClick();
             }
         }
     }
