@@ -34,8 +34,9 @@ namespace TradingAPITestRunner
             if (Connection.Plugin == null)
                 throw new InvalidOperationException("Plug-in is not initialized. Make sure that Connection.LoadPlugin() method has been called properly.");            
 
+            // The test's thread has no message loop: the messages a plug-in posts to it are handled here too.
             Utils.WaitCondition(TestConfig.Timeout * 1000, Predicate, 
-                    () => Connection.Host.PumpMessages(), Description);
+                    () => { Connection.Host.PumpMessages(); System.Windows.Forms.Application.DoEvents(); }, Description);
         }
 
         public static void IsTrue(bool Condition, string Description)

@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using TradingAPITestRunner;
+using TradingAPITestRunner.Tests;
 using Xunit;
 
 namespace Tests.TradingAPITestRunner
@@ -78,6 +80,31 @@ namespace Tests.TradingAPITestRunner
             {
                 controller.Stop();
             }
+        }
+
+        [Fact]
+        public void ConnectAndEnsureHandlesWhatThePluginPostsToTheTestsThread()
+        {
+            // As 006 does through its WinForms synchronization context, the plug-in answers Connect through
+            // the message queue of the thread that called it. The control is made here: under Mono the first
+            // control fixes the thread of every synchronization context's posts, which stays the tests' thread.
+            var control = new Control();
+            var plugin = new TestPlugin
+            {
+                ConnectHandler = (p, settings) =>
+                {
+                    control.CreateControl();
+                    control.BeginInvoke(new MethodInvoker(() => TestPlugin.DefaultConnectHandler(p, settings)));
+                }
+            };
+            BaseTestAction.TestConfig = new TestConfig { Timeout = 2 };
+            BaseTestAction.Connection = Connection.CreateInstance(new global::ManagedPluginHost.ManagedPluginHost(PluginDirectory, plugin));
+            Exception error = null;
+            var thread = new Thread(() => { try { ConnectAndEnsure.Do(); } catch (Exception e) { error = e; } });
+            thread.Start();
+            thread.Join();
+            BaseTestAction.Cleanup();
+            Assert.Null(error);
         }
     }
 }
