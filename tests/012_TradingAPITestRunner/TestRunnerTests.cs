@@ -21,18 +21,23 @@ namespace Tests.TradingAPITestRunner
 
         // Mono gives a new application domain the setup of the process's default domain, whose base is the
         // test host's directory; adding the test output there lets the runner's per-test domains find the program.
-        static void LetNewDomainsFindTheProgram()
+        // Mono drops a private path outside the base when it holds a dot, so the output is added through a link
+        // in the temporary folder, which the caller deletes.
+        static string LetNewDomainsFindTheProgram()
         {
+            var link = Path.Combine(Path.GetTempPath(), "TradingAPITestRunner" + System.Diagnostics.Process.GetCurrentProcess().Id);
+            System.Diagnostics.Process.Start("ln", "-sfn \"" + PluginDirectory + "\" \"" + link + "\"").WaitForExit();
             var defaultDomain = (AppDomain)typeof(AppDomain).GetProperty("DefaultDomain", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 #pragma warning disable 618
-            defaultDomain.AppendPrivatePath(PluginDirectory);
+            defaultDomain.AppendPrivatePath(link);
 #pragma warning restore 618
+            return link;
         }
 
         [Fact]
         public void BuiltInSuitesRunAgainstTestPluginAndReportTheirOutcomes()
         {
-            LetNewDomainsFindTheProgram();
+            var link = LetNewDomainsFindTheProgram();
             var controller = new TestController();
             try
             {
@@ -62,6 +67,7 @@ namespace Tests.TradingAPITestRunner
             finally
             {
                 controller.Stop();
+                File.Delete(link);
             }
         }
 
