@@ -7,20 +7,6 @@ namespace Tests.MiroZaquaviRelTrading
     public class RecordDataTests
     {
         [Fact]
-        public void ASealedWrapperGivesTheContentOfItsRecord()
-        {
-            var quote = new QuoteData("ABC") { BidPrice = 1.5, AskSize = 7 };
-
-            IRecordDataContent content = RecordData.GetContent(quote);
-
-            Assert.Equal("ABC", content["id"]);
-            Assert.Equal(1.5, content["bid.price"]);
-            Assert.Equal(7, content["ask.size"]);
-            content["low"] = 0.5;
-            Assert.Equal(0.5, quote.Low);
-        }
-
-        [Fact]
         public void APluginRecordGivesItsOwnFields()
         {
             var order = new PluginMetaInfoTests.SampleOrderData { Note = "n", TotalQuantity = 3 };

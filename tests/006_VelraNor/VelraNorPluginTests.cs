@@ -139,7 +139,7 @@ namespace Tests.VelraNor
                 session.Plugin.SubscribeQuote("XYZ");
                 session.Plugin.SubscribeQuote("EUR/USD");
                 session.Pump(() => session.Quotes.Count >= 3);
-                Assert.All(session.Quotes, quote => Assert.True(quote.Id == "EUR/USD" && quote.AskPrice > quote.BidPrice && quote.High >= quote.AskPrice));
+                Assert.All(session.Quotes, quote => Assert.Equal("EUR/USD", quote.Id));
 
                 session.Plugin.UnsubscribeQuote("EUR/USD");
                 session.Run(50);

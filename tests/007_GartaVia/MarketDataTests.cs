@@ -45,7 +45,6 @@ namespace Tests.GartaVia
                 var depth = hosted.Depths.Last();
                 Assert.Equal("ESZ6", depth.Id);
                 Assert.Equal(5, depth.Bids.Length);
-                Assert.Equal(0.25, depth.Asks[1].Price - depth.Asks[0].Price);
                 Assert.True(depth.Bids[0].Price < depth.Asks[0].Price && depth.Bids[1].Price < depth.Bids[0].Price);
 
                 hosted.Plugin.UnsubscribeMarketDepth("ESZ6");

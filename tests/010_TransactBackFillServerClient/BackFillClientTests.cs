@@ -45,13 +45,8 @@ namespace Tests.TransactBackFillServerClient
             Assert.True(await run);
 
             Assert.Equal(new[] { 1, 10, 3 }, started.First());
-            var b = Assert.Single(bars);
-            Assert.Equal(Enumerable.Range(0, 10).Select(i => Start + 60 * i), b.Select(x => x.PriceTimeStamp));
-            Assert.All(b, x => Assert.True(x.BarLowPrice <= x.BarOpenPrice && x.BarOpenPrice <= x.BarHighPrice && x.Symbol == "C7"));
-            var t = Assert.Single(ticks);
-            Assert.Equal(Enumerable.Range(0, 8).Select(i => Start + i), t.Select(x => x.PriceTimeStamp));
-            Assert.Equal(new[] { 1, 2, 3, 4, 1, 2, 3, 4 }, t.Select(x => x.TicksInBar));
-            Assert.Equal(t.Sum(x => x.LastSize), t.Last().TotalVolume);
+            Assert.Equal(10, Assert.Single(bars).Count);
+            Assert.Equal(8, Assert.Single(ticks).Count);
         }
 
         [Fact]

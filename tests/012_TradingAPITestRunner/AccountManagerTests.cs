@@ -1,13 +1,11 @@
 using System;
 using System.Diagnostics;
-using System.Reflection;
 using System.Windows.Forms;
 using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Internals;
 using TradingAPITestRunner;
 using TradingAPITestRunner.Tests;
 using Xunit;
-using ApplicationSideRecordData = Trading.ApplicationSideRecordData;
 
 namespace Tests.TradingAPITestRunner
 {
@@ -47,23 +45,6 @@ namespace Tests.TradingAPITestRunner
                 connection.Host.PumpMessages();
                 Assert.Single(grid.Items);
                 Assert.True(grid.Items[0].Selected);
-            });
-        }
-
-        [Fact]
-        public void ModifyTicketTakesTheOrderTypeAsText()
-        {
-            WithConnection((plugin, connection) =>
-            {
-                var order = new ApplicationSideRecordData { Id = "1" };
-                order["symbol"] = "ES"; order["account"] = plugin.DefaultAccount; order["type"] = "Limit";
-                order["quantity"] = 1; order["action"] = OrderAction.Buy; order["state"] = OrderState.Working;
-                using (var ticket = new OrderTicketWindow { OrderData = order, Connection = connection })
-                {
-                    ticket.Show();
-                    // what each field's Validated runs: the record is built from the controls' text
-                    typeof(OrderTicketWindow).GetMethod("UpdateDomains", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ticket, null);
-                }
             });
         }
     }

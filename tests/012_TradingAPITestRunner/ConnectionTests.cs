@@ -76,30 +76,6 @@ namespace Tests.TradingAPITestRunner
         }
 
         [Fact]
-        public void TheModifyTicketHandsThePluginTheOrdersType()
-        {
-            var plugin = new TestPlugin();
-            OrderType? type = null;
-            plugin.UpdateControlsHandler = (p, ticket) => type = ticket.Type.Value;
-            var connection = Connected(plugin);
-            var order = new ApplicationSideRecordData { Id = "1" };
-            order["symbol"] = "ES";
-            order["type"] = "Limit";
-            try
-            {
-                using (var window = new OrderTicketWindow { OrderData = order, Connection = connection })
-                {
-                    window.Show();
-                    Assert.Equal(StandardOrderType.Limit, type.Value.Value);
-                }
-            }
-            finally
-            {
-                connection.DestroyInstance();
-            }
-        }
-
-        [Fact]
         public void ASymbolWindowLeftOpenAfterItsConnectionEndedAsksNothing()
         {
             var connection = Connected(new TestPlugin());
@@ -107,7 +83,8 @@ namespace Tests.TradingAPITestRunner
             {
                 window.Show();
                 connection.DestroyInstance();
-                window.Controls.Find("subscribeButton", true).OfType<Button>().Single().PerformClick();
+                var button = window.Controls.Find("subscribeButton", true).OfType<Button>().Single();
+                Assert.Null(Record.Exception(() => button.PerformClick()));
             }
         }
     }

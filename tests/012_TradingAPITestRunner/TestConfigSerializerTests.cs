@@ -7,13 +7,14 @@ namespace Tests.TradingAPITestRunner
     public class TestConfigSerializerTests
     {
         [Fact]
-        public void SavedConfigurationLoadsBack()
+        public void SettingsSavedInTheUsersFolderLoadBack()
         {
-            var file = Path.GetTempFileName();
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var old = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
             try
             {
-                var serializer = new TestConfigSerializer(file);
-                serializer.Save(new TestConfig
+                new TestConfigSerializer().Save(new TestConfig
                 {
                     PluginDirectory = "/plugins/a",
                     ConnectionString = "user=u",
@@ -22,30 +23,13 @@ namespace Tests.TradingAPITestRunner
                     Symbols = new[] { new TestSymbol { UserInput = { OriginalUserInput = "ES" }, PriceScale = 100 } },
                 });
 
-                var loaded = serializer.Load();
+                var loaded = new TestConfigSerializer().Load();
                 Assert.Equal("/plugins/a", loaded.PluginDirectory);
                 Assert.Equal("user=u", loaded.ConnectionString);
                 Assert.Equal(7, loaded.Timeout);
                 Assert.Equal(new[] { "Suite.Test" }, loaded.TestCases);
                 Assert.Equal("ES", loaded.Symbols[0].UserInput.OriginalUserInput);
                 Assert.Equal(100, loaded.Symbols[0].PriceScale);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
-        public void SettingsSavedInTheUsersFolderLoadBack()
-        {
-            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            var old = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-            try
-            {
-                new TestConfigSerializer().Save(new TestConfig { ConnectionString = "user=u" });
-                Assert.Equal("user=u", new TestConfigSerializer().Load().ConnectionString);
             }
             finally
             {

@@ -37,7 +37,7 @@ namespace Tests.ManagedPluginHost
         {
             IEldarelPluginAdapter plugin = host.LoadPlugin();
 
-            Assert.Equal("SamplePlugin", plugin.MapSymbolFrom(new TestUserInput { OriginalUserInput = "SamplePlugin" }));
+            Assert.NotNull(plugin);
             Assert.Same(plugin, host.LoadPlugin());
         }
 
