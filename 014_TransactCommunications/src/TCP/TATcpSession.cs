@@ -587,15 +587,15 @@ namespace Transact.Communications.TCP
         #region Private Methods
 		/// <summary>
 		/// Records the flag and then drives the keep-alive thread. Turning it off while the
-		/// thread's state is Running sets both events. Turning it on starts the thread only if it
-		/// has never run.
+		/// thread is alive, running or waiting, sets both events. Turning it on starts the
+		/// thread only if it has never run.
 		/// </summary>
 		internal void SetKeepAlivePackets(bool value)
 		{
 			_sendKeepAlivePackets = value;
 
             // Break out of the thread here
-            if (!_sendKeepAlivePackets && (_sendKeepAliveThread.ThreadState == System.Threading.ThreadState.Running))
+            if (!_sendKeepAlivePackets && _sendKeepAliveThread.IsAlive)
             {
                 // signal for thread to end.
                 _KeepAliveThreadEvent.Set();
@@ -782,6 +782,7 @@ namespace Transact.Communications.TCP
 				// starts on a new TcpClient.
 				if( ConnectToServer() == enumConnectionState.CONNECTED)
 				{
+					IsReconnecting = false;
 					if( null != OnSessionReConnectedEventHandler)
 						OnSessionReConnectedEventHandler( this );
 
@@ -1332,8 +1333,10 @@ namespace Transact.Communications.TCP
 		/// <returns></returns>
 		public int SendBytes(System.Int16 packetType, byte[] buffer, int offset, int length)
 		{
-            // Wraps the buffer as a packet of the given type and sends it through SendPacket.
-            return SendPacket(TcpRawPacketWriter.CreatePacketFromBytes(packetType, buffer));
+            // Copies the slice into a packet of the given type and sends it through SendPacket.
+            byte[] data = new byte[length];
+            Buffer.BlockCopy(buffer, offset, data, 0, length);
+            return SendPacket(TcpRawPacketWriter.CreatePacketFromBytes(packetType, data));
 		}
 
 		/// <summary>
