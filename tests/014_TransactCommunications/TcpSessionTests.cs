@@ -134,5 +134,52 @@ namespace Tests.TransactCommunications
             Assert.Equal(3, packet.Item1);
             Assert.Empty(_Packets);
         }
+
+        [Fact]
+        public void SendBytesSendsTheSliceItIsGiven()
+        {
+            using (var client = new TATcpSession("127.0.0.1", _Port, 4096))
+            {
+                client.ConnectToServer();
+                Accepted();
+                client.SendBytes(7, Enumerable.Range(0, 100).Select(i => (byte)i).ToArray(), 10, 5);
+                Assert.True(_Packets.TryTake(out var packet, 5000));
+                Assert.Equal(new byte[] { 10, 11, 12, 13, 14 }, packet.Item2);
+            }
+        }
+
+        [Fact]
+        public void KeepAliveTurnedOffSendsNoMorePings()
+        {
+            using (var client = new TATcpSession("127.0.0.1", _Port, 4096) { SendKeepAlivePackets = true })
+            {
+                client.ConnectToServer();
+                var server = Accepted();
+                // The keep-alive thread is then waiting out its 10 seconds before the first ping.
+                Thread.Sleep(1000);
+                client.SendKeepAlivePackets = false;
+                Thread.Sleep(10500);
+                Assert.Equal(0, server.PacketsReceived);
+            }
+        }
+
+        [Fact]
+        public void ADropAfterAReconnectIsReconnectedToo()
+        {
+            using (var client = new TATcpSession("127.0.0.1", _Port, 4096) { Reconnect = true })
+            {
+                var reconnected = new SemaphoreSlim(0);
+                client.OnSessionReConnectedEventHandler += s => reconnected.Release();
+                client.ConnectToServer();
+                for (int drop = 0; drop < 2; drop++)
+                {
+                    Assert.True(_Sessions.TryTake(out var server, 5000));
+                    server.BreakConnection();
+                    Assert.True(reconnected.Wait(5000));
+                }
+                // Closing a Reconnect session would reconnect it.
+                client.Reconnect = false;
+            }
+        }
     }
 }
