@@ -24,6 +24,7 @@ namespace Tests.Norbefen
         public readonly IEldarelPluginAdapter Adapter;
         public readonly List<object> Events = new List<object>();
         public readonly List<string> MessageBoxes = new List<string>();
+        public readonly Assembly Plugin;
 
         public NorbefenHarness()
         {
@@ -31,7 +32,7 @@ namespace Tests.Norbefen
             string config = Path.GetFileName(Path.GetDirectoryName(testDir));
             Host = new global::ManagedPluginHost.ManagedPluginHost(Path.Combine(testDir, "..", "..", "..", "..", "011_NorbefenESignalPlugin", "bin", config, "net48"));
             Adapter = Host.LoadPlugin();
-            Assembly plugin = AppDomain.CurrentDomain.GetAssemblies().Single(a => a.GetName().Name == "NorbefenESignalPlugin");
+            Assembly plugin = Plugin = AppDomain.CurrentDomain.GetAssemblies().Single(a => a.GetName().Name == "NorbefenESignalPlugin");
             var settings = (ApplicationSettingsBase)plugin.GetType("Norbefen.ESignal.Plugin.Properties.Settings").GetProperty("Default").GetValue(null, null);
             settings["BaseUri"] = Server.BaseUri;
             settings["SigninUri"] = Server.SigninUri;

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ManagedPluginHost;
@@ -28,6 +29,40 @@ namespace Tests.Norbefen
 
                 Assert.Null(h.SignIn(code));
             }
+        }
+
+        [Fact]
+        public void SecondDomain_AsTheRunnerMakesIt_ReachesTheConfiguredAddress()
+        {
+            using (var h = new NorbefenHarness())
+            {
+                string config = Path.GetTempFileName();
+                File.WriteAllText(config, "<configuration><configSections><sectionGroup name=\"applicationSettings\" type=\"System.Configuration.ApplicationSettingsGroup, System\">"
+                    + "<section name=\"Norbefen.ESignal.Plugin.Properties.Settings\" type=\"System.Configuration.ClientSettingsSection, System\" /></sectionGroup></configSections>"
+                    + "<applicationSettings><Norbefen.ESignal.Plugin.Properties.Settings><setting name=\"BaseUri\" serializeAs=\"String\"><value>" + h.Server.BaseUri
+                    + "</value></setting></Norbefen.ESignal.Plugin.Properties.Settings></applicationSettings></configuration>");
+                AppDomain domain = AppDomain.CreateDomain("test case", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+                try
+                {
+                    domain.SetData("plugin", h.Plugin.Location);
+                    domain.SetData("code", h.SigninCode());
+                    domain.DoCallBack(TradeTheCode);
+                    Assert.True((bool)domain.GetData("token"));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                    File.Delete(config);
+                }
+            }
+        }
+
+        // the settings page's call, made in that domain: the one-time code traded for a token at BaseUri
+        static void TradeTheCode()
+        {
+            AppDomain domain = AppDomain.CurrentDomain;
+            Type controller = System.Reflection.Assembly.LoadFrom((string)domain.GetData("plugin")).GetType("Norbefen.ESignal.Plugin.AuthorizationController");
+            domain.SetData("token", controller.GetMethod("GetAccessToken").Invoke(null, new[] { domain.GetData("code") }) != null);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace Norbefen.ESignal.Plugin.Properties
         [global::System.Configuration.DefaultSettingValueAttribute("https://api.norbefen.com/")]
         public string BaseUri {
             get {
-                return ((string)(this["BaseUri"]));
+                return Configured("BaseUri");
             }
         }
 
@@ -26,8 +26,15 @@ namespace Norbefen.ESignal.Plugin.Properties
         [global::System.Configuration.DefaultSettingValueAttribute("https://brokerage.example/oauth/authorize?")]
         public string SigninUri {
             get {
-                return ((string)(this["SigninUri"]));
+                return Configured("SigninUri");
             }
+        }
+
+        // Under Mono the settings provider finds no .config in a domain without an entry assembly (the test
+        // runner's per-test domain) and gives the default; the domain's .config is read here instead.
+        private string Configured(string name) {
+            var setting = (global::System.Configuration.ConfigurationManager.GetSection("applicationSettings/" + GetType().FullName) as global::System.Configuration.ClientSettingsSection)?.Settings.Get(name);
+            return setting == null ? (string)this[name] : setting.Value.ValueXml.InnerText;
         }
 
         private void SettingChangingEventHandler(object sender, global::System.Configuration.SettingChangingEventArgs e) {
