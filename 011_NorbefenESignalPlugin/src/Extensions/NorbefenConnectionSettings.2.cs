@@ -3,13 +3,9 @@ using MiroZa.quaviRel.Trading;
 
 namespace Norbefen.ESignal.Plugin.Extensions
 {
-    public sealed class NorbefenConnectionSettings : ConnectionSettings
+    public sealed partial class NorbefenConnectionSettings : ConnectionSettings
     {
         public string Code { get; set; }
-        public string AccessToken { get; set; }
         public string State { get; set; }
-        public string Scope { get; set; }
-        public DateTime IssuedAt { get; set; }
-        public int ExpiresIn { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using Norbefen.ESignal.Plugin.Models;
 
 namespace Norbefen.ESignal.Plugin.Extensions
 {
-    public class NorbefenConnectionSettings : ConnectionSettings
+    public partial class NorbefenConnectionSettings : ConnectionSettings
     {
         #region Properties
 
