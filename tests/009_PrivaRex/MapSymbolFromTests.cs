@@ -1,8 +1,10 @@
-using MiroZa.quaviRel.Trading;
+using System.Collections.Generic;
+using ManagedPluginHost;
 using Xunit;
 
 namespace Tests.PrivaRex
 {
+    /// <summary>What the user types, mapped by the plug-in as the program asks it: through the host.</summary>
     [Collection("PrivaRex")]
     public class MapSymbolFromTests
     {
@@ -13,28 +15,20 @@ namespace Tests.PrivaRex
             this.standIn = standIn;
         }
 
-        sealed class Input : IInputSymbol
-        {
-            public string Symbol => VelleMexSymbol.Root;
-            public IVelleMexSymbol VelleMexSymbol { get; set; }
-        }
+        static string Map(string userInput, string description) =>
+            PluginTests.Load(new List<object>()).MapSymbolFrom(new TestUserInput { OriginalUserInput = userInput, ExchangeName = "CME", Description = description });
 
-        static string Map(SymbolType type, string description) => new global::PrivaRex.Plugin().MapSymbolFrom(new Input
+        [Fact]
+        public void FutureTheUserTypesMapsToTheMostRelevantSymbolTheServiceFinds() => standIn.Run(() =>
         {
-            VelleMexSymbol = new Symbol { Type = type, Description = description, Root = "ES", ExchangeName = "CME", ExpirationMonth = 12, ExpirationYear = 2024 }
+            Assert.Equal("ESZ24", Map("ES Z24", "E-Mini S&P 500 Futures"));
         });
 
         [Fact]
-        public void MapsToTheMostRelevantSymbolTheServiceFinds() => standIn.Run(() =>
+        public void NothingFoundOrStockInputMapsToNull() => standIn.Run(() =>
         {
-            Assert.Equal("ESZ24", Map(SymbolType.Future, "E-Mini S&P 500 Futures"));
-        });
-
-        [Fact]
-        public void NothingFoundOrUnsupportedTypeMapsToNull() => standIn.Run(() =>
-        {
-            Assert.Null(Map(SymbolType.Future, "Lean Hogs Futures"));
-            Assert.Null(Map(SymbolType.Stock, "E-Mini S&P 500"));
+            Assert.Null(Map("LE Z24", "Lean Hogs Futures"));
+            Assert.Null(Map("ES", "E-Mini S&P 500"));
         });
     }
 }

@@ -17,7 +17,7 @@ namespace Tests.PrivaRex
             this.standIn = standIn;
         }
 
-        static EldarelPluginAdapter Load(List<object> received)
+        internal static EldarelPluginAdapter Load(List<object> received)
         {
             var bin = new DirectoryInfo(System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'));
             var pluginDirectory = Path.Combine(bin.Parent.Parent.Parent.Parent.FullName, "009_PrivaRex", "bin", bin.Parent.Name, bin.Name);

@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
 using SymbolLookupService;
 using Xunit;
@@ -49,26 +49,10 @@ namespace Tests.PrivaRex
     [CollectionDefinition("PrivaRex")]
     public sealed class StandInCollection : ICollectionFixture<StandIn> { }
 
-    sealed class Symbol : IVelleMexSymbol
+    static class Symbol
     {
-        public SymbolType Type { get; set; }
-        public string Root { get; set; }
-        public Exchange? Exchange => null;
-        public string ExchangeName { get; set; }
-        public string Contributor => null;
-        public string Description { get; set; }
-        public string BaseCurrency => null;
-        public string QuoteCurrency => null;
-        public int ExpirationDay => 0;
-        public int ExpirationMonth { get; set; }
-        public int ExpirationYear { get; set; }
-        public int ExpirationWeek => 0;
-        public double OptionStrike { get; set; }
-        public bool OptionIsPut => !OptionIsCall;
-        public bool OptionIsCall { get; set; }
-        public int MinMovement => 1;
-        public int MinMovement2 => 0;
-        public int PriceScale => 1;
-        public IEnumerable<SpreadLeg> Legs { get; set; }
+        /// <summary>The symbol the host hands a plug-in for what the user typed.</summary>
+        public static IVelleMexSymbol Of(string userInput, string exchangeName, string description) =>
+            new global::Trading.ESignalSymbolImpl(new TestUserInput { OriginalUserInput = userInput, ExchangeName = exchangeName, Description = description });
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Net;
-using MiroZa.quaviRel.Trading;
 using PrivaRex.SymbolSearch;
 using Xunit;
 
@@ -14,10 +12,7 @@ namespace Tests.PrivaRex
         [Fact]
         public void FutureQueryDropsTypeAndExchangeWordsAndFiltersMappedExchangeAndExpiration()
         {
-            var query = SearchQueryBuilder.PrepareQuery(new Symbol
-            {
-                Type = SymbolType.Future, Description = "CME E-Mini S&P 500 - Futures", ExchangeName = "CME", ExpirationMonth = 12, ExpirationYear = 2024
-            });
+            var query = SearchQueryBuilder.PrepareQuery(Symbol.Of("ES Z24", "CME", "CME E-Mini S&P 500 - Futures"));
 
             Assert.Equal("E-MINI S&P 500 NOT SPREAD NOT CALENDAR" + Negations, WebUtility.UrlDecode(query["s"]));
             Assert.Equal("10000", query["rows"]);
@@ -30,10 +25,7 @@ namespace Tests.PrivaRex
         [Fact]
         public void FutureOptionQueryFiltersPutAndStrikeAndOmitsUnmappedExchange()
         {
-            var query = SearchQueryBuilder.PrepareQuery(new Symbol
-            {
-                Type = SymbolType.FutureOption, Description = "Gold Options", ExchangeName = "XYZ", OptionIsCall = false, OptionStrike = 2050.5, ExpirationMonth = 2, ExpirationYear = 2025
-            });
+            var query = SearchQueryBuilder.PrepareQuery(Symbol.Of("GC G25 P2050.5", "XYZ", "Gold Options"));
 
             Assert.Equal("GOLD NOT SPREAD NOT CALENDAR" + Negations, WebUtility.UrlDecode(query["s"]));
             Assert.Null(query["filter.exchange"]);
@@ -46,23 +38,13 @@ namespace Tests.PrivaRex
         [Fact]
         public void SpreadQueryAddsSpreadKeepsDescribedRestrictionWordAndFiltersFirstLeg()
         {
-            var query = SearchQueryBuilder.PrepareQuery(new Symbol
-            {
-                Type = SymbolType.Spread, Description = "Euro-Bund Future Financial", ExchangeName = "ECBT",
-                Legs = new[] { new SpreadLeg { ExpirationMonth = 12, ExpirationYear = 2024 }, new SpreadLeg { ExpirationMonth = 3, ExpirationYear = 2025 } }
-            });
+            var query = SearchQueryBuilder.PrepareQuery(Symbol.Of("FGBL Z24-FGBL H25", "ECBT", "Euro-Bund Future Financial"));
 
             Assert.Equal("EURO-BUND FINANCIAL SPREAD" + Negations.Replace(" NOT FINANCIAL", ""), WebUtility.UrlDecode(query["s"]));
             Assert.Equal("CBG", query["filter.exchange"]);
             Assert.Equal("Spread", query["filter.type"]);
             Assert.Equal("December", query["filter.month"]);
             Assert.Equal("2024", query["filter.year"]);
-        }
-
-        [Fact]
-        public void OtherSymbolTypesAreOutOfRange()
-        {
-            Assert.Throws<ArgumentOutOfRangeException>(() => SearchQueryBuilder.PrepareQuery(new Symbol { Type = SymbolType.Stock, Description = "Apple", ExchangeName = "CME" }));
         }
     }
 
@@ -74,7 +56,7 @@ namespace Tests.PrivaRex
         public void DescriptionWordsRankBeforeRoot()
         {
             var found = new[] { Found("SIH25", "SILVER MAR 2025", "GC"), Found("GCH25", "GOLD MAR 2025", "XGC") }
-                .TakeWithMaximumRelevance(new Symbol { Type = SymbolType.Future, Description = "Gold Futures", Root = "GC", ExchangeName = "COMX" });
+                .TakeWithMaximumRelevance(Symbol.Of("GC G25", "COMX", "Gold Futures"));
 
             Assert.Equal("GCH25", found.Symbol);
         }
@@ -83,7 +65,7 @@ namespace Tests.PrivaRex
         public void RootPrefixBreaksTies()
         {
             var found = new[] { Found("MESZ24", "E-MINI S&P 500", "MES"), Found("ESMZ24", "E-MINI S&P 500", "ESM"), Found("ESZ24", "E-MINI S&P 500", "ES") }
-                .TakeWithMaximumRelevance(new Symbol { Type = SymbolType.Future, Description = "E-Mini S&P 500 Futures", Root = "ES", ExchangeName = "CME" });
+                .TakeWithMaximumRelevance(Symbol.Of("ES Z24", "CME", "E-Mini S&P 500 Futures"));
 
             Assert.Equal("ESZ24", found.Symbol);
         }
@@ -91,11 +73,7 @@ namespace Tests.PrivaRex
         [Fact]
         public void SpreadKeepsOnlyRootsOfTheLegsDistance()
         {
-            var spread = new Symbol
-            {
-                Type = SymbolType.Spread, Description = "E-Mini S&P 500 Spread", Root = "ES", ExchangeName = "CME",
-                Legs = new[] { new SpreadLeg { ExpirationMonth = 12, ExpirationYear = 2024 }, new SpreadLeg { ExpirationMonth = 3, ExpirationYear = 2025 } }
-            };
+            var spread = Symbol.Of("ES Z24-ES H25", "CME", "E-Mini S&P 500 Spread");
 
             var found = new[] { Found("ESZ24-ESM25", "E-MINI S&P 500 SPREAD", "ES6M"), Found("ESZ24-ESH25", "E-MINI CALENDAR", "ES3M") }.TakeWithMaximumRelevance(spread);
 

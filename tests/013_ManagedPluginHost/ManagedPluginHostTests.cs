@@ -48,7 +48,7 @@ namespace Tests.ManagedPluginHost
 
             Assert.Equal("SamplePlugin", info.id);
             Assert.Equal("sample", info.entitlementBit);
-            Topic order = info.topics.Single(topic => topic.type == TopicType.Order);
+            var order = info.topics.Single(topic => topic.type == TopicType.Order);
             Assert.Contains(order.fields, field => field.Id == "limit-price" && field.Type == typeof(double?));
             Assert.Contains(info.topics, topic => topic.type == TopicType.Account);
             Assert.Contains("quantity", info.orderInputs);

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
+using System.Linq;
 using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 
 namespace Trading
 {
@@ -12,6 +15,14 @@ namespace Trading
         string m_exchangeName;
         MiroZa.quaviRel.Trading.Exchange? m_exchange;
         bool m_disposed;
+        MiroZa.quaviRel.Trading.SymbolType m_type;
+        string m_root;
+        int m_expirationMonth;
+        int m_expirationYear;
+        double m_optionStrike;
+        bool m_optionIsPut;
+        bool m_optionIsCall;
+        List<MiroZa.quaviRel.Trading.SpreadLeg> m_legs = new List<MiroZa.quaviRel.Trading.SpreadLeg>();
 
         public ESignalSymbolImpl(ManagedPluginHost.TestUserInput symbol)
         {
@@ -19,6 +30,7 @@ namespace Trading
             m_disposed = false;
             m_exchangeName = convertShortNameToLong(prepareExchangeName());
             m_exchange = prepareExchange();
+            parseUserInput();
         }
 
         public void MarkAsDisposed()
@@ -32,7 +44,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return MiroZa.quaviRel.Trading.SymbolType.Stock; // the test user input names no type
+                return m_type;
             }
         }
 
@@ -42,7 +54,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return m_symbol.OriginalUserInput;
+                return m_root;
             }
         }
 
@@ -122,7 +134,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return 0;
+                return m_expirationMonth;
             }
         }
 
@@ -132,7 +144,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return 0;
+                return m_expirationYear;
             }
         }
 
@@ -152,7 +164,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return 0;
+                return m_optionStrike;
             }
         }
 
@@ -163,7 +175,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return false;
+                return m_optionIsPut;
             }
         }
 
@@ -174,7 +186,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                return false;
+                return m_optionIsCall;
             }
         }
 
@@ -214,7 +226,7 @@ namespace Trading
             {
                 if (m_disposed)
                     throw new InvalidOperationException("Object should not be used outside the scope of MapSymbolFrom method.");
-                var legs = new List<MiroZa.quaviRel.Trading.SpreadLeg>();
+                var legs = new List<MiroZa.quaviRel.Trading.SpreadLeg>(m_legs);
 #if NATIVE
                 for (int i = 0; i < 8; i++)
                 {
@@ -236,6 +248,45 @@ namespace Trading
             }
         }
 
+
+        /// <summary>
+        /// Takes from the user's text what the native InputSymbol carried: "ES Z24" is a future (root, month
+        /// code, year), "ES Z24 C5000" or "ES Z24 P5000" an option on it, "ES Z24-ES H25" a spread of two
+        /// futures legs. Any other text stays a stock whose root is the whole text.
+        /// </summary>
+        void parseUserInput()
+        {
+            m_type = MiroZa.quaviRel.Trading.SymbolType.Stock;
+            m_root = m_symbol.OriginalUserInput;
+            var parts = (m_symbol.OriginalUserInput ?? "").ToUpperInvariant().Split('-').Select(part => s_futureText.Match(part)).ToArray();
+            if (parts.Length > 2 || !parts.All(part => part.Success) || (parts.Length == 2 && parts.Any(part => part.Groups["strike"].Success)))
+                return;
+
+            var legs = parts.Select(part => new MiroZa.quaviRel.Trading.SpreadLeg
+            {
+                Root = part.Groups["root"].Value,
+                ExpirationMonth = MonthCodes.IndexOf(part.Groups["month"].Value) + 1,
+                ExpirationYear = 2000 + int.Parse(part.Groups["year"].Value, CultureInfo.InvariantCulture)
+            }).ToList();
+            m_root = legs[0].Root;
+            m_expirationMonth = legs[0].ExpirationMonth;
+            m_expirationYear = legs[0].ExpirationYear;
+            if (legs.Count == 2)
+            {
+                m_type = MiroZa.quaviRel.Trading.SymbolType.Spread;
+                m_legs = legs;
+                return;
+            }
+
+            var strike = parts[0].Groups["strike"];
+            m_type = strike.Success ? MiroZa.quaviRel.Trading.SymbolType.FutureOption : MiroZa.quaviRel.Trading.SymbolType.Future;
+            if (strike.Success)
+            {
+                m_optionStrike = double.Parse(strike.Value, CultureInfo.InvariantCulture);
+                m_optionIsCall = parts[0].Groups["putCall"].Value == "C";
+                m_optionIsPut = !m_optionIsCall;
+            }
+        }
 
         unsafe string prepareExchangeName()
         {
@@ -499,6 +550,11 @@ namespace Trading
         }
 
         private static readonly IDictionary<string, string> s_shortCodesMap = initShortCodes();
+
+        // Futures month codes, January to December.
+        const string MonthCodes = "FGHJKMNQUVXZ";
+
+        private static readonly Regex s_futureText = new Regex(@"^\s*(?<root>[A-Z0-9]+)\s+(?<month>[FGHJKMNQUVXZ])(?<year>\d\d)(\s*(?<putCall>[CP])(?<strike>\d+(\.\d+)?))?\s*$");
 
         private static readonly IDictionary<string, MiroZa.quaviRel.Trading.Exchange> s_exchangesMap = initExchangesMap(); 
     }
