@@ -265,7 +265,7 @@ namespace Trading
             var legs = parts.Select(part => new MiroZa.quaviRel.Trading.SpreadLeg
             {
                 Root = part.Groups["root"].Value,
-                ExpirationMonth = MonthCodes.IndexOf(part.Groups["month"].Value) + 1,
+                ExpirationMonth = MonthCodes.IndexOf(part.Groups["month"].Value[0]) + 1,
                 ExpirationYear = 2000 + int.Parse(part.Groups["year"].Value, CultureInfo.InvariantCulture)
             }).ToList();
             m_root = legs[0].Root;
@@ -554,7 +554,7 @@ namespace Trading
         // Futures month codes, January to December.
         const string MonthCodes = "FGHJKMNQUVXZ";
 
-        private static readonly Regex s_futureText = new Regex(@"^\s*(?<root>[A-Z0-9]+)\s+(?<month>[FGHJKMNQUVXZ])(?<year>\d\d)(\s*(?<putCall>[CP])(?<strike>\d+(\.\d+)?))?\s*$");
+        private static readonly Regex s_futureText = new Regex(@"^\s*(?<root>[A-Z0-9]+)\s+(?<month>[FGHJKMNQUVXZ])(?<year>[0-9]{2})(\s*(?<putCall>[CP])(?<strike>[0-9]+(\.[0-9]+)?))?\s*$");
 
         private static readonly IDictionary<string, MiroZa.quaviRel.Trading.Exchange> s_exchangesMap = initExchangesMap(); 
     }
