@@ -216,7 +216,7 @@ namespace TalnoDor
 
         private void SendStateAndMessage(ConnectionState state, string message)
         {
-            m_pluginHost.SendMessage(message);
+            m_pluginHost.SendMessage(new MessageData(message));
             m_pluginHost.SendConnectionState(state);
         }
     }

@@ -108,6 +108,14 @@ namespace Tests.TalnoDor
         }
 
         [Fact]
+        public void ARefusalWithBracesInItsTextReachesTheHostAsTheMessage()
+        {
+            plugin.Connect("user=\"demo\" password=\"demo\" system=\"Sim{1}\"");
+            PumpUntil(() => events.Contains("state Blocked"));
+            Assert.Contains("message unknown system Sim{1}", events);
+        }
+
+        [Fact]
         public void AnOrderIsPlacedModifiedAndCancelledWithItsReports()
         {
             Connect();
