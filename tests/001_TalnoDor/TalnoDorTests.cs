@@ -234,6 +234,19 @@ namespace Tests.TalnoDor
             && depth.Bids.Max(entry => entry.Price) < depth.Asks.Min(entry => entry.Price);
 
         [Fact]
+        public void AMarketTicketOffersOnlyTheExpiryTheOrderIsSentWith()
+        {
+            Connect();
+            ApplicationSideRecordData order = Order("ESZ6.CME", "SIM-1001", "Market", 1, OrderAction.Buy);
+            object[] offered = plugin.GetDomains(order, true).GetDomain("expiry");
+            order["expiry"] = offered.Last();
+
+            string id = Request(plugin.PlaceOrder, order);
+            PumpUntil(() => LastOrder(id) != null);
+            Assert.Equal(offered, new[] { LastOrder(id)["expiry"] });
+        }
+
+        [Fact]
         public void TheOrderTicketEnablesThePricesOfTheOrderType()
         {
             Connect();
