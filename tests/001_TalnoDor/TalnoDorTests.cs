@@ -108,6 +108,14 @@ namespace Tests.TalnoDor
         }
 
         [Fact]
+        public void ARefusalWithBracesInItsTextReachesTheHostAsTheMessage()
+        {
+            plugin.Connect("user=\"demo\" password=\"demo\" system=\"Sim{1}\"");
+            PumpUntil(() => events.Contains("state Blocked"));
+            Assert.Contains("message unknown system Sim{1}", events);
+        }
+
+        [Fact]
         public void AnOrderIsPlacedModifiedAndCancelledWithItsReports()
         {
             Connect();
@@ -221,6 +229,19 @@ namespace Tests.TalnoDor
             Math.Abs((quote.AskPrice ?? 0) - (quote.BidPrice ?? 0) - 0.01) < 1e-6
             && depth.Bids.Length == 5 && depth.Asks.Length == 5
             && depth.Bids.Max(entry => entry.Price) < depth.Asks.Min(entry => entry.Price);
+
+        [Fact]
+        public void AMarketTicketOffersOnlyTheExpiryTheOrderIsSentWith()
+        {
+            Connect();
+            ApplicationSideRecordData order = Order("ESZ6.CME", "SIM-1001", "Market", 1, OrderAction.Buy);
+            object[] offered = plugin.GetDomains(order, true).GetDomain("expiry");
+            order["expiry"] = offered.Last();
+
+            string id = Request(plugin.PlaceOrder, order);
+            PumpUntil(() => LastOrder(id) != null);
+            Assert.Equal(offered, new[] { LastOrder(id)["expiry"] });
+        }
 
         [Fact]
         public void TheOrderTicketEnablesThePricesOfTheOrderType()
