@@ -946,62 +946,6 @@ internal partial class Module1
 		return self;
 	}
 
-	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool IsPluginManifest(System.IO.FileInfo fileInfo)
-	{
-		byte result;
-		try
-		{
-			System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
-			xmlDocument.XmlResolver = null;
-			xmlDocument.Load(fileInfo.Name);
-			if (string.Compare(xmlDocument.DocumentElement.Name, "Plugin", StringComparison.OrdinalIgnoreCase) == 0)
-			{
-				result = 1;
-			}
-			else
-			{
-				result = 0;
-			}
-		}
-		catch (Exception)
-		{
-			return false;
-		}
-		return result != 0;
-	}
-
-	internal static string FindPluginManifest(string directoryPath)
-	{
-		System.IO.DirectoryInfo directoryInfo = new System.IO.DirectoryInfo(directoryPath);
-		if (!directoryInfo.Exists)
-		{
-			throw new Exception("Directory " + directoryPath + " does not exist");
-		}
-		System.IO.FileInfo[] files = directoryInfo.GetFiles("*.manifest");
-		int count = files.Length;
-		if (count == 0)
-		{
-			throw new Exception("Could not find add-in XML manifest in target directory.");
-		}
-		int index = 0;
-		if (0 < count)
-		{
-			System.IO.FileInfo fileInfo;
-			do
-			{
-				fileInfo = files[index];
-				if (Module1.IsPluginManifest(fileInfo))
-				{
-					return fileInfo.Name;
-				}
-				index++;
-			}
-			while (index < files.Length);
-		}
-		throw new Exception("Could not find add-in XML manifest in target directory.");
-	}
-
 	internal unsafe static void OnAdaptorSymbolAdded(Trading.NativeTradingPluginAdaptor* self, ATL.StringHandle* symbolid)
 	{
 	}

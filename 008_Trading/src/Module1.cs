@@ -143,38 +143,6 @@ internal partial class Module1
 		GetHandleListValue((ListHandle*)f).Add(value);
 	}
 
-	internal static unsafe Trading.EventLogWrapper* AppendLogLine(Trading.EventLogWrapper* log, string value)
-	{
-		GetHandleListValue((ListHandle*)log).Add(value);
-		return log;
-	}
-
-	internal static unsafe Trading.EventLogWrapper* AppendRecordData(Trading.EventLogWrapper* log, MiroZa.quaviRel.Trading.Internals.IRecordData value)
-	{
-		List<string> list = GetHandleListValue((ListHandle*)log);
-		string text = string.Concat(new string[]
-		{
-			string.Format("Type: {0}, content:", value.GetType().FullName),
-			Environment.NewLine
-		});
-		list.Add(text);
-		MiroZa.quaviRel.Trading.Internals.IRecordDataContent content = MiroZa.quaviRel.Trading.Internals.RecordData.GetContent(value);
-		foreach (string text2 in content.Fields.Keys)
-		{
-			if (content[text2] == null || ((!AppendStringArrayField(log, text2, content[text2]) && !AppendInt32ArrayField(log, text2, content[text2])) && !AppendOrderActionArrayField(log, text2, content[text2])))
-			{
-				List<string> list2 = GetHandleListValue((ListHandle*)log);
-				string text3 = string.Concat(new string[]
-				{
-					string.Format("{0} = '{1}'", text2, content[text2]),
-					Environment.NewLine
-				});
-				list2.Add(text3);
-			}
-		}
-		return log;
-	}
-
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
 	internal static unsafe ListHandle* AllocHandleSlot(ListHandle* f)
@@ -336,86 +304,6 @@ internal partial class Module1
 			result = new string((char*)_from_object);
 		}
 		return result;
-	}
-
-	internal static unsafe bool AppendStringArrayField(Trading.EventLogWrapper* log, string field, object @object)
-	{
-		bool result;
-		if (@object != null && @object.GetType() == typeof(string[]))
-		{
-			string[] textArray = (string[])@object;
-			string arg = string.Join(", ", textArray);
-			string str = string.Format("{0} = '{1}'", field, arg) + Environment.NewLine;
-			List<string> list = GetHandleListValue((ListHandle*)log);
-			list.Add(str);
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
-	}
-
-	internal static unsafe bool AppendInt32ArrayField(Trading.EventLogWrapper* log, string field, object @object)
-	{
-		bool result;
-		if (@object != null && @object.GetType() == typeof(int[]))
-		{
-			int[] values = (int[])@object;
-			string str = string.Format("{0} = '{1}'", field, JoinInt32Values(values)) + Environment.NewLine;
-			List<string> list = GetHandleListValue((ListHandle*)log);
-			list.Add(str);
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
-	}
-
-	internal static unsafe bool AppendOrderActionArrayField(Trading.EventLogWrapper* log, string field, object @object)
-	{
-		bool result;
-		if (@object != null && @object.GetType() == typeof(MiroZa.quaviRel.Trading.OrderAction[]))
-		{
-			MiroZa.quaviRel.Trading.OrderAction[] values = (MiroZa.quaviRel.Trading.OrderAction[])@object;
-			string str = string.Format("{0} = '{1}'", field, JoinOrderActionNames(values)) + Environment.NewLine;
-			List<string> list = GetHandleListValue((ListHandle*)log);
-			list.Add(str);
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
-	}
-
-	internal static string JoinInt32Values(int[] values)
-	{
-		int num = 0;
-		string[] array = new string[values.Length];
-		while (num < array.Length)
-		{
-			int num2 = values[num];
-			array[num] = num2.ToString();
-			num++;
-		}
-		return string.Join(", ", array);
-	}
-
-	internal static string JoinOrderActionNames(MiroZa.quaviRel.Trading.OrderAction[] values)
-	{
-		int num = 0;
-		string[] array = new string[values.Length];
-		while (num < array.Length)
-		{
-			array[num] = values[num].ToString();
-			num++;
-		}
-		return string.Join(", ", array);
 	}
 
 	internal static string JoinStrings(string[] values)

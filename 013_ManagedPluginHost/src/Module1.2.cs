@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Exceptions;
 using MiroZa.quaviRel.Trading.Internals;
+using Exception = System.Exception;
 
 internal partial class Module1
 {
@@ -85,5 +87,181 @@ internal partial class Module1
             return typeof(string[]);
 
         throw new DataValidationException("unknown field definition type");
+    }
+
+    internal static List<string> AppendLogLine(List<string> log, string value)
+    {
+        log.Add(value);
+        return log;
+    }
+
+    internal static List<string> AppendRecordData(List<string> log, MiroZa.quaviRel.Trading.Internals.IRecordData value)
+    {
+        List<string> list = log;
+        string text = string.Concat(new string[]
+        {
+            string.Format("Type: {0}, content:", value.GetType().FullName),
+            Environment.NewLine
+        });
+        list.Add(text);
+        MiroZa.quaviRel.Trading.Internals.IRecordDataContent content = MiroZa.quaviRel.Trading.Internals.RecordData.GetContent(value);
+        foreach (string text2 in content.Fields.Keys)
+        {
+            if (content[text2] == null || ((!AppendStringArrayField(log, text2, content[text2]) && !AppendInt32ArrayField(log, text2, content[text2])) && !AppendOrderActionArrayField(log, text2, content[text2])))
+            {
+                List<string> list2 = log;
+                string text3 = string.Concat(new string[]
+                {
+                    string.Format("{0} = '{1}'", text2, content[text2]),
+                    Environment.NewLine
+                });
+                list2.Add(text3);
+            }
+        }
+        return log;
+    }
+
+    internal static bool AppendStringArrayField(List<string> log, string field, object @object)
+    {
+        bool result;
+        if (@object != null && @object.GetType() == typeof(string[]))
+        {
+            string[] textArray = (string[])@object;
+            string arg = string.Join(", ", textArray);
+            string str = string.Format("{0} = '{1}'", field, arg) + Environment.NewLine;
+            List<string> list = log;
+            list.Add(str);
+            result = true;
+        }
+        else
+        {
+            result = false;
+        }
+        return result;
+    }
+
+    internal static bool AppendInt32ArrayField(List<string> log, string field, object @object)
+    {
+        bool result;
+        if (@object != null && @object.GetType() == typeof(int[]))
+        {
+            int[] values = (int[])@object;
+            string str = string.Format("{0} = '{1}'", field, JoinInt32Values(values)) + Environment.NewLine;
+            List<string> list = log;
+            list.Add(str);
+            result = true;
+        }
+        else
+        {
+            result = false;
+        }
+        return result;
+    }
+
+    internal static bool AppendOrderActionArrayField(List<string> log, string field, object @object)
+    {
+        bool result;
+        if (@object != null && @object.GetType() == typeof(MiroZa.quaviRel.Trading.OrderAction[]))
+        {
+            MiroZa.quaviRel.Trading.OrderAction[] values = (MiroZa.quaviRel.Trading.OrderAction[])@object;
+            string str = string.Format("{0} = '{1}'", field, JoinOrderActionNames(values)) + Environment.NewLine;
+            List<string> list = log;
+            list.Add(str);
+            result = true;
+        }
+        else
+        {
+            result = false;
+        }
+        return result;
+    }
+
+    internal static string JoinInt32Values(int[] values)
+    {
+        int num = 0;
+        string[] array = new string[values.Length];
+        while (num < array.Length)
+        {
+            int num2 = values[num];
+            array[num] = num2.ToString();
+            num++;
+        }
+        return string.Join(", ", array);
+    }
+
+    internal static string JoinOrderActionNames(MiroZa.quaviRel.Trading.OrderAction[] values)
+    {
+        int num = 0;
+        string[] array = new string[values.Length];
+        while (num < array.Length)
+        {
+            array[num] = values[num].ToString();
+            num++;
+        }
+        return string.Join(", ", array);
+    }
+
+    /// <summary>
+    /// Writes the text that AppendLogLine and AppendRecordData gathered as one event log entry.
+    /// </summary>
+    internal static void WriteLogLines(List<string> log)
+    {
+        Trading.EventLog.WriteLine("{0}", string.Concat(log));
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool IsPluginManifest(System.IO.FileInfo fileInfo)
+    {
+        byte result;
+        try
+        {
+            System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
+            xmlDocument.XmlResolver = null;
+            xmlDocument.Load(fileInfo.FullName);
+            if (string.Compare(xmlDocument.DocumentElement.Name, "Plugin", StringComparison.OrdinalIgnoreCase) == 0)
+            {
+                result = 1;
+            }
+            else
+            {
+                result = 0;
+            }
+        }
+        catch (Exception)
+        {
+            return false;
+        }
+        return result != 0;
+    }
+
+    internal static string FindPluginManifest(string directoryPath)
+    {
+        System.IO.DirectoryInfo directoryInfo = new System.IO.DirectoryInfo(directoryPath);
+        if (!directoryInfo.Exists)
+        {
+            throw new Exception("Directory " + directoryPath + " does not exist");
+        }
+        System.IO.FileInfo[] files = directoryInfo.GetFiles("*.manifest");
+        int count = files.Length;
+        if (count == 0)
+        {
+            throw new Exception("Could not find add-in XML manifest in target directory.");
+        }
+        int index = 0;
+        if (0 < count)
+        {
+            System.IO.FileInfo fileInfo;
+            do
+            {
+                fileInfo = files[index];
+                if (Module1.IsPluginManifest(fileInfo))
+                {
+                    return fileInfo.FullName;
+                }
+                index++;
+            }
+            while (index < files.Length);
+        }
+        throw new Exception("Could not find add-in XML manifest in target directory.");
     }
 }

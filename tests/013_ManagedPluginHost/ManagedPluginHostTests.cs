@@ -122,7 +122,7 @@ namespace Tests.ManagedPluginHost
             {
                 File.WriteAllText(Path.Combine(directory, "other.manifest"), "<Other />");
                 var exception = Assert.Throws<Exception>(() => new global::ManagedPluginHost.ManagedPluginHost(directory));
-                Assert.StartsWith("Add-in manifest file could not be found.", exception.Message);
+                Assert.Equal("Could not find add-in XML manifest in target directory.", exception.Message);
             }
             finally
             {

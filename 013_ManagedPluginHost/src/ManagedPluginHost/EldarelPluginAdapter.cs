@@ -131,16 +131,21 @@ namespace ManagedPluginHost
 
         public void PlaceOrder(Trading.ApplicationSideRecordData orderData, OrderOperationCompletedEventHandler handler)
         {
-            m_plugin.PlaceOrder(ConvertToOrderData(orderData), new MethodRequest(this, orderData, handler));
+            OrderData order = ConvertToOrderData(orderData);
+            Module1.WriteLogLines(Module1.AppendRecordData(Module1.AppendLogLine(new List<string>(), "PlaceOrder: "), order));
+            m_plugin.PlaceOrder(order, new MethodRequest(this, orderData, handler));
         }
 
         public void ReplaceOrder(Trading.ApplicationSideRecordData orderData, OrderOperationCompletedEventHandler handler)
         {
-            m_plugin.ReplaceOrder(ConvertToOrderData(orderData), new MethodRequest(this, orderData, handler));
+            OrderData order = ConvertToOrderData(orderData);
+            Module1.WriteLogLines(Module1.AppendRecordData(Module1.AppendLogLine(new List<string>(), "ReplaceOrder: "), order));
+            m_plugin.ReplaceOrder(order, new MethodRequest(this, orderData, handler));
         }
 
         public void CancelOrder(Trading.ApplicationSideRecordData orderData, OrderOperationCompletedEventHandler handler)
         {
+            Module1.WriteLogLines(Module1.AppendLogLine(new List<string>(), "CancelOrder: " + orderData.Id));
             m_plugin.CancelOrder(orderData.Id, new MethodRequest(this, orderData, handler));
         }
 

@@ -233,21 +233,6 @@ namespace ManagedPluginHost
             };
         }
 
-        private static bool IsPluginManifest(FileInfo fileInfo)
-        {
-            try
-            {
-                var xmlDocument = new System.Xml.XmlDocument();
-                xmlDocument.XmlResolver = null;
-                xmlDocument.Load(fileInfo.FullName);
-                return string.Compare(xmlDocument.DocumentElement.Name, "Plugin", StringComparison.OrdinalIgnoreCase) == 0;
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
         /// <summary>
         /// Hands the plug-in's unexpected exceptions and event log entries to the host's events.
         /// </summary>
@@ -471,25 +456,7 @@ namespace ManagedPluginHost
 
         private static string GetPluginXmlManifestFileName(string pluginDirectory)
         {
-            DirectoryInfo dirInfo = new DirectoryInfo(pluginDirectory);
-            if (!dirInfo.Exists)
-            {
-                const string doesNotExist = " does not exist";
-                throw new Exception("Directory " + pluginDirectory + doesNotExist);
-            }
-            FileInfo[] xmlFiles = dirInfo.GetFiles("*.manifest");
-            if (xmlFiles.Length == 0)
-            {
-                throw new Exception("Add-in manifest file could not be found. Make sure it exists in the target directory: " + pluginDirectory);
-            }
-            foreach (FileInfo xmlFileInfo in xmlFiles)
-            {
-                if (IsPluginManifest(xmlFileInfo))
-                {
-                    return xmlFileInfo.FullName;
-                }
-            }
-            throw new Exception("Add-in manifest file could not be found. Make sure it exists in the target directory: " + pluginDirectory);
+            return Module1.FindPluginManifest(pluginDirectory);
         }
 
         void OnManagedError(UnexpectedException exception)

@@ -90,6 +90,7 @@ namespace ManagedPluginHost
 #endif
         public virtual void OnRecord(PluginTopic topic, IRecordData record)
         {
+            Module1.WriteLogLines(Module1.AppendRecordData(new List<string>(), record));
             object item = Convert(topic, record);
             if (item != null)
             {
