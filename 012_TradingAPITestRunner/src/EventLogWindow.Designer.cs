@@ -38,6 +38,8 @@ namespace TradingAPITestRunner
             // eventsListBox
             // 
             eventsListBox.Dock = DockStyle.Fill;
+            eventsListBox.DrawMode = DrawMode.OwnerDrawFixed;
+            eventsListBox.DrawItem += EventsListBox_DrawItem;
             eventsListBox.HorizontalScrollbar = true;
             eventsListBox.IntegralHeight = false;
             eventsListBox.Location = new System.Drawing.Point(0, 0);
