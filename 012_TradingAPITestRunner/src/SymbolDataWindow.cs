@@ -56,18 +56,29 @@ namespace TradingAPITestRunner
             subscribedSymbol = null;
         }
 
+        // The plug-in raises every subscribed symbol's records to each window; a window shows its own symbol's only.
         private void OnSymbolData(SymbolData data)
         {
-            symbolPropertyGrid.SelectedObject = data;
+            if (data.Id == subscribedSymbol)
+            {
+                symbolPropertyGrid.SelectedObject = data;
+            }
         }
 
         private void OnQuoteData(QuoteData data)
         {
-            quotePropertyGrid.SelectedObject = data;
+            if (data.Id == subscribedSymbol)
+            {
+                quotePropertyGrid.SelectedObject = data;
+            }
         }
 
         private void OnMarketDepthData(MarketDepthData data)
         {
+            if (data.Id != subscribedSymbol)
+            {
+                return;
+            }
             depthListBox.Items.Clear();
             depthListBox.Items.AddRange((data.Bids ?? new MarketDepthData.Entry[0]).Select(entry => (object)("Bid " + entry)).ToArray());
             depthListBox.Items.AddRange((data.Asks ?? new MarketDepthData.Entry[0]).Select(entry => (object)("Ask " + entry)).ToArray());

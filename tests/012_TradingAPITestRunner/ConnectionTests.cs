@@ -66,7 +66,7 @@ namespace Tests.TradingAPITestRunner
             }
         }
 
-        static Connection Connected(TestPlugin plugin)
+        internal static Connection Connected(TestPlugin plugin)
         {
             var connection = Connection.CreateInstance(new global::ManagedPluginHost.ManagedPluginHost(TestRunnerTests.PluginDirectory, plugin));
             connection.LoadPlugin();
