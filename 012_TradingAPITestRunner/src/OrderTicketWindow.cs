@@ -37,7 +37,8 @@ namespace TradingAPITestRunner
                     control.Value = OrderData[field.Attribute.Id];
                 }
                 ((ComboBox)control.InnerControl).SelectionChangeCommitted += (s, args) => UpdateDomains();
-                control.InnerControl.Validated += (s, args) => UpdateDomains();
+                // Leave, not Validated: closing validates every field, which would report a rejected value once per field.
+                control.InnerControl.Leave += (s, args) => UpdateDomains();
                 fieldsTable.Controls.Add(new Label { Text = field.Attribute.Id, AutoSize = true, Anchor = AnchorStyles.Left });
                 fieldsTable.Controls.Add(control.InnerControl);
                 controls.Add(control);

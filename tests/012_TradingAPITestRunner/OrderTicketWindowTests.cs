@@ -35,5 +35,32 @@ namespace Tests.TradingAPITestRunner
                 connection.DestroyInstance();
             }
         }
+
+        [Fact]
+        public void ATicketHoldingARejectedValueClosesWithoutReportingItAgain()
+        {
+            var connection = ConnectionTests.Connected(new TestPlugin());
+            try
+            {
+                var ticket = new OrderTicketWindow { Connection = connection };
+                ticket.Show();
+                var fields = ticket.Controls.Find("fieldsTable", true)[0].Controls.Cast<Control>().ToList();
+                fields[fields.FindIndex(label => label.Text == "quantity") + 1].Text = "three";
+                int messages = 0;
+                using (var timer = new Timer { Interval = 100 })
+                {
+                    // a message box shown while closing is counted and dismissed
+                    timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToList().ForEach(box => { messages++; box.Close(); });
+                    timer.Start();
+                    ticket.Close();
+                }
+                Assert.True(ticket.IsDisposed);
+                Assert.Equal(0, messages);
+            }
+            finally
+            {
+                connection.DestroyInstance();
+            }
+        }
     }
 }
