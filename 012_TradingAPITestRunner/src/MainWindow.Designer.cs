@@ -11,7 +11,6 @@ namespace TradingAPITestRunner
         private ToolStrip toolStrip1;
         private ToolStripButton runButton;
         private ToolStripButton abortButton;
-        private ToolStripButton stopButton;
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripButton accountManagerButton;
         private ToolStripButton eventLogButton;
@@ -48,7 +47,6 @@ namespace TradingAPITestRunner
             toolStrip1 = new ToolStrip();
             runButton = new ToolStripButton();
             abortButton = new ToolStripButton();
-            stopButton = new ToolStripButton();
             toolStripSeparator1 = new ToolStripSeparator();
             accountManagerButton = new ToolStripButton();
             eventLogButton = new ToolStripButton();
@@ -71,7 +69,7 @@ namespace TradingAPITestRunner
             // 
             // toolStrip1
             // 
-            toolStrip1.Items.AddRange(new ToolStripItem[] { runButton, abortButton, stopButton, toolStripSeparator1, accountManagerButton, eventLogButton });
+            toolStrip1.Items.AddRange(new ToolStripItem[] { runButton, abortButton, toolStripSeparator1, accountManagerButton, eventLogButton });
             toolStrip1.Location = new System.Drawing.Point(0, 0);
             toolStrip1.Name = "toolStrip1";
             toolStrip1.Size = new System.Drawing.Size(784, 25);
@@ -90,13 +88,6 @@ namespace TradingAPITestRunner
             abortButton.Name = "abortButton";
             abortButton.Text = "&Abort";
             abortButton.Click += abortButton_Click;
-            // 
-            // stopButton
-            // 
-            stopButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            stopButton.Name = "stopButton";
-            stopButton.Text = "&Stop";
-            stopButton.Click += stopButton_Click;
             // 
             // accountManagerButton
             // 

@@ -7,7 +7,7 @@ namespace TradingAPITestRunner
 {
     /// <summary>
     /// The test runner's window: the settings in a property grid, the known tests with the selection
-    /// to run, Run, Abort and Stop, the runner's events in the results view, and the Account
+    /// to run, Run and Abort, the runner's events in the results view, and the Account
     /// Manager and event log. Closing it stops the runner's thread.
     /// </summary>
     public partial class MainWindow : Form
@@ -29,6 +29,8 @@ namespace TradingAPITestRunner
             controller.Events.TestCaseCompleted += OnTestCaseCompleted;
             controller.Events.TestRunCompleted += OnTestRunCompleted;
             controller.LoadTestCases();
+            // The results view's first document, given as HtmlBrowserExtensions.Clear does (under Mono Document stays null).
+            resultsBrowser.DocumentText = string.Empty;
         }
 
         /// <summary>
@@ -92,12 +94,6 @@ namespace TradingAPITestRunner
             controller.AbortRun();
         }
 
-        private void stopButton_Click(object sender, EventArgs e)
-        {
-            controller.Stop();
-            statusLabel.Text = "Test runner stopped.";
-        }
-
         private void accountManagerButton_Click(object sender, EventArgs e)
         {
             if (accountManager == null)
@@ -114,7 +110,7 @@ namespace TradingAPITestRunner
 
         private void OnTestCaseStarted(TestCaseStartedEventArgs e)
         {
-            statusLabel.Text = e.TestCase.DisplayName + ": running";
+            statusLabel.Text = e.TestCase.DisplayName.Replace("&", "&&") + ": running";
             Browse(browser => browser.SetTestCaseStatus(e.TestCase, "Running", null));
         }
 
@@ -131,7 +127,7 @@ namespace TradingAPITestRunner
         private void OnTestCaseCompleted(TestCaseCompletedEventArgs e)
         {
             string status = e.IsAborted ? "Aborted" : e.Error != null ? "Failed" : "Passed";
-            statusLabel.Text = e.TestCase.DisplayName + ": " + status + (e.Error != null ? " (" + e.Error.Message + ")" : string.Empty);
+            statusLabel.Text = e.TestCase.DisplayName.Replace("&", "&&") + ": " + status + (e.Error != null ? " (" + e.Error.Message + ")" : string.Empty);
             Browse(browser =>
             {
                 browser.SetTestCaseStatus(e.TestCase, status, e.IsAborted ? (bool?)null : e.Error == null);
