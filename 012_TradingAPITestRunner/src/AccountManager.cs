@@ -101,6 +101,7 @@ namespace TradingAPITestRunner
         private void OnUnexpectedError(UnexpectedException unexpectedException)
         {
             Disconnect();
+            UpdateControls();
         }
 
         private void Disconnect()

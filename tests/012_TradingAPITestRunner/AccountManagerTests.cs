@@ -66,5 +66,31 @@ namespace Tests.TradingAPITestRunner
                 }
             });
         }
+
+        static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        [Fact]
+        public void AfterAnUnexpectedErrorTheMenusAndStatusLineShowTheConnectionGone()
+        {
+            var config = new TestConfig { PluginDirectory = TestRunnerTests.PluginDirectory, ConnectionString = string.Empty };
+            using (var manager = new AccountManager(new EventLogWindow()) { TestConfig = config })
+            {
+                manager.Show();
+                Field<ToolStripMenuItem>(manager, "connectToolStripMenuItem").PerformClick();
+                var status = Field<ToolStripStatusLabel>(manager, "connectionStatusLabel");
+                for (var watch = Stopwatch.StartNew(); status.Text != "Connected" && watch.ElapsedMilliseconds < 5000; )
+                    Application.DoEvents();
+                Assert.Equal("Connected", status.Text);
+
+                // what the message loop does with an exception that escapes a click handler
+                Application.OnThreadException(new InvalidOperationException("unknown symbol"));
+                Assert.Equal("Disconnected", status.Text);
+                Assert.True(Field<ToolStripMenuItem>(manager, "connectToolStripMenuItem").Enabled);
+                Assert.False(Field<ToolStripMenuItem>(manager, "orderTicketWindowToolStripMenuItem").Enabled);
+            }
+        }
     }
 }
