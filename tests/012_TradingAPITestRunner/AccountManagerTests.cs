@@ -61,7 +61,7 @@ namespace Tests.TradingAPITestRunner
                 using (var ticket = new OrderTicketWindow { OrderData = order, Connection = connection })
                 {
                     ticket.Show();
-                    // what each field's Validated runs: the record is built from the controls' text
+                    // what leaving each field runs: the record is built from the controls' text
                     typeof(OrderTicketWindow).GetMethod("UpdateDomains", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ticket, null);
                 }
             });
