@@ -136,6 +136,16 @@ namespace Tests.TalnoDor
         }
 
         [Fact]
+        public void AnOrderPlacedThroughTheHostPutsTheRecordsEntryOnTheEventLog()
+        {
+            var entries = new List<string>();
+            host.EventLogMessage += entry => { lock (entries) entries.Add(entry); };
+            Connect();
+            string id = Request(plugin.PlaceOrder, Order("ESZ6.CME", "SIM-1001", "Limit", 2, OrderAction.Buy, 4000));
+            PumpUntil(() => { lock (entries) return entries.Any(entry => entry.StartsWith("Type: TalnoDor.OrderData, content:") && entry.Contains("id = '" + id + "'")); });
+        }
+
+        [Fact]
         public void RequestsTheBrokerRefusesFailWithItsText()
         {
             Connect();
