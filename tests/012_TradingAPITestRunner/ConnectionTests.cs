@@ -6,7 +6,6 @@ using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
 using TradingAPITestRunner;
 using TradingAPITestRunner.Tests;
-using Trading;
 using Xunit;
 
 namespace Tests.TradingAPITestRunner
