@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -7,8 +8,15 @@ using Xunit;
 
 namespace Tests.TradingAPITestRunner
 {
-    public class MainWindowTests
+    public class MainWindowTests : IDisposable
     {
+        readonly TemporarySettingsFolder m_Settings = new TemporarySettingsFolder();
+
+        public void Dispose()
+        {
+            m_Settings.Dispose();
+        }
+
         [Fact]
         public void OnlyClosingTheWindowStopsTheRunner()
         {

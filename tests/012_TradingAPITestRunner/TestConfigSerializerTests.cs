@@ -9,10 +9,7 @@ namespace Tests.TradingAPITestRunner
         [Fact]
         public void SettingsSavedInTheUsersFolderLoadBack()
         {
-            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            var old = System.Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
-            System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-            try
+            using (new TemporarySettingsFolder())
             {
                 new TestConfigSerializer().Save(new TestConfig
                 {
@@ -30,11 +27,6 @@ namespace Tests.TradingAPITestRunner
                 Assert.Equal(new[] { "Suite.Test" }, loaded.TestCases);
                 Assert.Equal("ES", loaded.Symbols[0].UserInput.OriginalUserInput);
                 Assert.Equal(100, loaded.Symbols[0].PriceScale);
-            }
-            finally
-            {
-                System.Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", old);
-                Directory.Delete(folder, true);
             }
         }
 

@@ -11,8 +11,15 @@ using Xunit;
 
 namespace Tests.TradingAPITestRunner
 {
-    public class TestRunnerTests
+    public class TestRunnerTests : IDisposable
     {
+        readonly TemporarySettingsFolder m_Settings = new TemporarySettingsFolder();
+
+        public void Dispose()
+        {
+            m_Settings.Dispose();
+        }
+
         // The build lays out 012's TestPlugin.manifest beside TradingAPITestRunner.exe, which holds Tests/TestPlugin.
         internal static string PluginDirectory
         {
