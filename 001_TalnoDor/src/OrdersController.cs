@@ -3,12 +3,14 @@ using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Internals;
 using TalnoDor.ApiWrappers;
 using System;
+using System.Threading;
 
 namespace TalnoDor
 {
     class OrdersController
     {
         private IPluginHost m_pluginHost;
+        private long m_fillCount;
 
         public OrdersController(IPluginHost pluginHost)
         {
@@ -112,8 +114,10 @@ namespace TalnoDor
 
             Contract contract = new Contract(info.Symbol, info.Exchange);
 
-            // The execution id joins account id and contract, e.g. "A1" + "ESZ" gives "A1ESZ".
-            m_pluginHost.SendExecution(new ExecutionData(info.Account.AccountId + (string)contract, (string)contract)
+            // The execution id joins account id, contract, order number and a running fill count,
+            // e.g. "A1" + "ESZ" + "_" + "17" + "_" + "3" gives "A1ESZ_17_3".
+            string executionId = info.Account.AccountId + (string)contract + "_" + info.OrderNum + "_" + Interlocked.Increment(ref m_fillCount);
+            m_pluginHost.SendExecution(new ExecutionData(executionId, (string)contract)
             {
                 Account = info.Account.AccountId,
                 Buy = info.BuySellType == Constants.BUY_SELL_TYPE_BUY,
