@@ -50,7 +50,7 @@ namespace MiroZa.quaviRel.Trading.Internals
 			{
 				items = new MarketDepthData.Entry[value.Count];
 			}
-			else if (items.Length < value.Count)
+			else if (items.Length != value.Count)
 			{
 				var data = items;
 				Array.Resize(ref data,value.Count);
