@@ -163,12 +163,13 @@ namespace TAWireTypesCPPWrapper
             global::Transact.WireRiskException* riskException;
             if (disposing)
             {
-                // The field is not cleared after the delete, so it still holds the old address
-                // after disposal.
+                // The field is cleared after the delete, so a later Dispose call skips the
+                // teardown.
                 if ((riskException = this._riskException) != null)
                 {
                     global::Transact.WireRiskException.__dtor((global::Transact.WireRiskException*)riskException);
                     global::Module1.delete((void*)riskException);
+                    this._riskException = null;
                 }
             }
             else
