@@ -616,10 +616,8 @@ namespace TAWireTypesCPPWrapper {
         }
 
         public unsafe YesSubscribeResponseMessageWrapper(Transact.YesSubscribeResponseMessage* responseMessage) {
-            // The array allocated here from the source message's buffer size is neither stored nor
-            // freed; the new message is built from the source's buffer address instead, so the
-            // source must stay alive until construction finishes.
-            CppWrapperDLL.operator_new_array((uint)CppWrapperDLL.win_YesSubscribeResponseMessage_getBufferSize(responseMessage));
+            // The new message is built from the source's buffer address, so the source must stay
+            // alive until construction finishes.
 
             Transact.YesSubscribeResponseMessage* yesSubscribeResponseMessagePtr = null;
             Transact.YesSubscribeResponseMessage* yesSubscribeResponseMessagePtr1 = (Transact.YesSubscribeResponseMessage*)CppWrapperDLL.operator_new(20u);
