@@ -58,6 +58,7 @@ namespace TAWireTypesCPPWrapper
                 // first would leave them unreachable.
                 CleanupWasteTransaction(_wireAccount);
                 Marshal.FreeHGlobal(new IntPtr(_wireAccount));
+                _wireAccount = null;
             }
             if (_wireAccountContracts != null)
             {
@@ -72,8 +73,8 @@ namespace TAWireTypesCPPWrapper
         [HandleProcessCorruptedStateExceptions]
         protected virtual unsafe void Dispose(bool disposing)
         {
-            // Both branches release the same native memory, so a second Dispose would free the
-            // pointer again; it is never set to null.
+            // Both branches release the same native memory and set the pointer to null afterwards,
+            // so a second Dispose does not free it again.
             if (disposing)
             {
                 // Release the native unmanaged memory.
@@ -81,6 +82,7 @@ namespace TAWireTypesCPPWrapper
                 {
                     CleanupWasteTransaction(_wireAccount);
                     Marshal.FreeHGlobal(new IntPtr(_wireAccount));
+                    _wireAccount = null;
                 }
                 if (_wireAccountContracts != null)
                 {
