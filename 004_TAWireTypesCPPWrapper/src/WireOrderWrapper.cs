@@ -69,10 +69,11 @@ namespace TAWireTypesCPPWrapper
                 // Release the native unmanaged memory.
                 if (_wireOrder != null)
                 {
-                    // Same path as ReleaseNativeResources; _wireOrder is not cleared, so calling
-                    // Dispose twice frees it twice.
+                    // Same path as ReleaseNativeResources; _wireOrder is then cleared, so a
+                    // second Dispose does not free it again.
                     CleanWireByteArrays(_wireOrder);
                     Marshal.FreeHGlobal(new IntPtr(_wireOrder));
+                    _wireOrder = null;
                 }
             }
             else
