@@ -23,8 +23,9 @@ namespace TAWireTypesCPPWrapper
         /// </summary>
         private unsafe void ReleaseNativeResources()
         {
-            // The pointer is not cleared after the free, so a second Dispose would free it again.
+            // The pointer is cleared after the free, so a second Dispose frees nothing.
             Marshal.FreeHGlobal(new IntPtr(_subscription));
+            _subscription = null;
         }
 
         /// <summary>
@@ -39,6 +40,7 @@ namespace TAWireTypesCPPWrapper
             {
                 // Release the native unmanaged memory.
                 Marshal.FreeHGlobal(new IntPtr(_subscription));
+                _subscription = null;
             }
             else
             {
