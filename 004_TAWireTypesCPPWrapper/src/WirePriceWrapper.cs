@@ -17,8 +17,8 @@ namespace TAWireTypesCPPWrapper
         /// </summary>
         private unsafe PRICE_WIRE_STRUCT* _wirePrice;
         /// <summary>
-        /// Created lazily from the block's priceFormatCode; later changes to PriceFormatCode do not
-        /// rebuild it.
+        /// Created lazily from the block's priceFormatCode; a change to PriceFormatCode discards it
+        /// so the next use rebuilds it.
         /// </summary>
         private TAPriceConverter _priceConverter = null;
         private int _exchangeID;
@@ -30,12 +30,17 @@ namespace TAWireTypesCPPWrapper
         /// </summary>
         private unsafe void ReleaseNativeResources()
         {
-            // The block is freed first and the converter disposed after; neither reference is
-            // cleared, so a repeat Dispose acts twice.
-            Marshal.FreeHGlobal(new IntPtr(_wirePrice));
+            // The block is freed first and the converter disposed after; both references are
+            // cleared, so a repeat Dispose does nothing.
+            if (_wirePrice != null)
+            {
+                Marshal.FreeHGlobal(new IntPtr(_wirePrice));
+                _wirePrice = null;
+            }
             if (_priceConverter != null)
             {
                 _priceConverter.Dispose();
+                _priceConverter = null;
             }
         }
 
@@ -200,9 +205,9 @@ namespace TAWireTypesCPPWrapper
             {
                 _priceConverter = new TAPriceConverter((enumPriceFormatCode)_wirePrice->priceFormatCode);
             }
-            // value is truncated to an int before the multiply, so 12.75 with divisor 4 gives 48,
-            // not 51.
-            return (_priceConverter.getPriceFormatCodeDivisor() * (int)value);
+            // value is multiplied by the divisor and rounded to the nearest tick, so 12.75 with
+            // divisor 4 gives 51.
+            return (int)Math.Round(_priceConverter.getPriceFormatCodeDivisor() * value);
         }
         /// <summary>
         /// Returns the ticks from a displayable price
@@ -274,7 +279,15 @@ namespace TAWireTypesCPPWrapper
         public unsafe Transact.CommonEnums.enumPriceFormatCode PriceFormatCode
         {
             get { return (Transact.CommonEnums.enumPriceFormatCode)_wirePrice->priceFormatCode; }
-            set { _wirePrice->priceFormatCode = (sbyte)(int)value; }
+            set
+            {
+                if (_priceConverter != null && _wirePrice->priceFormatCode != (sbyte)(int)value)
+                {
+                    _priceConverter.Dispose();
+                    _priceConverter = null;
+                }
+                _wirePrice->priceFormatCode = (sbyte)(int)value;
+            }
         }
         /// <summary>
         /// Gets or Sets the Last Size
