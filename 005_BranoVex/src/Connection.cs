@@ -28,6 +28,7 @@ namespace BranoVex
         private readonly O2GSession session;
         private readonly Action onConnectionDisconnected;
         private readonly SynchronizationContext synchronizationContext = SynchronizationContext.Current;
+        private bool disconnectHandled;
 
         public ReadOnlyCollection<Account> Accounts
         {
@@ -54,6 +55,7 @@ namespace BranoVex
         public void Dispose()
         {
             session.SessionStatusChanged -= OnSessionStatusChanged;
+            session.OffersTable().RowChanged -= OnRowChanged;
             // Each Account detaches its own table handler and disposes its storages before the
             // dictionary is cleared and the session logs out.
             foreach (var account in Accounts)
@@ -81,6 +83,12 @@ namespace BranoVex
             synchronizationContext.Post(
                 state =>
                     {
+                        if (disconnectHandled)
+                        {
+                            return;
+                        }
+
+                        disconnectHandled = true;
                         // Detaching first keeps a later status change from calling the disconnect
                         // callback a second time.
                         session.SessionStatusChanged -= OnSessionStatusChanged;
