@@ -91,6 +91,7 @@ namespace BranoVex
             Quantity = 0;
             RealizedProfitLoss = closedPositionRow.GrossPL;
             RolloverInterest = closedPositionRow.RolloverInterest;
+            UsedMargin = 0;
         }
 
         public bool Opened
