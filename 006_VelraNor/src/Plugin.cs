@@ -242,6 +242,12 @@ namespace VelraNor
     {
       pluginHost.SendConnectionState(ConnectionState.Disconnected);
 
+      if (connection != null)
+      {
+        UnsubscribeOnAccountsUpdates();
+        UnsubscribeOnPositionsUpdates();
+      }
+
       Cleanup();
     }
 
