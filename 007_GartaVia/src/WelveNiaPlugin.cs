@@ -447,6 +447,8 @@ namespace GartaVia
                     return;
 
                 var contract = m_gfClient.Contracts.Get(symbolId);
+                if (contract == null)
+                    return;
 
                 m_quotesSubscriptions[symbolId] = m_gfClient.Subscriptions.Price.Subscribe(contract.ID);
             });
@@ -473,6 +475,8 @@ namespace GartaVia
                     return;
 
                 var contract = m_gfClient.Contracts.Get(symbolId);
+                if (contract == null)
+                    return;
 
                 m_domSubscriptions[symbolId] = m_gfClient.Subscriptions.Dom.Subscribe(contract.ID);
             });
@@ -488,6 +492,7 @@ namespace GartaVia
                     return;
 
                 m_domSubscriptions[symbolId].Unsubscribe();
+                m_domSubscriptions.Remove(symbolId);
             });
         }
     }
