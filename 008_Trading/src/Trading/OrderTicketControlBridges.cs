@@ -139,7 +139,7 @@ namespace Trading
 
 				if (hasDuplicates(value))
 				{
-					throw new global::System.ArgumentException("values", "Domain items must be unique.");
+					throw new global::System.ArgumentException("Domain items must be unique.", "values");
 				}
 
 				if (this.Field.Attribute.Id == "position-id")
@@ -366,7 +366,7 @@ namespace Trading
 
 				if (hasDuplicates(value))
 				{
-					throw new global::System.ArgumentException("values", "Domain items must be unique.");
+					throw new global::System.ArgumentException("Domain items must be unique.", "values");
 				}
 
 				if (this.Field.Attribute.Id == "position-id")
@@ -593,7 +593,7 @@ namespace Trading
 
 				if (hasDuplicates(value))
 				{
-					throw new global::System.ArgumentException("values", "Domain items must be unique.");
+					throw new global::System.ArgumentException("Domain items must be unique.", "values");
 				}
 
 				if (this.Field.Attribute.Id == "position-id")
@@ -820,7 +820,7 @@ namespace Trading
 
 				if (hasDuplicates(value))
 				{
-					throw new global::System.ArgumentException("values", "Domain items must be unique.");
+					throw new global::System.ArgumentException("Domain items must be unique.", "values");
 				}
 
 				if (this.Field.Attribute.Id == "position-id")
@@ -859,7 +859,7 @@ namespace Trading
 				while (index < length)
 				{
 					global::System.Nullable<global::System.DateTime> item = domainValues[index];
-					strings[index] = item.ToString();
+					strings[index] = item.Value.Ticks.ToString(global::System.Globalization.CultureInfo.InvariantCulture);
 					index++;
 				}
 			}
