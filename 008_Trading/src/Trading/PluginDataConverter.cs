@@ -118,7 +118,7 @@ namespace Trading
             if (field.Type == typeof(OrderType) ||
                 field.Type == typeof(OrderType[]))
             {
-                Module1.CheckVariantType(value, VariantBStrArray);
+                Module1.CheckVariantType(value, VariantInt32Array);
 
 
                 return ConvertInt32ArrayToOrderTypeArray(value->parray, field);
