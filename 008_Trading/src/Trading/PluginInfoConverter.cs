@@ -44,8 +44,8 @@ namespace Trading
 
 			UInt64 result = UInt64.Parse(elems[0]) <<16;
 			result = ((UInt64.Parse(elems[1]) & 0xffff) | result) << 16;
-			result = ((UInt64.Parse(elems[2]) & 0xffff) | result) << 16;
-			result = (UInt64.Parse(elems[3]) & 0xffff) | result;
+			result = (((elems.Length > 2 ? UInt64.Parse(elems[2]) : 0UL) & 0xffff) | result) << 16;
+			result = ((elems.Length > 3 ? UInt64.Parse(elems[3]) : 0UL) & 0xffff) | result;
 			return result;
 		}
 	}
