@@ -82,7 +82,8 @@ namespace PrivaRex.SymbolSearch
 		{
 			// Matches roots ending in the gap, e.g. a gap of 3 keeps roots ending in "3M".
 			var rootEnd = distanceInMonths.ToString(System.Globalization.CultureInfo.InvariantCulture) + "M";
-			return symbolsList.Where(symbol => symbol.Root.EndsWith(rootEnd)).ToList();
+			return symbolsList.Where(symbol => symbol.Root.EndsWith(rootEnd)
+				&& (symbol.Root.Length == rootEnd.Length || !char.IsDigit(symbol.Root[symbol.Root.Length - rootEnd.Length - 1]))).ToList();
 		}
 
 		static int DistanceBetweenLegs(IVelleMexSymbol eSignalSymbol)
