@@ -48,16 +48,18 @@ namespace PrivaRex.SymbolSearch
 
         private static Response Query(NameValueCollection query)
         {
-			// A new client per query; the response stream itself is not disposed here.
+			// A new client per query; the response stream is disposed after reading.
 			using (var webClient = new WebClient())
 			{
 				webClient.QueryString = query;
 				// Blocking HTTP GET; network failures throw WebException, which no caller here
 				// catches.
-				var responseStream = webClient.OpenRead(baseUrl);
-				if (responseStream == null)
-					throw new InvalidOperationException("Can't request server");
-				return (Response)serializer.ReadObject(responseStream);
+				using (var responseStream = webClient.OpenRead(baseUrl))
+				{
+					if (responseStream == null)
+						throw new InvalidOperationException("Can't request server");
+					return (Response)serializer.ReadObject(responseStream);
+				}
 			}
 		}
 
