@@ -32,7 +32,7 @@ namespace Norbefen.ESignal.Plugin
                     // Encode(clientId:clientSecret)
                     string cymebexClientIdSecret = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("CLIENT_ID" + ":" + "CLIENT_SECRET"));
 
-                    wc.Headers.Add(HttpRequestHeader.Accept, "application/xml");
+                    wc.Headers.Add(HttpRequestHeader.Accept, "application/json");
                     wc.Headers.Add(HttpRequestHeader.ContentType, "application/x-www-form-urlencoded");
                     wc.Headers.Add(HttpRequestHeader.Authorization, cymebexClientIdSecret);
 
@@ -50,7 +50,7 @@ namespace Norbefen.ESignal.Plugin
 
                     saveAccessToken = saveAccessToken.Trim(charsToTrim);
                     var dictionary = Regex
-                                        .Matches(saveAccessToken, @"\s*(.*?)\s*:\s*(.*?)\s*(,|$)")
+                                        .Matches(saveAccessToken, @"\s*(.*?)\s*:\s*(""[^""]*""|.*?)\s*(,|$)")
                                         .OfType<Match>()
                                         .ToDictionary(
                                         m => m.Groups[1].Value.Trim(charsToTrim),
