@@ -69,7 +69,7 @@ namespace Norbefen.ESignal.Plugin.Common
 
             if (symbol.Substring(symbol.Length - 3).Contains("D"))
             {
-                day = Convert.ToInt32(symbol.Substring(symbol.Length - 2));
+                day = Convert.ToInt32(symbol.Substring(symbol.LastIndexOf('D') + 1));
             }
             else
             {
@@ -136,7 +136,7 @@ namespace Norbefen.ESignal.Plugin.Common
             {
                 newSymbol.Append(TradingConstants.OPTION_CALL_MONTH_CODE[expDate.Month]);
             }
-            newSymbol.Append(Convert.ToString(exec.ToString("F2")));
+            newSymbol.Append(Convert.ToString(exec.ToString("F2", CultureInfo.InvariantCulture)));
 
             if (expDate.DayOfWeek != DayOfWeek.Saturday)
             {
