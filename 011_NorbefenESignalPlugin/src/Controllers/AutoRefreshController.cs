@@ -133,6 +133,8 @@ namespace Norbefen.ESignal.Plugin.Controllers
 		}
 		private void bwProfile_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (norbefenPlugin == null)
+				return;
 			if (e.Cancelled || e.Error != null)
 			{
 				norbefenPlugin.SendMessage("Error updating the user profile!");
@@ -149,6 +151,8 @@ namespace Norbefen.ESignal.Plugin.Controllers
 
 		private void bwAccounts_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (norbefenPlugin == null)
+				return;
 			if (e.Cancelled || e.Error != null)
 			{
 				norbefenPlugin.SendMessage("Error updating the user accounts!");
@@ -182,7 +186,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
 		private void bwOrders_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			BackgroundWorker bw = sender as BackgroundWorker;
-			if (e.Cancelled || bw.CancellationPending || isOrderQueued)
+			if (norbefenPlugin == null || e.Cancelled || bw.CancellationPending || isOrderQueued)
 			{
 				return;
 			}
@@ -201,6 +205,8 @@ namespace Norbefen.ESignal.Plugin.Controllers
 
 		private void bwPositions_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (norbefenPlugin == null)
+				return;
 			if (e.Cancelled || e.Error != null)
 			{
 				norbefenPlugin.SendMessage("Error updating the user positions!");
