@@ -149,7 +149,7 @@ namespace Norbefen.ESignal.Plugin.Controllers
                         if (quoteElement.Element("volatility") != null)
                             quote.Volatility = Convert.ToDouble(quoteElement.Element("volatility").Value, CultureInfo.InvariantCulture);
                         if (quoteElement.Element("last_split_date") != null)
-                            quote.LastSplitDate = time.AddMilliseconds((double)Convert.ToInt32(quoteElement.Element("last_split_date").Value));
+                            quote.LastSplitDate = time.AddMilliseconds(Convert.ToDouble(quoteElement.Element("last_split_date").Value, CultureInfo.InvariantCulture));
                         if (quoteElement.Element("last_split_factor") != null)
                             quote.LastSplitFactor = Convert.ToDouble(quoteElement.Element("last_split_factor").Value, CultureInfo.InvariantCulture);
 
