@@ -555,9 +555,9 @@ namespace Norbefen.ESignal.Plugin.Controllers
                                 balance.PreviousMaintenanceCall = Convert.ToInt32(element.Element("maintenance_call_previous").Value);
                             }
                             // Both day_trade_buying_power and buying_power write PDTBuyingPower.
-                            // buying_power is read later and wins: values of 5000 and 2500 leave
-                            // 2500.
-                            if (element.Element("buying_power") != null)
+                            // buying_power is used only when day_trade_buying_power is absent:
+                            // values of 5000 and 2500 leave 5000.
+                            if (element.Element("buying_power") != null && element.Element("day_trade_buying_power") == null)
                             {
                                 balance.PDTBuyingPower = Convert.ToDouble(element.Element("buying_power").Value, CultureInfo.InvariantCulture);
                             }
