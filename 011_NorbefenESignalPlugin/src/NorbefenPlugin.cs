@@ -247,6 +247,7 @@ namespace Norbefen.ESignal.Plugin
 
         public void ReplaceOrder(MiroZa.quaviRel.Trading.OrderData order, IMethodRequest request)
         {
+            bool requestSucceeded = false;
             try
             {
                 refreshController.isOrderQueued = true;
@@ -255,6 +256,7 @@ namespace Norbefen.ESignal.Plugin
                 if (changedOrder != null)
                 {
                     request.Succeeded(Convert.ToString(order.Id));
+                    requestSucceeded = true;
                     changedOrder = OrderController.GetOrder(changedOrder.Id, changedOrder.AccountNumber, currentConnSettings);
 
                     PluginHost.SendOrder(PluginOrderData.getDataAsPluginData(changedOrder));
@@ -281,7 +283,10 @@ namespace Norbefen.ESignal.Plugin
                 }
                 this.SendMessage("Order Action Exception: " + ex.Message);
                 this.SendMessage(ex.StackTrace);
-                request.Failed("Order Action Exception: " + ex.Message);
+                if (!requestSucceeded)
+                {
+                    request.Failed("Order Action Exception: " + ex.Message);
+                }
                 refreshController.isOrderQueued = false;
             }
             catch (Exception ex)
@@ -292,7 +297,10 @@ namespace Norbefen.ESignal.Plugin
                 }
                 this.SendMessage("Exception: " + ex.Message);
                 this.SendMessage(ex.StackTrace);
-                request.Failed(ex.Message);
+                if (!requestSucceeded)
+                {
+                    request.Failed(ex.Message);
+                }
                 refreshController.isOrderQueued = false;
             }
         }
@@ -468,7 +476,7 @@ namespace Norbefen.ESignal.Plugin
                         break;
                     }
                 }
-                if (!posFoundFlg)
+                if (!posFoundFlg && tPosition.Quantity != 0)
                 {
                     tPosition.Quantity = 0;
                     updatedPositions.Add(tPosition); // update position with the latest 'qty' - which is '0' - and send to eSignal
