@@ -68,6 +68,10 @@ namespace TradingAPITestRunner
         {
             try
             {
+                if (connection != null && IsDisconnected)
+                {
+                    DestroyConnection();
+                }
                 // Error and log handlers are attached before LoadPlugin so events raised while
                 // loading are seen. The state handler is attached only after loading because it
                 // goes through Plugin.
@@ -180,8 +184,12 @@ namespace TradingAPITestRunner
 
         private void OnFormClosed(object sender, FormClosedEventArgs args)
         {
-            StopPumpMessages();
             Disconnect();
+            if (needDestroyConnection && connection != null)
+            {
+                DoPumpMessages();
+            }
+            StopPumpMessages();
         }
 
         private void AccountManager_FormClosing(object sender, FormClosingEventArgs e)
