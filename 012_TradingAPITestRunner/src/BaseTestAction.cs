@@ -70,7 +70,9 @@ namespace TradingAPITestRunner
             }
             else if (Actual is double)
             {
-                return (Math.Abs(((double)Actual) - ((double)Expected)) <= double.Epsilon);
+                double a = (double)Actual;
+                double e = (double)Expected;
+                return a == e || Math.Abs(a - e) <= 1e-9 * Math.Max(Math.Abs(a), Math.Abs(e));
             }
             else
             {
