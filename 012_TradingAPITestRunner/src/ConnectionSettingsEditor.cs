@@ -33,12 +33,13 @@ namespace TradingAPITestRunner
             var svc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
             if (svc != null)
             {
-                var frmSymbolExchangeEditor = CreateConnectionSettingsDialog((ITestConfig)context.Instance, (string)value);
-
-                if (svc.ShowDialog(frmSymbolExchangeEditor) ==
-                    System.Windows.Forms.DialogResult.OK)
+                using (var frmSymbolExchangeEditor = CreateConnectionSettingsDialog((ITestConfig)context.Instance, (string)value))
                 {
-                    return frmSymbolExchangeEditor.Value();
+                    if (svc.ShowDialog(frmSymbolExchangeEditor) ==
+                        System.Windows.Forms.DialogResult.OK)
+                    {
+                        return frmSymbolExchangeEditor.Value();
+                    }
                 }
             }
 
