@@ -162,7 +162,7 @@ namespace TradingAPITestRunner
 
 		static string Htmlize(string Value)
 		{
-			return Value.Trim(new char[] { ' ', '\n' }).Replace("\n", "<br>").Replace("\t", "&nbsp;&nbsp;&nbsp;&nbsp;");
+			return Value.Trim(new char[] { ' ', '\n' }).Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\n", "<br>").Replace("\t", "&nbsp;&nbsp;&nbsp;&nbsp;");
 		}
 
 		public static void WriteTestCaseError(this WebBrowser This, TestCase TestCase, string Error)
