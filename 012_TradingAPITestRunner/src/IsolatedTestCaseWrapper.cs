@@ -104,6 +104,7 @@ namespace TradingAPITestRunner
             finally
             {
                 m_TestCase.UnexpectedError -= OnUnexpectedError;
+                m_TestCase.EventLogMessage -= OnEventLogMessage;
             }
         }
 
