@@ -26,12 +26,17 @@ namespace TradingAPITestRunner.Tests
 
             Trace.TraceInformation("Requesting '{0}'...", name);
             Connection.Plugin.OnSymbolDataEventHandler += handler;
-            Connection.Plugin.SubscribeSymbol(name);
+            try
+            {
+                Connection.Plugin.SubscribeSymbol(name);
 
-            Ensure(() => results.Count > 0, "single symbol information reply expected.");
-
-            Connection.Plugin.OnSymbolDataEventHandler -= handler;
-            Connection.Plugin.UnsubscribeSymbol(name);
+                Ensure(() => results.Count > 0, "single symbol information reply expected.");
+            }
+            finally
+            {
+                Connection.Plugin.OnSymbolDataEventHandler -= handler;
+                Connection.Plugin.UnsubscribeSymbol(name);
+            }
 
             IsTrue(results.Count == 1, "exactly one symbol information reply is expected.");
 
