@@ -32,6 +32,9 @@ namespace ManagedPluginHost {
         /// </summary>
         public UnexpectedException(Exception exception)
             : base(exception.Message, exception) {
+            TypeName = exception.GetType().FullName;
+            Message = exception.Message;
+            Exception = exception.ToString();
         }
 
         public override void GetObjectData(SerializationInfo info, StreamingContext context) {
