@@ -567,7 +567,7 @@ internal partial class Module1
         {
             return (bmj(left) != ulong.MaxValue);
         }
-        return (bmj(left) >= bmj(right));
+        return (bmj(left) > bmj(right));
     }
 
     internal static unsafe bu* bmr(std.bs* self, uint _Pos)
