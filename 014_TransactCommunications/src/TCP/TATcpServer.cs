@@ -94,6 +94,7 @@ namespace Transact.Communications.TCP
                     WireSessionID clientSesID =
                         new WireSessionID(_SessionIDGenerator.GetRandomNumber);
 
+                    bool handedOff = false;
                     try
                     {
                         // Any failure building the session, sending the ID or in a handler is
@@ -103,6 +104,7 @@ namespace Transact.Communications.TCP
                         // The session ID is sent first, so the client knows its ID before the host
                         // program is told about the session.
                         session.SendBytes((short)ReservedPacketTypes.SessionID, clientSesID.ToArray());
+                        handedOff = true;
 
                         if(OnServerSessionConnectedEventHandler != null)
                             OnServerSessionConnectedEventHandler(session);
@@ -112,6 +114,8 @@ namespace Transact.Communications.TCP
                     }
                     catch (Exception)
                     {
+                        if (!handedOff)
+                            client.Close();
                     }
 
                 }
