@@ -164,9 +164,8 @@ namespace Transact.Communications.UDP
         /// <returns>The current (enumConnectionState) Connection State</returns>
         public enumConnectionState ConnectToServer()
         {
-            // The error paths below raise a disconnect only when the state is CONNECTING, which
-            // nothing in this method sets, so a failed connect returns the DISCONNECTED state
-            // without firing an event.
+            // The error paths below raise a disconnect once the group has resolved and the state
+            // has left DISCONNECTED, so a failed connect fires the event and returns DISCONNECTED.
             if (_SessionStatus != enumConnectionState.CONNECTING)
             {
                 DisconnectArgs disconArgs;
@@ -178,6 +177,7 @@ namespace Transact.Communications.UDP
                     // returns quietly.
                     if(_IpAddress.Length >= 1)
                     {
+                        _SessionStatus = enumConnectionState.CONNECTING;
                         // The socket is bound to the first address of the bind name, on the same
                         // port as the group.
                         IPEndPoint localIPEndPoint = new IPEndPoint(Dns.GetHostAddresses(_BindAddress)[0], _ServerPort);
@@ -206,7 +206,7 @@ namespace Transact.Communications.UDP
                 }
                 catch (SocketException ex)
                 {
-                    if (_SessionStatus == enumConnectionState.CONNECTING)
+                    if (_SessionStatus != enumConnectionState.DISCONNECTED)
                     {
                         disconArgs = new DisconnectArgs(ex, "ConnectToServer SocketError(" + ex.ErrorCode.ToString() + ") " + ex.Message, TcpErrorCodes.ConnectError);
                         FireDisconnectEvent(enumConnectionState.DISCONNECTED, disconArgs);
@@ -214,7 +214,7 @@ namespace Transact.Communications.UDP
                 }
                 catch (System.Exception ex)
                 {
-                    if (_SessionStatus == enumConnectionState.CONNECTING)
+                    if (_SessionStatus != enumConnectionState.DISCONNECTED)
                     {
                         disconArgs = new DisconnectArgs(ex, "ConnectToServer GeneralError " + ex.Message, TcpErrorCodes.ConnectError);
                         FireDisconnectEvent(enumConnectionState.DISCONNECTED, disconArgs);
@@ -281,16 +281,21 @@ namespace Transact.Communications.UDP
             {
                 try
                 {
-                    // If the session never connected, _IpAddress is null, this throws, and the
-                    // catch below skips the socket close; the finally still marks the session
-                    // DISCONNECTED.
-                    _Client.DropMulticastGroup(_IpAddress[0]);
-                    if (_SessionStatus != enumConnectionState.DISCONNECTED)
+                    // The group is dropped only if one was resolved; a failed drop does not
+                    // stop the socket close. The finally still marks the session DISCONNECTED.
+                    try
                     {
-                        _Client.Client.Shutdown(SocketShutdown.Both);
-                        _Client.Client.Close();
-                        _SessionStatus = enumConnectionState.DISCONNECTED;
+                        if (_IpAddress != null)
+                        {
+                            _Client.DropMulticastGroup(_IpAddress[0]);
+                        }
                     }
+                    catch
+                    {
+                    }
+                    _Client.Client.Shutdown(SocketShutdown.Both);
+                    _Client.Client.Close();
+                    _SessionStatus = enumConnectionState.DISCONNECTED;
                 }
                 catch
                 {
