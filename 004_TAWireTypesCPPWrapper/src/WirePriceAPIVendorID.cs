@@ -37,6 +37,7 @@ namespace TAWireTypesCPPWrapper
             {
                 // Release the native unmanaged memory.
                 Marshal.FreeHGlobal(new IntPtr(_apiVendorID));
+                _apiVendorID = null;
             }
             else
             {

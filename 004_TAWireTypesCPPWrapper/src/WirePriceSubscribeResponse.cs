@@ -34,11 +34,13 @@ namespace TAWireTypesCPPWrapper
         [HandleProcessCorruptedStateExceptions]
         protected virtual unsafe void Dispose(bool disposing)
         {
-            // Both branches end in the same free; the pointer is left as it is afterwards.
+            // Both branches end in the same free; Dispose then clears the pointer, so a second call
+            // frees nothing.
             if (disposing)
             {
                 // Release the native unmanaged memory.
                 Marshal.FreeHGlobal(new IntPtr(_subscribeResponse));
+                _subscribeResponse = null;
             }
             else
             {

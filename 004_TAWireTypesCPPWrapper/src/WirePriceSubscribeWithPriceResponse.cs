@@ -39,6 +39,7 @@ namespace TAWireTypesCPPWrapper
             {
                 // Release the native unmanaged memory.
                 Marshal.FreeHGlobal(new IntPtr(_subscribeResponse));
+                _subscribeResponse = null;
             }
             else
             {
