@@ -191,6 +191,11 @@ namespace Tests.TalnoDor
             Assert.Equal(Convert.ToInt32((double)positions.Last()["open-pl"] * 100 / 25), positions.Last()["open-pl-points"]);
             // 50000 cash less a commission of 2.5 a contract.
             Assert.Equal(49995.0, accounts.Last(account => account.Id == "SIM-1002")["balance"]);
+
+            // A second fill on the same account and contract is an execution of its own.
+            Request(plugin.PlaceOrder, Order("NQZ6.CME", "SIM-1002", "Market", 1, OrderAction.Buy));
+            PumpUntil(() => executions.Count > 1);
+            Assert.NotEqual(executions[0].Id, executions[1].Id);
         }
 
         [Fact]

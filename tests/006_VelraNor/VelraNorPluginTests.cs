@@ -66,6 +66,7 @@ namespace Tests.VelraNor
 
                 Assert.StartsWith("ok 1001", session.Place("1001", "EUR/USD", OrderAction.Sell, "Market", 10000, positionId: position));
                 session.Pump(() => (int)session.Last(session.Positions, position)["quantity"] == 0);
+                Assert.Equal(0.0, session.Last(session.Positions, position)["UsedMargin"]);
                 Assert.Equal(3000, session.Last(session.Positions, otherPosition)["quantity"]);
                 Assert.DoesNotContain(session.Orders.Concat(session.Positions), record => (string)record["account"] == "1002");
             }

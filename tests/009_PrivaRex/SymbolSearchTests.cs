@@ -79,6 +79,7 @@ namespace Tests.PrivaRex
 
             Assert.Equal("ESZ24-ESH25", found.Symbol);
             Assert.Throws<InvalidOperationException>(() => new[] { Found("ESZ24-ESM25", "E-MINI S&P 500 SPREAD", "ES6M") }.TakeWithMaximumRelevance(spread));
+            Assert.Throws<InvalidOperationException>(() => new[] { Found("ESZ24-ESZ25", "E-MINI S&P 500 SPREAD", "ES13M") }.TakeWithMaximumRelevance(spread));
         }
     }
 }

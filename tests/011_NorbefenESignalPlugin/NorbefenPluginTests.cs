@@ -211,5 +211,19 @@ namespace Tests.Norbefen
                 Assert.All(h.Records<SymbolData>(), d => Assert.True(d.Valid));
             }
         }
+
+        [Fact]
+        public void OptionSymbol_ExpiringOnADayBelowTen_ConvertsBack()
+        {
+            using (var h = new NorbefenHarness())
+            {
+                Type helper = h.Plugin.GetType("Norbefen.ESignal.Plugin.Common.PluginHelper");
+                Func<string, string, string> convert = (name, symbol) => (string)helper.GetMethod(name, new[] { typeof(string) }).Invoke(null, new object[] { symbol });
+
+                string eSignal = convert("ConvertToESignalOptionSymbol", "AAPL260105C00190000");
+                Assert.Equal("O:AAPL 26A190.00D5", eSignal);
+                Assert.Equal("AAPL260105C00190000", convert("ConvertToNorbefenOptionSymbol", eSignal));
+            }
+        }
     }
 }
