@@ -56,10 +56,10 @@ namespace Trading
 
         private static string LongToShort(string field)
         {
-            int lastDotIndex = field.IndexOf('.');
-            if (lastDotIndex < 0)
+            int firstDotIndex = field.IndexOf('.');
+            if (firstDotIndex < 0)
                 return field;
-            return field.Substring(lastDotIndex + 1);
+            return field.Substring(firstDotIndex + 1);
         }
 
         #endregion
