@@ -97,25 +97,13 @@ internal partial class Module1
 
     internal static List<string> AppendRecordData(List<string> log, MiroZa.quaviRel.Trading.Internals.IRecordData value)
     {
-        List<string> list = log;
-        string text = string.Concat(new string[]
-        {
-            string.Format("Type: {0}, content:", value.GetType().FullName),
-            Environment.NewLine
-        });
-        list.Add(text);
+        log.Add(string.Format("Type: {0}, content:", value.GetType().FullName) + Environment.NewLine);
         MiroZa.quaviRel.Trading.Internals.IRecordDataContent content = MiroZa.quaviRel.Trading.Internals.RecordData.GetContent(value);
-        foreach (string text2 in content.Fields.Keys)
+        foreach (string field in content.Fields.Keys)
         {
-            if (content[text2] == null || ((!AppendStringArrayField(log, text2, content[text2]) && !AppendInt32ArrayField(log, text2, content[text2])) && !AppendOrderActionArrayField(log, text2, content[text2])))
+            if (content[field] == null || ((!AppendStringArrayField(log, field, content[field]) && !AppendInt32ArrayField(log, field, content[field])) && !AppendOrderActionArrayField(log, field, content[field])))
             {
-                List<string> list2 = log;
-                string text3 = string.Concat(new string[]
-                {
-                    string.Format("{0} = '{1}'", text2, content[text2]),
-                    Environment.NewLine
-                });
-                list2.Add(text3);
+                log.Add(string.Format("{0} = '{1}'", field, content[field]) + Environment.NewLine);
             }
         }
         return log;
@@ -129,8 +117,7 @@ internal partial class Module1
             string[] textArray = (string[])@object;
             string arg = string.Join(", ", textArray);
             string str = string.Format("{0} = '{1}'", field, arg) + Environment.NewLine;
-            List<string> list = log;
-            list.Add(str);
+            log.Add(str);
             result = true;
         }
         else
@@ -147,8 +134,7 @@ internal partial class Module1
         {
             int[] values = (int[])@object;
             string str = string.Format("{0} = '{1}'", field, JoinInt32Values(values)) + Environment.NewLine;
-            List<string> list = log;
-            list.Add(str);
+            log.Add(str);
             result = true;
         }
         else
@@ -165,8 +151,7 @@ internal partial class Module1
         {
             MiroZa.quaviRel.Trading.OrderAction[] values = (MiroZa.quaviRel.Trading.OrderAction[])@object;
             string str = string.Format("{0} = '{1}'", field, JoinOrderActionNames(values)) + Environment.NewLine;
-            List<string> list = log;
-            list.Add(str);
+            log.Add(str);
             result = true;
         }
         else
@@ -178,27 +163,26 @@ internal partial class Module1
 
     internal static string JoinInt32Values(int[] values)
     {
-        int num = 0;
-        string[] array = new string[values.Length];
-        while (num < array.Length)
+        int index = 0;
+        string[] texts = new string[values.Length];
+        while (index < texts.Length)
         {
-            int num2 = values[num];
-            array[num] = num2.ToString();
-            num++;
+            texts[index] = values[index].ToString();
+            index++;
         }
-        return string.Join(", ", array);
+        return string.Join(", ", texts);
     }
 
     internal static string JoinOrderActionNames(MiroZa.quaviRel.Trading.OrderAction[] values)
     {
-        int num = 0;
-        string[] array = new string[values.Length];
-        while (num < array.Length)
+        int index = 0;
+        string[] names = new string[values.Length];
+        while (index < names.Length)
         {
-            array[num] = values[num].ToString();
-            num++;
+            names[index] = values[index].ToString();
+            index++;
         }
-        return string.Join(", ", array);
+        return string.Join(", ", names);
     }
 
     /// <summary>
@@ -212,7 +196,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsPluginManifest(System.IO.FileInfo fileInfo)
     {
-        byte result;
+        bool result;
         try
         {
             System.Xml.XmlDocument xmlDocument = new System.Xml.XmlDocument();
@@ -220,18 +204,18 @@ internal partial class Module1
             xmlDocument.Load(fileInfo.FullName);
             if (string.Compare(xmlDocument.DocumentElement.Name, "Plugin", StringComparison.OrdinalIgnoreCase) == 0)
             {
-                result = 1;
+                result = true;
             }
             else
             {
-                result = 0;
+                result = false;
             }
         }
         catch (Exception)
         {
             return false;
         }
-        return result != 0;
+        return result;
     }
 
     internal static string FindPluginManifest(string directoryPath)
