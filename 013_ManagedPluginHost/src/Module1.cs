@@ -29,12 +29,12 @@ internal partial class Module1
         *(int*)self = (((int)pData) + 0x10);
     }
 
-    internal static unsafe void* biy(CWin32Heap* self, uint nBytes)
+    internal static unsafe void* Win32HeapAllocate(CWin32Heap* self, uint nBytes)
     {
         return HeapAlloc(*(int*)(((ulong)self) + ((ulong)4L)), 0, nBytes);
     }
 
-    internal static unsafe void biz(CWin32Heap* self, void* p)
+    internal static unsafe void Win32HeapFree(CWin32Heap* self, void* p)
     {
         if (p != null)
         {
@@ -42,7 +42,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe uint bjb(CWin32Heap* self, void* p)
+    internal static unsafe uint Win32HeapGetSize(CWin32Heap* self, void* p)
     {
         return HeapSize(*(int*)(((ulong)self) + ((ulong)4L)), 0, p);
     }
