@@ -589,7 +589,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseDependency(Versioning.Dependency* e)
     {
-        bka(*(int*)e - 16);
+        ReleaseStringData(*(int*)e - 16);
     }
 
     internal static unsafe PluginInfoSetter** ForwardPluginInfoSetter(PluginInfoSetter** _Arg)

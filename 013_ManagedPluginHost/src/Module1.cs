@@ -8,23 +8,23 @@ using ATL;
 internal partial class Module1
 {
     // Methods
-    internal static unsafe void bis(bu* self)
+    internal static unsafe void DestroyCStringW(bu* self)
     {
-        bka((CStringData*)((*(int*)self) - 0x10));
+        ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
 
-    internal static unsafe CAtlException* bit(CAtlException* self, int hr)
+    internal static unsafe CAtlException* InitAtlException(CAtlException* self, int hr)
     {
         *(int*)self = hr;
         return self;
     }
 
-    internal static unsafe void* biv(CStringData* self)
+    internal static unsafe void* GetStringDataChars(CStringData* self)
     {
         return ((void*)(((ulong)self) + 0x10));
     }
 
-    internal static unsafe void biw(cf* self, CStringData* pData)
+    internal static unsafe void AttachSimpleStringWData(cf* self, CStringData* pData)
     {
         *(int*)self = (((int)pData) + 0x10);
     }
@@ -118,12 +118,12 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe IAtlStringMgr* bjq(CAtlStringMgr* self)
+    internal static unsafe IAtlStringMgr* AsStringMgrInterface(CAtlStringMgr* self)
     {
         return (IAtlStringMgr*)self;
     }
 
-    internal static unsafe CNilStringData* bjs(CNilStringData* self)
+    internal static unsafe CNilStringData* InitNilStringData(CNilStringData* self)
     {
         *(int*)self = 0;
         *(int*)(((ulong)self) + ((ulong)12L)) = 2;
@@ -134,7 +134,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void bjt(CNilStringData* self, IAtlStringMgr* pMgr)
+    internal static unsafe void SetNilStringDataManager(CNilStringData* self, IAtlStringMgr* pMgr)
     {
         *(int*)self = (int)pMgr;
     }
@@ -147,19 +147,19 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe IAtlStringMgr* bjy()
+    internal static unsafe IAtlStringMgr* GetDefaultStringManager()
     {
         return bjx();
     }
 
-    internal static unsafe CStringData* bjz(cf* self)
+    internal static unsafe CStringData* GetSimpleStringWData(cf* self)
     {
         return (CStringData*)((*(int*)self) - 0x10);
     }
 
-    internal static unsafe void bkb(cf* self)
+    internal static unsafe void DestroySimpleStringW(cf* self)
     {
-        bka((CStringData*)((*(int*)self) - 0x10));
+        ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
 
     internal static unsafe void* bkg(SymbolSelectPP* self, uint flags)
@@ -240,7 +240,7 @@ internal partial class Module1
             {
                 return self;
             }
-            biu(-2147024882);
+            AtlThrow(-2147024882);
         }
         *(int*)self = 0;
         return self;
@@ -375,17 +375,17 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bll(std.cn* self, bu* _Left, bu* _Right)
+    internal static unsafe bool LessCStringW(std.cn* self, bu* _Left, bu* _Right)
     {
         char* right = (char*)(*(int*)_Right);
-        return (bln(_Left, right) < 0);
+        return (CompareCStringW(_Left, right) < 0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool blm(bu* str1, bu* str2)
+    internal static unsafe bool CStringWLessThan(bu* str1, bu* str2)
     {
         char* other = (char*)(*(int*)str2);
-        return (bln(str1, other) < 0);
+        return (CompareCStringW(str1, other) < 0);
     }
 
     internal static unsafe bool* blo(bool* _Arg)
@@ -451,7 +451,7 @@ internal partial class Module1
         return _Where;
     }
 
-    internal static unsafe int bmd(char* pszA, char* pszB)
+    internal static unsafe int CompareWideStrings(char* pszA, char* pszB)
     {
         while (true)
         {
@@ -474,12 +474,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int bme(char* psz, uint nMaxLength)
+    internal static unsafe int IsNonNullWidePointer(char* psz, uint nMaxLength)
     {
         return (psz == null) ? 0 : 1;
     }
 
-    internal static unsafe char* bmf(cf* self)
+    internal static unsafe char* GetSimpleStringWChars(cf* self)
     {
         return (char*)(*(int*)self);
     }
@@ -512,10 +512,10 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe bu* bhm(bu* self)
+    internal static unsafe bu* ConstructCStringW(bu* self)
     {
         IAtlStringMgr* manager = bjx();
-        bhl((cf*)self, manager);
+        ConstructSimpleStringW((cf*)self, manager);
         return self;
     }
 
@@ -525,7 +525,7 @@ internal partial class Module1
         return (bmj(self) != ulong.MaxValue);
     }
 
-    internal static unsafe ushort bml(bu* value)
+    internal static unsafe ushort ParseCStringWUInt16(bu* value)
     {
         return (ushort)_wtoi(*(int*)value);
     }
@@ -598,22 +598,22 @@ internal partial class Module1
     internal static unsafe bu* bmu(std.bs* self, bu* h)
     {
         bu* slot = (bu*)(*(int*)(((ulong)self) + ((ulong)4L)));
-        CStringData* data = bhk((CStringData*)((*(int*)h) - 0x10));
+        CStringData* data = CloneStringData((CStringData*)((*(int*)h) - 0x10));
         *(int*)slot = (((int)data) + 0x10);
         int last = *(int*)(((ulong)self) + ((ulong)4L));
         *(int*)(((ulong)self) + ((ulong)4L)) = last + 4;
         return (bu*)last;
     }
 
-    internal static unsafe bu* bhm(bu* self, IAtlStringMgr* pStringMgr)
+    internal static unsafe bu* ConstructCStringW(bu* self, IAtlStringMgr* pStringMgr)
     {
-        bhl((cf*)self, pStringMgr);
+        ConstructSimpleStringW((cf*)self, pStringMgr);
         return self;
     }
 
-    internal static unsafe bu* bhm(bu* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
+    internal static unsafe bu* ConstructCStringW(bu* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
     {
-        bhl((cf*)self, pch, nLength, pStringMgr);
+        ConstructSimpleStringW((cf*)self, pch, nLength, pStringMgr);
         return self;
     }
 
@@ -624,7 +624,7 @@ internal partial class Module1
 
     internal static unsafe void bnb(std.cp* allocator, bu* _Ptr, bu* source)
     {
-        CStringData* data = bhk((CStringData*)((*(int*)source) - 0x10));
+        CStringData* data = CloneStringData((CStringData*)((*(int*)source) - 0x10));
         *(int*)_Ptr = (((int)data) + 0x10);
     }
 
@@ -637,17 +637,17 @@ internal partial class Module1
         }
         else
         {
-            biu(-2147024362);
+            AtlThrow(-2147024362);
         }
         return sum;
     }
 
-    internal static unsafe int bne(char* pszBlock, char* pszSet)
+    internal static unsafe int WideStringSpanExcluding(char* pszBlock, char* pszSet)
     {
         return (int)wcscspn(pszBlock, pszSet);
     }
 
-    internal static unsafe int bnf(char* pszBlock, char* pszSet)
+    internal static unsafe int WideStringSpanIncluding(char* pszBlock, char* pszSet)
     {
         return (int)wcsspn(pszBlock, pszSet);
     }
@@ -685,10 +685,10 @@ internal partial class Module1
         return type.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.SetProperty);
     }
 
-    internal static unsafe void bnl(PluginErrorInfo* self)
+    internal static unsafe void PluginErrorInfo_Destruct(PluginErrorInfo* self)
     {
         bu* message = (bu*)(((ulong)self) + ((ulong)4L));
-        bka((CStringData*)((*(int*)message) - 0x10));
+        ReleaseStringData((CStringData*)((*(int*)message) - 0x10));
     }
 
     internal static unsafe Input* bnn(Input* self, tagVARIANT* data, int count)
@@ -870,7 +870,7 @@ internal partial class Module1
         {
             *(short*)slot = 0xa;
             *(int*)(((ulong)slot) + ((ulong)8L)) = result;
-            biu(result);
+            AtlThrow(result);
         }
         int last = *(int*)(((ulong)self) + ((ulong)4L));
         *(int*)(((ulong)self) + ((ulong)4L)) = last + 0x10;

@@ -202,7 +202,7 @@ internal static void ConstructVariantCopy(std.ik* allocator, ATL.CComVariant* _P
     if (hr < 0) {
     *(ushort*)_Ptr = VtError;
     *(int*)((byte*)_Ptr + 8) = hr;
-    biu(hr);
+    AtlThrow(hr);
     }
     }
     //--------------------------------------------
@@ -297,7 +297,7 @@ internal static ATL.kq* AttachDateSafeArray(ATL.kq* safeArray, tagSAFEARRAY* psa
       *(tagSAFEARRAY**)safeArray = null;
       int hr = bsh(safeArray, psaSrc);
       if (hr < 0) {
-      biu(hr);
+      AtlThrow(hr);
       }
   return safeArray;
   }
@@ -326,7 +326,7 @@ internal static ATL.kr* AttachDoubleSafeArray(ATL.kr* safeArray, tagSAFEARRAY* p
       *(tagSAFEARRAY**)safeArray = null;
       int hr = bsn(safeArray, psaSrc);
       if (hr < 0) {
-      biu(hr);
+      AtlThrow(hr);
       }
   return safeArray;
   }
@@ -355,7 +355,7 @@ internal static ATL.ks* AttachInt32SafeArray(ATL.ks* safeArray, tagSAFEARRAY* ps
       *(tagSAFEARRAY**)safeArray = null;
       int hr = bst(safeArray, psaSrc);
       if (hr < 0) {
-      biu(hr);
+      AtlThrow(hr);
       }
   return safeArray;
   }
@@ -493,7 +493,7 @@ internal static ATL.ku* AttachBstrSafeArray(ATL.ku* safeArray, tagSAFEARRAY* psa
       *(tagSAFEARRAY**)safeArray = null;
       int hr = btd(safeArray, psaSrc);
       if (hr < 0) {
-      biu(hr);
+      AtlThrow(hr);
       }
   return safeArray;
   }
@@ -808,7 +808,7 @@ internal static std.ke* ConstructKe(std.ke* _Val, std._One_then_variadic_args_t 
 
 
 internal static void DestroyString(std.jg* allocator, std.hv* _Ptr) {
-            bka((ATL.CStringData*)(*(byte**)_Ptr - 16));
+            ReleaseStringData((ATL.CStringData*)(*(byte**)_Ptr - 16));
         }
         //--------------------------------------------
 
@@ -850,7 +850,7 @@ internal static ATL.CComVariant* UnwrapVariantIterator(ATL.CComVariant** _It) {
 
         
 internal static void* DeleteString(std.hv* str, uint flags) {
-   bka((ATL.CStringData*)(*(byte**)str - 16));
+   ReleaseStringData((ATL.CStringData*)(*(byte**)str - 16));
    if ((flags & 1u) != 0u)   
            delete((void*)str, 12u);
    return (void*)str;
@@ -868,7 +868,7 @@ VariantClear((tagVARIANT*)variant);
    //--------------------------------------------
 
 internal static void DestroyStringHolder(std.hv* str) {
-   bka((ATL.CStringData*)(*(byte**)str - 16));
+   ReleaseStringData((ATL.CStringData*)(*(byte**)str - 16));
         }
         //--------------------------------------------
 
@@ -982,7 +982,7 @@ ATL.CComVariant* target = *(ATL.CComVariant**)((byte*)backout + 4);
                 if (hr < 0) {
                     *(ushort*)target = VtError;
                     *(int*)((byte*)target + 8) = hr;
-                    biu(hr);
+                    AtlThrow(hr);
                 }
 *(ATL.CComVariant**)((byte*)backout + 4) = (ATL.CComVariant*)((byte*)target + 16);
             }
@@ -997,7 +997,7 @@ ATL.CComVariant* target = *(ATL.CComVariant**)((byte*)backout + 4);
                 if (hr < 0) {
                     *(ushort*)target = VtError;
                     *(int*)((byte*)target + 8) = hr;
-                    biu(hr);
+                    AtlThrow(hr);
                 }
 *(ATL.CComVariant**)((byte*)backout + 4) = (ATL.CComVariant*)((byte*)target + 16);
             }
@@ -1059,7 +1059,7 @@ internal static void ConstructVariantFromSource(std.ik* allocator, ATL.CComVaria
     if (hr < 0) {
     *(ushort*)_Ptr = VtError;
     *(int*)((byte*)_Ptr + 8) = hr;
-    biu(hr);
+    AtlThrow(hr);
     }
     }
     //--------------------------------------------
@@ -1287,7 +1287,7 @@ internal static ATL.CComVariant* InitVariant(ATL.CComVariant* variant, ATL.CComV
       {
           *(ushort*)variant = VtError;
           *(int*)((byte*)variant + 8) = hRes;
-          biu(hRes);
+          AtlThrow(hRes);
       }
       return variant; 
       }
@@ -1296,7 +1296,7 @@ internal static ATL.CComVariant* InitVariant(ATL.CComVariant* variant, ATL.CComV
 
 
 internal static void ThrowOutOfMemory() {
- biu(HResultOutOfMemory); }
+ AtlThrow(HResultOutOfMemory); }
    //--------------------------------------------
 
 
@@ -1342,7 +1342,7 @@ switch (vtSrc)
           {
           *(ushort*)variant = VtError;
           *(int*)((byte*)variant + 8) = HResultInvalidArg;
-          biu(HResultInvalidArg);
+          AtlThrow(HResultInvalidArg);
           }
           break;
       }
@@ -1390,7 +1390,7 @@ internal static ATL.CComBSTR* InitBstrFromAnsi(ATL.CComBSTR* bstr, sbyte* pSrc) 
           *(char**)bstr = m_str;
           if( m_str == null )
           {
-              biu(HResultOutOfMemory);   
+              AtlThrow(HResultOutOfMemory);   
               *(char**)bstr = null;
           }
       }
