@@ -47,7 +47,7 @@ internal partial class Module1
         return HeapSize(*(int*)(((ulong)self) + ((ulong)4L)), 0, p);
     }
 
-    internal static unsafe int bjf(uint* piResult, uint iLeft, uint iRight)
+    internal static unsafe int MultiplyUInt32Checked(uint* piResult, uint iLeft, uint iRight)
     {
         ulong product = ((ulong)iLeft) * ((ulong)iRight);
         if (product > 0xffffffffL)
@@ -58,7 +58,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int bjg(uint* ptResult, uint tLeft, uint tRight)
+    internal static unsafe int AddUInt32Checked(uint* ptResult, uint tLeft, uint tRight)
     {
         if ((uint.MaxValue - tLeft) < tRight)
         {
@@ -68,7 +68,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int bjj(int* ptResult, int tLeft, int tRight)
+    internal static unsafe int AddInt32Checked(int* ptResult, int tLeft, int tRight)
     {
         if ((int.MaxValue - tLeft) < tRight)
         {
@@ -78,12 +78,12 @@ internal partial class Module1
         return 0;
     }
 
-    internal static int bjk(int n, uint nAlign)
+    internal static int AlignUp(int n, uint nAlign)
     {
         return (((((int)nAlign) + n) - 1) & ~(((int)nAlign) - 1));
     }
 
-    internal static unsafe int bjl(uint* piResult, uint iLeft, uint iRight)
+    internal static unsafe int MultiplyUInt32Checked2(uint* piResult, uint iLeft, uint iRight)
     {
         ulong product = ((ulong)iLeft) * ((ulong)iRight);
         if (product > 0xffffffffL)
@@ -108,7 +108,7 @@ internal partial class Module1
         return ((int)result);
     }
 
-    internal static unsafe int bjm(uint* ptResult, uint tLeft, uint tRight)
+    internal static unsafe int AddUInt32Checked2(uint* ptResult, uint tLeft, uint tRight)
     {
         if ((uint.MaxValue - tLeft) < tRight)
         {
@@ -306,7 +306,7 @@ internal partial class Module1
         blc(self);
     }
 
-    internal static unsafe int bld(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static unsafe int SecureMemoryCopy(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
@@ -484,7 +484,7 @@ internal partial class Module1
         return (char*)(*(int*)self);
     }
 
-    internal static unsafe int bmg(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static unsafe int SecureMemoryCopy2(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
@@ -628,7 +628,7 @@ internal partial class Module1
         *(int*)_Ptr = (((int)data) + 0x10);
     }
 
-    internal static int bnd(int tLeft, int tRight)
+    internal static int AddInt32OrThrow(int tLeft, int tRight)
     {
         int sum = 0;
         if ((int.MaxValue - tLeft) >= tRight)
@@ -652,7 +652,7 @@ internal partial class Module1
         return (int)wcsspn(pszBlock, pszSet);
     }
 
-    internal static unsafe int bng(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static unsafe int SecureMemoryCopy3(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
