@@ -162,7 +162,7 @@ internal partial class Module1
         ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
 
-    internal static unsafe void* bkg(SymbolSelectPP* self, uint flags)
+    internal static unsafe void* SymbolSelectPP_DeletingDestructor(SymbolSelectPP* self, uint flags)
     {
         SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
         if ((flags & 1) != 0)
@@ -172,28 +172,28 @@ internal partial class Module1
         return (void*)self;
     }
 
-    internal static unsafe void bkh(SymbolSelectPP* self)
+    internal static unsafe void SymbolSelectPP_Destruct(SymbolSelectPP* self)
     {
         SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
     }
 
-    internal static unsafe int bkj(SymbolSelectPP* self, char** str)
+    internal static unsafe int SymbolSelectPP_GetString(SymbolSelectPP* self, char** str)
     {
         if (str == null)
         {
             return -2147467261;
         }
-        *(int*)str = (int)bkw((CComBSTR*)(((ulong)self) + ((ulong)8L)));
+        *(int*)str = (int)CopyBStr((CComBSTR*)(((ulong)self) + ((ulong)8L)));
         return 0;
     }
 
-    internal static unsafe int bkk(SymbolSelectPP* self, char* str)
+    internal static unsafe int SymbolSelectPP_SetString(SymbolSelectPP* self, char* str)
     {
-        bku((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
+        AssignBStrFromChars((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
         return 0;
     }
 
-    internal static unsafe void* bkp(ConnectionPP* self, uint flags)
+    internal static unsafe void* ConnectionPP_DeletingDestructor(ConnectionPP* self, uint flags)
     {
         SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
         if ((flags & 1) != 0)
@@ -203,28 +203,28 @@ internal partial class Module1
         return (void*)self;
     }
 
-    internal static unsafe void bkq(ConnectionPP* self)
+    internal static unsafe void ConnectionPP_Destruct(ConnectionPP* self)
     {
         SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
     }
 
-    internal static unsafe int bks(ConnectionPP* self, char** str)
+    internal static unsafe int ConnectionPP_GetString(ConnectionPP* self, char** str)
     {
         if (str == null)
         {
             return -2147467261;
         }
-        *(int*)str = (int)bkw((CComBSTR*)(((ulong)self) + ((ulong)8L)));
+        *(int*)str = (int)CopyBStr((CComBSTR*)(((ulong)self) + ((ulong)8L)));
         return 0;
     }
 
-    internal static unsafe int bkt(ConnectionPP* self, char* str)
+    internal static unsafe int ConnectionPP_SetString(ConnectionPP* self, char* str)
     {
-        bku((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
+        AssignBStrFromChars((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
         return 0;
     }
 
-    internal static unsafe CComBSTR* bku(CComBSTR* self, char* pSrc)
+    internal static unsafe CComBSTR* AssignBStrFromChars(CComBSTR* self, char* pSrc)
     {
         uint current = (uint)(*(int*)self);
         if (pSrc == ((void*)current))
@@ -247,12 +247,12 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bkv(CComBSTR* self)
+    internal static unsafe bool IsBStrNull(CComBSTR* self)
     {
         return ((long)(*(int*)self) == 0);
     }
 
-    internal static unsafe char* bkw(CComBSTR* self)
+    internal static unsafe char* CopyBStr(CComBSTR* self)
     {
         uint source = (uint)(*(int*)self);
         if (source == 0)
@@ -280,7 +280,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bkx(_GUID* guidOne, _GUID* guidOther)
+    internal static unsafe bool GuidEquals(_GUID* guidOne, _GUID* guidOther)
     {
         return (IsEqualGUID(guidOne, guidOther) != 0);
     }
@@ -290,12 +290,12 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void bkz(CComBSTR* self)
+    internal static unsafe void DestroyBStr(CComBSTR* self)
     {
         SysFreeString(*(int*)self);
     }
 
-    internal static unsafe CComBSTR* bla(CComBSTR* self)
+    internal static unsafe CComBSTR* InitEmptyBStr(CComBSTR* self)
     {
         *(int*)self = 0;
         return self;
