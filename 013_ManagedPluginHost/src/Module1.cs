@@ -520,9 +520,9 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmi(Versioning.Version* self)
+    internal static unsafe bool IsVersionValid(Versioning.Version* self)
     {
-        return (bmj(self) != ulong.MaxValue);
+        return (GetVersionNumber(self) != ulong.MaxValue);
     }
 
     internal static unsafe ushort ParseCStringWUInt16(bu* value)
@@ -531,43 +531,43 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmn(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionLessThan(Versioning.Version* left, Versioning.Version* right)
     {
-        if ((bmj(left) == ulong.MaxValue) && (bmj(right) == ulong.MaxValue))
+        if ((GetVersionNumber(left) == ulong.MaxValue) && (GetVersionNumber(right) == ulong.MaxValue))
         {
             return false;
         }
-        if ((bmj(left) != ulong.MaxValue) != (bmj(right) != ulong.MaxValue))
+        if ((GetVersionNumber(left) != ulong.MaxValue) != (GetVersionNumber(right) != ulong.MaxValue))
         {
-            return (bmj(right) != ulong.MaxValue);
+            return (GetVersionNumber(right) != ulong.MaxValue);
         }
-        return (bmj(left) < bmj(right));
+        return (GetVersionNumber(left) < GetVersionNumber(right));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmo(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionEquals(Versioning.Version* left, Versioning.Version* right)
     {
-        return (((bmj(left) != ulong.MaxValue) == (bmj(right) != ulong.MaxValue)) && (bmj(left) == bmj(right)));
+        return (((GetVersionNumber(left) != ulong.MaxValue) == (GetVersionNumber(right) != ulong.MaxValue)) && (GetVersionNumber(left) == GetVersionNumber(right)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmp(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionNotEquals(Versioning.Version* left, Versioning.Version* right)
     {
-        return !(((bmj(left) != ulong.MaxValue) == (bmj(right) != ulong.MaxValue)) && (bmj(left) == bmj(right)));
+        return !(((GetVersionNumber(left) != ulong.MaxValue) == (GetVersionNumber(right) != ulong.MaxValue)) && (GetVersionNumber(left) == GetVersionNumber(right)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmq(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionGreaterThan(Versioning.Version* left, Versioning.Version* right)
     {
-        if ((bmj(left) == ulong.MaxValue) && (bmj(right) == ulong.MaxValue))
+        if ((GetVersionNumber(left) == ulong.MaxValue) && (GetVersionNumber(right) == ulong.MaxValue))
         {
             return false;
         }
-        if ((bmj(left) != ulong.MaxValue) != (bmj(right) != ulong.MaxValue))
+        if ((GetVersionNumber(left) != ulong.MaxValue) != (GetVersionNumber(right) != ulong.MaxValue))
         {
-            return (bmj(left) != ulong.MaxValue);
+            return (GetVersionNumber(left) != ulong.MaxValue);
         }
-        return (bmj(left) > bmj(right));
+        return (GetVersionNumber(left) > GetVersionNumber(right));
     }
 
     internal static unsafe bu* bmr(std.bs* self, uint _Pos)
