@@ -680,7 +680,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static PropertyInfo[] bni(Type type)
+    internal static PropertyInfo[] GetDeclaredPublicInstanceProperties(Type type)
     {
         return type.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.SetProperty);
     }
@@ -691,44 +691,44 @@ internal partial class Module1
         ReleaseStringData((CStringData*)((*(int*)message) - 0x10));
     }
 
-    internal static unsafe Input* bnn(Input* self, tagVARIANT* data, int count)
+    internal static unsafe Input* Input_Construct(Input* self, tagVARIANT* data, int count)
     {
         *(int*)self = (int)data;
         *(int*)(((ulong)self) + ((ulong)4L)) = count;
         return self;
     }
 
-    internal static unsafe int* boh(CComVariant* value)
+    internal static unsafe int* GetVariantIntPointer(CComVariant* value)
     {
         return (int*)(((ulong)value) + ((ulong)8L));
     }
 
-    internal static unsafe double* boi(CComVariant* value)
+    internal static unsafe double* GetVariantDoublePointer(CComVariant* value)
     {
         return (double*)(((ulong)value) + ((ulong)8L));
     }
 
-    internal static unsafe char** boj(CComVariant* value)
+    internal static unsafe char** GetVariantBstrPointer(CComVariant* value)
     {
         return (char**)(((ulong)value) + ((ulong)8L));
     }
 
-    internal static unsafe DateTime bok(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    internal static unsafe DateTime ConvertVariantToDateTime(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
     {
         return (DateTime)converter.ConvertVariantToObject(value, field);
     }
 
-    internal static unsafe OrderExpiry bol(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    internal static unsafe OrderExpiry ConvertVariantToOrderExpiry(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
     {
         return converter.ConvertOrderExpiry((OrderExpiryConstant)(*(int*)(((ulong)value) + ((ulong)8L))));
     }
 
-    internal static unsafe OrderAction bom(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    internal static unsafe OrderAction ConvertVariantToOrderAction(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
     {
         return converter.ConvertOrderAction((OrderActionConstant)(*(int*)(((ulong)value) + ((ulong)8L))));
     }
 
-    internal static unsafe void bon(CComVariant* value, ushort type)
+    internal static unsafe void ValidateVariantType(CComVariant* value, ushort type)
     {
         ushort actualType = *(ushort*)value;
         if (actualType != type)
@@ -737,7 +737,7 @@ internal partial class Module1
         }
     }
 
-    internal static OrderType[] boo(object value)
+    internal static OrderType[] ObjectArrayToOrderTypeArray(object value)
     {
         List<OrderType> list = new List<OrderType>();
         object[] items = (object[])value;
@@ -749,7 +749,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static double[] bop(object value)
+    internal static double[] ObjectArrayToDoubleArray(object value)
     {
         List<double> list = new List<double>();
         object[] items = (object[])value;
@@ -761,7 +761,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static int[] boq(object value)
+    internal static int[] ObjectArrayToIntArray(object value)
     {
         List<int> list = new List<int>();
         object[] items = (object[])value;
@@ -773,7 +773,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static string[] bor(object value)
+    internal static string[] ObjectArrayToStringArray(object value)
     {
         List<string> list = new List<string>();
         object[] items = (object[])value;
@@ -785,7 +785,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static OrderAction[] bos(object value)
+    internal static OrderAction[] ObjectArrayToOrderActionArray(object value)
     {
         List<OrderAction> list = new List<OrderAction>();
         object[] items = (object[])value;
@@ -797,7 +797,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static OrderExpiry[] bot(object value)
+    internal static OrderExpiry[] ObjectArrayToOrderExpiryArray(object value)
     {
         List<OrderExpiry> list = new List<OrderExpiry>();
         object[] items = (object[])value;
@@ -809,7 +809,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static DateTime[] bou(object value)
+    internal static DateTime[] ObjectArrayToDateTimeArray(object value)
     {
         List<DateTime> list = new List<DateTime>();
         object[] items = (object[])value;
@@ -973,7 +973,7 @@ internal partial class Module1
         return (std.ji*)self;
     }
 
-    internal static void bpr(Type actualType, Trading.PluginField field, [MarshalAs(UnmanagedType.U1)] bool domainOfValues)
+    internal static void ValidateStringFieldType(Type actualType, Trading.PluginField field, [MarshalAs(UnmanagedType.U1)] bool domainOfValues)
     {
         Type expectedType;
         if (domainOfValues)
