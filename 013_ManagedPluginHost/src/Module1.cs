@@ -570,32 +570,32 @@ internal partial class Module1
         return (GetVersionNumber(left) > GetVersionNumber(right));
     }
 
-    internal static unsafe bu* bmr(std.bs* self, uint _Pos)
+    internal static unsafe bu* CStringWVectorAt(std.bs* self, uint _Pos)
     {
         return (bu*)(((int)(_Pos * 4u)) + *(int*)self);
     }
 
-    internal static unsafe uint bms(std.bs* self)
+    internal static unsafe uint CStringWVectorSize(std.bs* self)
     {
         return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 4));
     }
 
-    internal static unsafe void dgf(std.bs* self, bu* _Val)
+    internal static unsafe void CStringWVectorPushBack(std.bs* self, bu* _Val)
     {
-        bmt(self, _Val);
+        CStringWVectorEmplaceBack(self, _Val);
     }
 
-    internal static unsafe bu* bmt(std.bs* self, bu* h)
+    internal static unsafe bu* CStringWVectorEmplaceBack(std.bs* self, bu* h)
     {
         uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
         if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
         {
-            return bmu(self, h);
+            return CStringWVectorEmplaceBackWithUnusedCapacity(self, h);
         }
-        return bnc(self, (int)last, h);
+        return CStringWVectorEmplaceReallocate(self, (int)last, h);
     }
 
-    internal static unsafe bu* bmu(std.bs* self, bu* h)
+    internal static unsafe bu* CStringWVectorEmplaceBackWithUnusedCapacity(std.bs* self, bu* h)
     {
         bu* slot = (bu*)(*(int*)(((ulong)self) + ((ulong)4L)));
         CStringData* data = CloneStringData((CStringData*)((*(int*)h) - 0x10));
@@ -622,7 +622,7 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe void bnb(std.cp* allocator, bu* _Ptr, bu* source)
+    internal static unsafe void ConstructCStringWCopy(std.cp* allocator, bu* _Ptr, bu* source)
     {
         CStringData* data = CloneStringData((CStringData*)((*(int*)source) - 0x10));
         *(int*)_Ptr = (((int)data) + 0x10);
@@ -821,47 +821,47 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static unsafe CComVariant* bov(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorAt(std.gv* self, uint _Pos)
     {
         int first = *(int*)self;
         if (((uint)(((*(int*)(((ulong)self) + ((ulong)4L))) - first) >> 4)) <= _Pos)
         {
-            bpg();
+            ThrowVectorOutOfRange();
         }
         return (CComVariant*)(((int)(_Pos * 16u)) + first);
     }
 
-    internal static unsafe CComVariant* bow(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorItem(std.gv* self, uint _Pos)
     {
         return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
     }
 
-    internal static unsafe CComVariant* dgz(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorItem2(std.gv* self, uint _Pos)
     {
         return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
     }
 
-    internal static unsafe uint box(std.gv* self)
+    internal static unsafe uint CComVariantVectorSize(std.gv* self)
     {
         return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 0x10));
     }
 
-    internal static unsafe void boy(std.gv* self, CComVariant* _Val)
+    internal static unsafe void CComVariantVectorPushBack(std.gv* self, CComVariant* _Val)
     {
-        boz(self, _Val);
+        CComVariantVectorEmplaceBack(self, _Val);
     }
 
-    internal static unsafe CComVariant* boz(std.gv* self, CComVariant* h)
+    internal static unsafe CComVariant* CComVariantVectorEmplaceBack(std.gv* self, CComVariant* h)
     {
         uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
         if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
         {
-            return bpa(self, h);
+            return CComVariantVectorEmplaceBackWithUnusedCapacity(self, h);
         }
-        return bqk(self, (int)last, h);
+        return CComVariantVectorEmplaceReallocate(self, (int)last, h);
     }
 
-    internal static unsafe CComVariant* bpa(std.gv* self, CComVariant* h)
+    internal static unsafe CComVariant* CComVariantVectorEmplaceBackWithUnusedCapacity(std.gv* self, CComVariant* h)
     {
         CComVariant* slot = (CComVariant*)(*(int*)(((ulong)self) + ((ulong)4L)));
         *(short*)slot = 0;
@@ -882,7 +882,7 @@ internal partial class Module1
         bph(self);
     }
 
-    internal static unsafe std.gv* bpc(std.gv* self, std.gv* _Right)
+    internal static unsafe std.gv* ConstructCComVariantVector(std.gv* self, std.gv* _Right)
     {
         *(int*)self = *(int*)_Right;
         *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
@@ -893,7 +893,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.gv* bpc(std.gv* self)
+    internal static unsafe std.gv* ConstructCComVariantVector(std.gv* self)
     {
         *(int*)self = 0;
         *(int*)(((ulong)self) + ((ulong)4L)) = 0;
@@ -906,7 +906,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.ik* bpe(std.gv* self)
+    internal static unsafe std.ik* GetCComVariantVectorAllocator(std.gv* self)
     {
         return (std.ik*)self;
     }
@@ -915,7 +915,7 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void bpi(std.gv* self, std.gv* _Right, std.bq tag)
+    internal static unsafe void MoveCComVariantVectorFrom(std.gv* self, std.gv* _Right, std.bq tag)
     {
         *(int*)self = *(int*)_Right;
         *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
@@ -930,7 +930,7 @@ internal partial class Module1
         return (std.jg*)self;
     }
 
-    internal static unsafe std.ik* bpk(std.jw* self)
+    internal static unsafe std.ik* GetCComVariantStorageAllocator(std.jw* self)
     {
         return (std.ik*)self;
     }
@@ -945,7 +945,7 @@ internal partial class Module1
         *(int*)(((ulong)_Right) + ((ulong)8L)) = 0;
     }
 
-    internal static unsafe void bpm(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    internal static unsafe void DestroyCComVariantRange(std.gv* self, CComVariant* _First, CComVariant* _Last)
     {
         for (CComVariant* current = _First; current != _Last; current = (CComVariant*)(((ulong)current) + 0x10))
         {
