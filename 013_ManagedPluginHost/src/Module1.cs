@@ -349,14 +349,14 @@ internal partial class Module1
         return 178956970u;
     }
 
-    internal static unsafe std.fv* blh(std.fv* self, std.di** _Val1, bool* _Val2)
+    internal static unsafe std.fv* ConstructPointerBoolPair(std.fv* self, std.di** _Val1, bool* _Val2)
     {
         *(int*)self = *(int*)_Val1;
         *(bool*)(((ulong)self) + ((ulong)4L)) = *_Val2;
         return self;
     }
 
-    internal static unsafe std.ga* bli(std.ga* self, bu* h)
+    internal static unsafe std.ga* ConstructCStringWRefTuple(std.ga* self, bu* h)
     {
         *(int*)self = (int)h;
         return self;
@@ -367,7 +367,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.fv* blk(std.fv* self, std.di** _Val1, bool* _Val2)
+    internal static unsafe std.fv* ConstructPointerBoolPair2(std.fv* self, std.di** _Val1, bool* _Val2)
     {
         *(int*)self = *(int*)_Val1;
         *(bool*)(((ulong)self) + ((ulong)4L)) = *_Val2;
@@ -388,28 +388,28 @@ internal partial class Module1
         return (CompareCStringW(str1, other) < 0);
     }
 
-    internal static unsafe bool* blo(bool* _Arg)
+    internal static unsafe bool* ForwardBool(bool* _Arg)
     {
         return &(*_Arg);
     }
 
-    internal static unsafe std.ga* blp(std.ga* self, bu* _This_arg)
+    internal static unsafe std.ga* ConstructCStringWRefTuple2(std.ga* self, bu* _This_arg)
     {
         *(int*)self = (int)_This_arg;
         return self;
     }
 
-    internal static unsafe std.piecewise_construct_t* blq(std.piecewise_construct_t* _Arg)
+    internal static unsafe std.piecewise_construct_t* ForwardPiecewiseConstruct(std.piecewise_construct_t* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.ga* blr(std.ga* _Arg)
+    internal static unsafe std.ga* ForwardCStringWRefTuple(std.ga* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.br* bls(std.br* _Arg)
+    internal static unsafe std.br* ForwardEmptyTuple(std.br* _Arg)
     {
         return _Arg;
     }
@@ -419,13 +419,13 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe std.ga* blw(std.ga* self, std._Exact_args_t tag, bu* _This_arg)
+    internal static unsafe std.ga* ConstructCStringWRefTupleExact(std.ga* self, std._Exact_args_t tag, bu* _This_arg)
     {
         *(int*)self = (int)_This_arg;
         return self;
     }
 
-    internal static unsafe std.br* bly(std.br* self, std._Exact_args_t tag)
+    internal static unsafe std.br* ConstructEmptyTuple(std.br* self, std._Exact_args_t tag)
     {
         return self;
     }
@@ -436,12 +436,12 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.ga* bmb(std.ga* _Arg)
+    internal static unsafe std.ga* ForwardCStringWRefTuple2(std.ga* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe bu* bmc(std.ga* _Tuple)
+    internal static unsafe bu* GetCStringWRefTupleItem(std.ga* _Tuple)
     {
         return (bu*)(*(int*)_Tuple);
     }
@@ -617,7 +617,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe bu* bna(bu* _Arg)
+    internal static unsafe bu* ForwardCStringW(bu* _Arg)
     {
         return _Arg;
     }
