@@ -8,7 +8,7 @@ using ATL;
 internal partial class Module1
 {
     // Methods
-    internal static unsafe void DestroyCStringW(bu* self)
+    internal static unsafe void DestroyCStringW(CStringW* self)
     {
         ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
@@ -24,7 +24,7 @@ internal partial class Module1
         return ((void*)(((ulong)self) + 0x10));
     }
 
-    internal static unsafe void AttachSimpleStringWData(cf* self, CStringData* pData)
+    internal static unsafe void AttachSimpleStringWData(CSimpleStringW* self, CStringData* pData)
     {
         *(int*)self = (((int)pData) + 0x10);
     }
@@ -152,12 +152,12 @@ internal partial class Module1
         return bjx();
     }
 
-    internal static unsafe CStringData* GetSimpleStringWData(cf* self)
+    internal static unsafe CStringData* GetSimpleStringWData(CSimpleStringW* self)
     {
         return (CStringData*)((*(int*)self) - 0x10);
     }
 
-    internal static unsafe void DestroySimpleStringW(cf* self)
+    internal static unsafe void DestroySimpleStringW(CSimpleStringW* self)
     {
         ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
@@ -334,7 +334,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe std.br* aux(std.br* self)
+    internal static unsafe std.EmptyTuple* aux(std.EmptyTuple* self)
     {
         return self;
     }
@@ -356,13 +356,13 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.ga* ConstructCStringWRefTuple(std.ga* self, bu* h)
+    internal static unsafe std.CStringWRefTuple* ConstructCStringWRefTuple(std.CStringWRefTuple* self, CStringW* h)
     {
         *(int*)self = (int)h;
         return self;
     }
 
-    internal static unsafe std.br* blj(std.br* self)
+    internal static unsafe std.EmptyTuple* blj(std.EmptyTuple* self)
     {
         return self;
     }
@@ -375,14 +375,14 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool LessCStringW(std.cn* self, bu* _Left, bu* _Right)
+    internal static unsafe bool LessCStringW(std.cn* self, CStringW* _Left, CStringW* _Right)
     {
         char* right = (char*)(*(int*)_Right);
         return (CompareCStringW(_Left, right) < 0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool CStringWLessThan(bu* str1, bu* str2)
+    internal static unsafe bool CStringWLessThan(CStringW* str1, CStringW* str2)
     {
         char* other = (char*)(*(int*)str2);
         return (CompareCStringW(str1, other) < 0);
@@ -393,7 +393,7 @@ internal partial class Module1
         return &(*_Arg);
     }
 
-    internal static unsafe std.ga* ConstructCStringWRefTuple2(std.ga* self, bu* _This_arg)
+    internal static unsafe std.CStringWRefTuple* ConstructCStringWRefTuple2(std.CStringWRefTuple* self, CStringW* _This_arg)
     {
         *(int*)self = (int)_This_arg;
         return self;
@@ -404,12 +404,12 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe std.ga* ForwardCStringWRefTuple(std.ga* _Arg)
+    internal static unsafe std.CStringWRefTuple* ForwardCStringWRefTuple(std.CStringWRefTuple* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.br* ForwardEmptyTuple(std.br* _Arg)
+    internal static unsafe std.EmptyTuple* ForwardEmptyTuple(std.EmptyTuple* _Arg)
     {
         return _Arg;
     }
@@ -419,31 +419,31 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe std.ga* ConstructCStringWRefTupleExact(std.ga* self, std._Exact_args_t tag, bu* _This_arg)
+    internal static unsafe std.CStringWRefTuple* ConstructCStringWRefTupleExact(std.CStringWRefTuple* self, std._Exact_args_t tag, CStringW* _This_arg)
     {
         *(int*)self = (int)_This_arg;
         return self;
     }
 
-    internal static unsafe std.br* ConstructEmptyTuple(std.br* self, std._Exact_args_t tag)
+    internal static unsafe std.EmptyTuple* ConstructEmptyTuple(std.EmptyTuple* self, std._Exact_args_t tag)
     {
         return self;
     }
 
-    internal static unsafe std.gc* blz(std.gc* self, bu* _Arg)
+    internal static unsafe std.gc* blz(std.gc* self, CStringW* _Arg)
     {
         *(int*)self = (int)_Arg;
         return self;
     }
 
-    internal static unsafe std.ga* ForwardCStringWRefTuple2(std.ga* _Arg)
+    internal static unsafe std.CStringWRefTuple* ForwardCStringWRefTuple2(std.CStringWRefTuple* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe bu* GetCStringWRefTupleItem(std.ga* _Tuple)
+    internal static unsafe CStringW* GetCStringWRefTupleItem(std.CStringWRefTuple* _Tuple)
     {
-        return (bu*)(*(int*)_Tuple);
+        return (CStringW*)(*(int*)_Tuple);
     }
 
     internal static unsafe void* @new(uint size, void* _Where, j.__clr_placement_new_t placement)
@@ -479,7 +479,7 @@ internal partial class Module1
         return (psz == null) ? 0 : 1;
     }
 
-    internal static unsafe char* GetSimpleStringWChars(cf* self)
+    internal static unsafe char* GetSimpleStringWChars(CSimpleStringW* self)
     {
         return (char*)(*(int*)self);
     }
@@ -512,10 +512,10 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe bu* ConstructCStringW(bu* self)
+    internal static unsafe CStringW* ConstructCStringW(CStringW* self)
     {
         IAtlStringMgr* manager = bjx();
-        ConstructSimpleStringW((cf*)self, manager);
+        ConstructSimpleStringW((CSimpleStringW*)self, manager);
         return self;
     }
 
@@ -525,7 +525,7 @@ internal partial class Module1
         return (GetVersionNumber(self) != ulong.MaxValue);
     }
 
-    internal static unsafe ushort ParseCStringWUInt16(bu* value)
+    internal static unsafe ushort ParseCStringWUInt16(CStringW* value)
     {
         return (ushort)_wtoi(*(int*)value);
     }
@@ -570,22 +570,22 @@ internal partial class Module1
         return (GetVersionNumber(left) > GetVersionNumber(right));
     }
 
-    internal static unsafe bu* CStringWVectorAt(std.bs* self, uint _Pos)
+    internal static unsafe CStringW* CStringWVectorAt(std.CStringWVector* self, uint _Pos)
     {
-        return (bu*)(((int)(_Pos * 4u)) + *(int*)self);
+        return (CStringW*)(((int)(_Pos * 4u)) + *(int*)self);
     }
 
-    internal static unsafe uint CStringWVectorSize(std.bs* self)
+    internal static unsafe uint CStringWVectorSize(std.CStringWVector* self)
     {
         return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 4));
     }
 
-    internal static unsafe void CStringWVectorPushBack(std.bs* self, bu* _Val)
+    internal static unsafe void CStringWVectorPushBack(std.CStringWVector* self, CStringW* _Val)
     {
         CStringWVectorEmplaceBack(self, _Val);
     }
 
-    internal static unsafe bu* CStringWVectorEmplaceBack(std.bs* self, bu* h)
+    internal static unsafe CStringW* CStringWVectorEmplaceBack(std.CStringWVector* self, CStringW* h)
     {
         uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
         if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
@@ -595,34 +595,34 @@ internal partial class Module1
         return CStringWVectorEmplaceReallocate(self, (int)last, h);
     }
 
-    internal static unsafe bu* CStringWVectorEmplaceBackWithUnusedCapacity(std.bs* self, bu* h)
+    internal static unsafe CStringW* CStringWVectorEmplaceBackWithUnusedCapacity(std.CStringWVector* self, CStringW* h)
     {
-        bu* slot = (bu*)(*(int*)(((ulong)self) + ((ulong)4L)));
+        CStringW* slot = (CStringW*)(*(int*)(((ulong)self) + ((ulong)4L)));
         CStringData* data = CloneStringData((CStringData*)((*(int*)h) - 0x10));
         *(int*)slot = (((int)data) + 0x10);
         int last = *(int*)(((ulong)self) + ((ulong)4L));
         *(int*)(((ulong)self) + ((ulong)4L)) = last + 4;
-        return (bu*)last;
+        return (CStringW*)last;
     }
 
-    internal static unsafe bu* ConstructCStringW(bu* self, IAtlStringMgr* pStringMgr)
+    internal static unsafe CStringW* ConstructCStringW(CStringW* self, IAtlStringMgr* pStringMgr)
     {
-        ConstructSimpleStringW((cf*)self, pStringMgr);
+        ConstructSimpleStringW((CSimpleStringW*)self, pStringMgr);
         return self;
     }
 
-    internal static unsafe bu* ConstructCStringW(bu* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
+    internal static unsafe CStringW* ConstructCStringW(CStringW* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
     {
-        ConstructSimpleStringW((cf*)self, pch, nLength, pStringMgr);
+        ConstructSimpleStringW((CSimpleStringW*)self, pch, nLength, pStringMgr);
         return self;
     }
 
-    internal static unsafe bu* ForwardCStringW(bu* _Arg)
+    internal static unsafe CStringW* ForwardCStringW(CStringW* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe void ConstructCStringWCopy(std.cp* allocator, bu* _Ptr, bu* source)
+    internal static unsafe void ConstructCStringWCopy(std.cp* allocator, CStringW* _Ptr, CStringW* source)
     {
         CStringData* data = CloneStringData((CStringData*)((*(int*)source) - 0x10));
         *(int*)_Ptr = (((int)data) + 0x10);
@@ -687,7 +687,7 @@ internal partial class Module1
 
     internal static unsafe void PluginErrorInfo_Destruct(PluginErrorInfo* self)
     {
-        bu* message = (bu*)(((ulong)self) + ((ulong)4L));
+        CStringW* message = (CStringW*)(((ulong)self) + ((ulong)4L));
         ReleaseStringData((CStringData*)((*(int*)message) - 0x10));
     }
 
@@ -821,7 +821,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static unsafe CComVariant* CComVariantVectorAt(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorAt(std.CComVariantVector* self, uint _Pos)
     {
         int first = *(int*)self;
         if (((uint)(((*(int*)(((ulong)self) + ((ulong)4L))) - first) >> 4)) <= _Pos)
@@ -831,27 +831,27 @@ internal partial class Module1
         return (CComVariant*)(((int)(_Pos * 16u)) + first);
     }
 
-    internal static unsafe CComVariant* CComVariantVectorItem(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorItem(std.CComVariantVector* self, uint _Pos)
     {
         return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
     }
 
-    internal static unsafe CComVariant* CComVariantVectorItem2(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorItem2(std.CComVariantVector* self, uint _Pos)
     {
         return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
     }
 
-    internal static unsafe uint CComVariantVectorSize(std.gv* self)
+    internal static unsafe uint CComVariantVectorSize(std.CComVariantVector* self)
     {
         return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 0x10));
     }
 
-    internal static unsafe void CComVariantVectorPushBack(std.gv* self, CComVariant* _Val)
+    internal static unsafe void CComVariantVectorPushBack(std.CComVariantVector* self, CComVariant* _Val)
     {
         CComVariantVectorEmplaceBack(self, _Val);
     }
 
-    internal static unsafe CComVariant* CComVariantVectorEmplaceBack(std.gv* self, CComVariant* h)
+    internal static unsafe CComVariant* CComVariantVectorEmplaceBack(std.CComVariantVector* self, CComVariant* h)
     {
         uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
         if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
@@ -861,7 +861,7 @@ internal partial class Module1
         return CComVariantVectorEmplaceReallocate(self, (int)last, h);
     }
 
-    internal static unsafe CComVariant* CComVariantVectorEmplaceBackWithUnusedCapacity(std.gv* self, CComVariant* h)
+    internal static unsafe CComVariant* CComVariantVectorEmplaceBackWithUnusedCapacity(std.CComVariantVector* self, CComVariant* h)
     {
         CComVariant* slot = (CComVariant*)(*(int*)(((ulong)self) + ((ulong)4L)));
         *(short*)slot = 0;
@@ -877,12 +877,12 @@ internal partial class Module1
         return (CComVariant*)last;
     }
 
-    internal static unsafe void bpb(std.gv* self)
+    internal static unsafe void bpb(std.CComVariantVector* self)
     {
         bph(self);
     }
 
-    internal static unsafe std.gv* ConstructCComVariantVector(std.gv* self, std.gv* _Right)
+    internal static unsafe std.CComVariantVector* ConstructCComVariantVector(std.CComVariantVector* self, std.CComVariantVector* _Right)
     {
         *(int*)self = *(int*)_Right;
         *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
@@ -893,7 +893,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.gv* ConstructCComVariantVector(std.gv* self)
+    internal static unsafe std.CComVariantVector* ConstructCComVariantVector(std.CComVariantVector* self)
     {
         *(int*)self = 0;
         *(int*)(((ulong)self) + ((ulong)4L)) = 0;
@@ -901,21 +901,21 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.ik* bpd(std.ik* self)
+    internal static unsafe std.CComVariantAllocator* bpd(std.CComVariantAllocator* self)
     {
         return self;
     }
 
-    internal static unsafe std.ik* GetCComVariantVectorAllocator(std.gv* self)
+    internal static unsafe std.CComVariantAllocator* GetCComVariantVectorAllocator(std.CComVariantVector* self)
     {
-        return (std.ik*)self;
+        return (std.CComVariantAllocator*)self;
     }
 
-    internal static unsafe void bpf(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    internal static unsafe void bpf(std.CComVariantVector* self, CComVariant* _First, CComVariant* _Last)
     {
     }
 
-    internal static unsafe void MoveCComVariantVectorFrom(std.gv* self, std.gv* _Right, std.bq tag)
+    internal static unsafe void MoveCComVariantVectorFrom(std.CComVariantVector* self, std.CComVariantVector* _Right, std.bq tag)
     {
         *(int*)self = *(int*)_Right;
         *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
@@ -930,9 +930,9 @@ internal partial class Module1
         return (std.jg*)self;
     }
 
-    internal static unsafe std.ik* GetCComVariantStorageAllocator(std.jw* self)
+    internal static unsafe std.CComVariantAllocator* GetCComVariantStorageAllocator(std.jw* self)
     {
-        return (std.ik*)self;
+        return (std.CComVariantAllocator*)self;
     }
 
     internal static unsafe void bpl(std.jx* self, std.jx* _Right)
@@ -945,7 +945,7 @@ internal partial class Module1
         *(int*)(((ulong)_Right) + ((ulong)8L)) = 0;
     }
 
-    internal static unsafe void DestroyCComVariantRange(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    internal static unsafe void DestroyCComVariantRange(std.CComVariantVector* self, CComVariant* _First, CComVariant* _Last)
     {
         for (CComVariant* current = _First; current != _Last; current = (CComVariant*)(((ulong)current) + 0x10))
         {

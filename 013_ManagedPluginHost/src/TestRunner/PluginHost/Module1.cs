@@ -196,7 +196,7 @@ internal static ATL.CComVariant* VariantAddressOf(ATL.CComVariant* _Ptr) {
 
 
 
-internal static void ConstructVariantCopy(std.ik* allocator, ATL.CComVariant* _Ptr, ATL.CComVariant* _Val) {
+internal static void ConstructVariantCopy(std.CComVariantAllocator* allocator, ATL.CComVariant* _Ptr, ATL.CComVariant* _Val) {
     *(ushort*)_Ptr = VtEmpty;
     int hr = VariantCopy((tagVARIANT*)_Ptr, (tagVARIANT*)_Val);
     if (hr < 0) {
@@ -209,14 +209,14 @@ internal static void ConstructVariantCopy(std.ik* allocator, ATL.CComVariant* _P
 
 
 
-internal static std.ik* ForwardVariantAllocator(std.ik* _Arg) {
+internal static std.CComVariantAllocator* ForwardVariantAllocator(std.CComVariantAllocator* _Arg) {
         return  _Arg;
     }
     //--------------------------------------------
 
 
 
-internal static std.jw* InitVariantVectorStorage(std.jw* storage, std._One_then_variadic_args_t tag, std.ik* _Val1) {
+internal static std.jw* InitVariantVectorStorage(std.jw* storage, std._One_then_variadic_args_t tag, std.CComVariantAllocator* _Val1) {
    *(void**)storage = null;
    *(void**)((byte*)storage + 4) = null;
    *(void**)((byte*)storage + 8) = null;
@@ -264,7 +264,7 @@ internal static std.jh* ForwardJh(std.jh* _Val) {
 
 
 
-internal static void DestroyVariantRange(ATL.CComVariant* _First, ATL.CComVariant* _Last, std.ik* _Al) {
+internal static void DestroyVariantRange(ATL.CComVariant* _First, ATL.CComVariant* _Last, std.CComVariantAllocator* _Al) {
 if (_First != _Last) {
    do {
     VariantClear((tagVARIANT*)_First);
@@ -417,7 +417,7 @@ internal static std.jx* InitEmptyBuffer(std.jx* _Al) {
 
 
 
-internal static uint CalculateVariantVectorGrowth(std.gv* vector, uint _Newsize) {
+internal static uint CalculateVariantVectorGrowth(std.CComVariantVector* vector, uint _Newsize) {
 uint _Oldcapacity = VariantVectorCapacity(vector);
    uint _Masked = _Oldcapacity >> 1;
    if (_Oldcapacity > 268435455u - _Masked) {
@@ -431,28 +431,28 @@ uint _Oldcapacity = VariantVectorCapacity(vector);
 
 
 
-internal static void MoveVariantRangeUnchecked(std.gv* vector, ATL.CComVariant* _First, ATL.CComVariant* _Last, ATL.CComVariant* _Dest) {
-bty(_First, _Last, _Dest, (std.ik*)vector);
+internal static void MoveVariantRangeUnchecked(std.CComVariantVector* vector, ATL.CComVariant* _First, ATL.CComVariant* _Last, ATL.CComVariant* _Dest) {
+bty(_First, _Last, _Dest, (std.CComVariantAllocator*)vector);
    }
    //--------------------------------------------
 
 
 
-internal static ATL.CComVariant* MoveVariantRange(std.gv* vector, ATL.CComVariant* _First, ATL.CComVariant* _Last, ATL.CComVariant* _Dest) {
-return btw(_First, _Last, _Dest, (std.ik*)vector);
+internal static ATL.CComVariant* MoveVariantRange(std.CComVariantVector* vector, ATL.CComVariant* _First, ATL.CComVariant* _Last, ATL.CComVariant* _Dest) {
+return btw(_First, _Last, _Dest, (std.CComVariantAllocator*)vector);
 }
 //--------------------------------------------
 
 
 
-internal static uint VariantVectorMaxSize(std.gv* vector) {
+internal static uint VariantVectorMaxSize(std.CComVariantVector* vector) {
 return 268435455u;
    }
    //--------------------------------------------
 
 
 
-internal static ATL.CComVariant* AllocateVariants(std.ik* allocator, uint _Count) {
+internal static ATL.CComVariant* AllocateVariants(std.CComVariantAllocator* allocator, uint _Count) {
 if (_Count > 268435455u)      bhd();
             uint _Get_size = _Count * 16u;
 
@@ -637,27 +637,27 @@ return (std.cn*)pair;
 
 
 
-internal static std.ik* GetVariantVectorAllocator(std.gv* vector) {
-return (std.ik*)vector;
+internal static std.CComVariantAllocator* GetVariantVectorAllocator(std.CComVariantVector* vector) {
+return (std.CComVariantAllocator*)vector;
     }
     //--------------------------------------------
 
 
 
-internal static void MoveVariantRangeTagged(std.gv* vector, ATL.CComVariant* _First, ATL.CComVariant* _Last, ATL.CComVariant* _Dest, std.bp tag) {
-bty(_First, _Last, _Dest, (std.ik*)vector);
+internal static void MoveVariantRangeTagged(std.CComVariantVector* vector, ATL.CComVariant* _First, ATL.CComVariant* _Last, ATL.CComVariant* _Dest, std.bp tag) {
+bty(_First, _Last, _Dest, (std.CComVariantAllocator*)vector);
    }
    //--------------------------------------------
 
 
 
-internal static uint VariantVectorCapacity(std.gv* vector) {
+internal static uint VariantVectorCapacity(std.CComVariantVector* vector) {
 return (uint)(*(int*)((byte*)vector + 8) - *(int*)vector >> 4); }
    //--------------------------------------------
 
 
 
-internal static uint VariantAllocatorMaxSize(std.ik* allocator) {
+internal static uint VariantAllocatorMaxSize(std.CComVariantAllocator* allocator) {
 return 268435455u; }
    //--------------------------------------------
 
@@ -747,8 +747,8 @@ internal static ushort Int32SafeArrayVarType(ATL.ks* safeArray) {
 
 
 
-internal static std.ik* GetVariantStorageAllocator(std.jw* storage) {
-return (std.ik*)storage;
+internal static std.CComVariantAllocator* GetVariantStorageAllocator(std.jw* storage) {
+return (std.CComVariantAllocator*)storage;
     }
     //--------------------------------------------
 
@@ -785,7 +785,7 @@ internal static std.ip* ExchangeRequestPointer(std.ip** _Val, std.ip** _New_val)
 
 
 
-internal static std.ik* MoveVariantAllocator(std.ik* _Arg) {
+internal static std.CComVariantAllocator* MoveVariantAllocator(std.CComVariantAllocator* _Arg) {
         return  _Arg;
     }
     //--------------------------------------------
@@ -812,7 +812,7 @@ internal static void DestroyString(std.jg* allocator, std.hv* _Ptr) {
         }
         //--------------------------------------------
 
-        internal static void DestroyVariant(std.ik* allocator, ATL.CComVariant* _Ptr) {
+        internal static void DestroyVariant(std.CComVariantAllocator* allocator, ATL.CComVariant* _Ptr) {
 VariantClear((tagVARIANT*)_Ptr);
         }
         //--------------------------------------------
@@ -904,10 +904,10 @@ ATL.CComVariant* last = *(ATL.CComVariant**)((byte*)backout + 4);
 
 
 
-internal static std.lh* InitVariantBackout(std.lh* backout, ATL.CComVariant* _Dest, std.ik* _Al_) {
+internal static std.lh* InitVariantBackout(std.lh* backout, ATL.CComVariant* _Dest, std.CComVariantAllocator* _Al_) {
 *(ATL.CComVariant**)backout = _Dest;
    *(ATL.CComVariant**)((byte*)backout + 4) = _Dest;
-   *(std.ik**)((byte*)backout + 8) = _Al_;
+   *(std.CComVariantAllocator**)((byte*)backout + 8) = _Al_;
    return backout; }
    //--------------------------------------------
 
@@ -1053,7 +1053,7 @@ internal static ATL.CComVariant* PassVariant(ATL.CComVariant* _Arg) {
 
 
 
-internal static void ConstructVariantFromSource(std.ik* allocator, ATL.CComVariant* _Ptr, ATL.CComVariant* _Val) {
+internal static void ConstructVariantFromSource(std.CComVariantAllocator* allocator, ATL.CComVariant* _Ptr, ATL.CComVariant* _Val) {
     *(ushort*)_Ptr = VtEmpty;
     int hr = VariantCopy((tagVARIANT*)_Ptr, (tagVARIANT*)_Val);
     if (hr < 0) {
