@@ -1,475 +1,130 @@
+using System;
+
 namespace MiroZa.quaviRel.Trading
 {
     /// <summary>
-    /// Specifies exchanges supported by velleMex.
+    /// Symbol's base type.
     /// </summary>
-    public enum Exchange
+    public enum SymbolType
     {
         /// <summary>
-        /// AMEX - American Stock Exchange.
+        /// Future symbol type.
         /// </summary>
-        AMEX,
+        Future = 0,
 
         /// <summary>
-        /// ARCA - Archipelago.
+        /// Stock symbol type.
         /// </summary>
-        ARCA,
+        Stock = 1,
 
-        MYX,
-
-        /// <summary>
-        /// Brazilian Mercantil and Futures (BMF).
-        /// </summary>
-        BMF,
-
-        /// <summary>
-        /// Chicago Board of Trade (CBOT).
-        /// </summary>
-        CBOT,
-
-        /// <summary>
-        /// CBOE Futures Exchange (CFE).
-        /// </summary>
-        CFE,
-
-        /// <summary>
-        /// Chicago Mercantil Exchange (CME).
-        /// </summary>
-        CME,
-
-        /// <summary>
-        /// Commodities Exchange (COMEX).
-        /// </summary>
-        COMEX,
-
-        /// <summary>
-        /// EUREX.
-        /// </summary>
-        EUREX,
-
-        /// <summary>
-        /// IntercontinentalExchange (ICE).
-        /// </summary>
-        ICE,
-
-        /// <summary>
-        /// Kansas City Board of Trade (KCBT).
-        /// </summary>
-        KCBT,
-
-        /// <summary>
-        /// The London International Financial Futures and Options 
-        /// Exchange (LIFFE) European market.
-        /// </summary>
-        LIFFEEUR,
-
-        /// <summary>
-        /// The London International Financial Futures and Options 
-        /// Exchange (LIFFE) United States market.
-        /// </summary>
-        LIFFEUS,
-
-        /// <summary>
-        /// London Metals Exchange (LME).
-        /// </summary>
-        LME,
-
-        /// <summary>
-        /// Minneapolis Grain Exchange (MGE).
-        /// </summary>
-        MGE,
-
-        /// <summary>
-        /// New York Mercantil Exchange (NYMEX).
-        /// </summary>
-        NYMEX,
-
-        /// <summary>
-        /// New York Stock Exchange (NYSE).
-        /// </summary>
-        NYSE,
-        
-        /// <summary>
-        /// OneChicago.
-        /// </summary>
-        ONE,
-
-        /// <summary>
-        /// Athens Stock Exchange.
-        /// </summary>
-        ATHEX,
-
-        /// <summary>
-        /// Australian Stock Exchange.
-        /// </summary>
-        ASX,
-
-        /// <summary>
-        /// BATS Europe.
-        /// </summary>
-        BATS_EUROPE,
-
-        /// <summary>
-        /// BATS.
-        /// </summary>
-        BATS,
-
-        /// <summary>
-        /// BOAT.
-        /// </summary>
-        BOAT,
-
-        /// <summary>
-        /// Bobay Stock Exchange.
-        /// </summary>
-        BSE,
-
-        /// <summary>
-        /// Berlin Stock Exchange.
-        /// </summary>
-        BSSE,
-
-        /// <summary>
-        /// Brazil Sao Paulo.
-        /// </summary>
-        BRAZIL_SOMA,
-
-        /// <summary>
-        /// Bucharest BVB BSE.
-        /// </summary>
-        BVB,
-
-        /// <summary>
-        /// Budapest.
-        /// </summary>
-        BUDAPEST_SE,
-
-        /// <summary>
-        /// Burgundy.
-        /// </summary>
-        BURGUNDY,
-
-        /// <summary>
-        /// Chi-X Europe.
-        /// </summary>
-        CHIX_EUROPE,
-
-        /// <summary>
-        /// Cyprus Stock Exchange (CSE).
-        /// </summary>
-        CYPRUS_SE,
-        
-        /// <summary>
-        /// Dalian Commodity Exchange.
-        /// </summary>
-        DCE,
-
-        /// <summary>
-        /// Deutsche Borse AG Frankfurt Germany.
-        /// </summary>
-        DBAG,
-        
-        /// <summary>
-        /// Hanoi Stock Exchange.
-        /// </summary>
-        HNX,
-        
-        /// <summary>
-        /// Hong Kong Stock Exchange.
-        /// </summary>
-        HKE,
-
-        /// <summary>
-        /// Indonesia Stock Exchange.
-        /// </summary>
-        IDX,
-
-        /// <summary>
-        /// Dublin Irish Stock Exchange.
-        /// </summary>
-        IRISH_SE,
-
-        /// <summary>
-        /// Italian Exchange.
-        /// </summary>
-        BORSA_ITALIANA,
-        
-        /// <summary>
-        /// Japan JASDAQ.
-        /// </summary>
-        JASDAQ,
-
-        /// <summary>
-        /// Johanesberge Stock Exchange.
-        /// </summary>
-        JSE,
-
-        /// <summary>
-        /// Korean Stock Exchange.
-        /// </summary>
-        KRX,
-        
-        /// <summary>
-        /// Kosdaq.
-        /// </summary>
-        KOSDAQ,
-
-        /// <summary>
-        /// London Stock Exchange.
-        /// </summary>
-        LSE,
-
-        /// <summary>
-        /// Luxemburg Stock Exchange.
-        /// </summary>
-        LUX,
-
-        /// <summary>
-        /// Madrid Stock Exchange.
-        /// </summary>
-        BOLSA_MADRID,
-
-        /// <summary>
-        /// Spanish Derivatives Exchange.
-        /// </summary>
-        MEFF,
-
-        /// <summary>
-        /// Mexican Exchange.
-        /// </summary>
-        BMV,
-        
-        /// <summary>
-        /// Malaysia Stock Exchange.
-        /// </summary>
-        MX,
-        
-        /// <summary>
-        /// MTS OTC Public Sector Debt Market.
-        /// </summary>
-        MTS_GROUP,
-        
-        /// <summary>
-        /// Nagoya Stock Exchange.
-        /// </summary>
-        NAGOYA_SE,
-
-        /// <summary>
-        /// NON-US Stocks OTC Bulletin Board.
-        /// </summary>
-        OTCBB,
-
-        /// <summary>
-        /// NASDAQ.
-        /// </summary>
-        NASDAQ,
-
-        /// <summary>
-        /// National Stock Exchange of India.
-        /// </summary>
-        NSE,
-
-        /// <summary>
-        /// New Zealand Stock Exchange.
-        /// </summary>
-        NZX,
-
-        /// <summary>
-        /// INET NORDIC Exchange.
-        /// </summary>
-        NAE,
-
-        /// <summary>
-        /// Euronext.
-        /// </summary>
-        EURONEXT,
-
-        /// <summary>
-        /// OMX Baltic.
-        /// </summary>
-        OMX_BALTIC,
-
-        /// <summary>
-        /// OMX Commodities.
-        /// </summary>
-        OMX_COMMODITIES,
-
-        /// <summary>
-        /// OMX Nordic Futures. DERIVATIVES.
-        /// </summary>
-        OMX_FUTURES,
-
-        /// <summary>
-        /// OMX Nordis.
-        /// </summary>
-        OMX_NORDIC,
-
         /// <summary>
-        /// Japan Osaka Exchange.
+        /// Index symbol type.
         /// </summary>
-        OSE,
+        Index = 2,
 
-        /// <summary>
-        /// Oslo Stock Exchange.
-        /// </summary>
-        OSLO,
-        
         /// <summary>
-        /// Phillipine Stock Exchange (PSI).
+        /// Forex symbol type.
         /// </summary>
-        PSE,
+        Forex = 3,
 
         /// <summary>
-        /// US Stocks OTC Pink Sheets.
+        /// Stock option symbol type.
         /// </summary>
-        OTCPINK,
+        StockOption = 4,
 
         /// <summary>
-        /// Plus Markets FTSE Group.
+        /// Future option symbol type.
         /// </summary>
-        PLUS,
+        FutureOption = 5,
 
-        /// <summary>
-        /// Prague Stock Exchange.
-        /// </summary>
-        PRAGUE_SE,
-        
         /// <summary>
-        /// FORTS - Russian Futures Market - remaining liquid after MICEX.
+        /// Index option symbol type.
         /// </summary>
-        FORTS,
-        
-        /// <summary>
-        /// RTS - Russian Stock Exchange - most liquid of Russian stock 
-        /// markets after MICEX.
-        /// </summary>
-        RTS,
+        IndexOption = 6,
 
         /// <summary>
-        /// Sao Paulo (Stock Exchange Brazil).
+        /// Mutual fund symbol type.
         /// </summary>
-        BOVESPA,
+        MutualFund = 7,
 
         /// <summary>
-        /// Shanghai Stock Exchange.
+        /// Money market fund symbol type.
         /// </summary>
-        SSE,
+        MoneyMktFund = 8,
 
-        /// <summary>
-        /// Shenzhen Stock Exchange.
-        /// </summary>
-        SZSE,
-        
         /// <summary>
-        /// Singapore Exchange (SGX).
+        /// Bond symbol type.
         /// </summary>
-        SGX,
+        Bond = 9,
 
         /// <summary>
-        /// Swiss Exchange.
+        /// Spread symbol type.
         /// </summary>
-        SIX,
+        Spread = 10,
 
         /// <summary>
-        /// Taiwan Futures Exchange.
+        /// User-defined symbol type.
         /// </summary>
-        TAIFEX,
+        UserDefinedSpread = 11,
 
         /// <summary>
-        /// Taiwan OTC.
+        /// Future spot symbol type.
         /// </summary>
-        GTSM,
+        FutureSpot = 12,
 
         /// <summary>
-        /// Taiwan Stock Exchange.
+        /// Other symbol type.
         /// </summary>
-        TWSE,
+        Other = 13,
 
         /// <summary>
-        /// Israel.
+        /// Stock future symbol type (ALL).
         /// </summary>
-        TASE,
+        MyStockFuturesALL = 14,
 
         /// <summary>
-        /// Thailand Stock Market.
+        /// Stock future symbol type (FNB).
         /// </summary>
-        SET,
+        MyStockFuturesFNB = 15,
 
         /// <summary>
-        /// Tokyo Commodity Exchange.
+        /// Stock forward symbol type (ALL).
         /// </summary>
-        TOCOM,
+        MyStockForwardALL = 16,
 
         /// <summary>
-        /// Tokyo Financial Exchange.
+        /// Stock forward symbol type (FNB).
         /// </summary>
-        TFX,
+        MyStockForwardFNB = 17,
 
-        /// <summary>
-        /// Tokyo Stock Exchange.
-        /// </summary>
-        TSE,
-        
         /// <summary>
-        /// Toronto Stock Exchange.
+        /// Stock future option symbol type.
         /// </summary>
-        TSX,
-        
-        /// <summary>
-        /// Turquoise Europe.
-        /// </summary>
-        TURQUOISE,
+        MyStockFutOption = 18,
 
         /// <summary>
-        /// Ukraine.
+        /// Contract for difference symbol type.
         /// </summary>
-        UKRAINIAN_SE,
+        CFD = 19,
 
-        /// <summary>
-        /// Vienna Stock Exchange.
-        /// </summary>
-        WBAG,
-        
         /// <summary>
-        /// Warsaw Stock Exchange.
+        /// Future spread symbol type (FNB).
         /// </summary>
-        WSE,
+        TMCFutSpreadFNB = 20,
 
         /// <summary>
-        /// Deutsche Boerse AG (Aggregated Data).
+        /// Future spread option symbol type.
         /// </summary>
-        XETRA_EU,
+        TMCFutSpreadOption = 21,
 
         /// <summary>
-        /// Deutsche Boerse AG Frankfurt Germany International.
+        /// Interest rate symbol type.
         /// </summary>
-        XETRA_INTL,
+        InterestRate = 22,
 
         /// <summary>
-        /// Deutsche Boerse AG Frankfurt Germany United States.
+        /// Continuous future symbol type.
         /// </summary>
-        XETRA_US,
-    }
-
-    /// <summary>
-    /// Specifies currency supported by velleMex.
-    /// </summary>
-    public enum Currency
-    {
-        Dollar,
-
-        Euro,
-
-        UnitedKingdomPound,
-
-        IndianRupee,
-
-        JapaneseYen,
-
-        SouthAfricanRand,
-
-        BrazilianReal,
-
-        RussianRuble,
+        FuturesContinuous = 23
     }
 }

@@ -8,33 +8,33 @@ using ATL;
 internal partial class Module1
 {
     // Methods
-    internal static unsafe void bis(bu* self)
+    internal static unsafe void DestroyCStringW(CStringW* self)
     {
-        bka((CStringData*)((*(int*)self) - 0x10));
+        ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
 
-    internal static unsafe CAtlException* bit(CAtlException* self, int hr)
+    internal static unsafe CAtlException* InitAtlException(CAtlException* self, int hr)
     {
         *(int*)self = hr;
         return self;
     }
 
-    internal static unsafe void* biv(CStringData* self)
+    internal static unsafe void* GetStringDataChars(CStringData* self)
     {
         return ((void*)(((ulong)self) + 0x10));
     }
 
-    internal static unsafe void biw(cf* self, CStringData* pData)
+    internal static unsafe void AttachSimpleStringWData(CSimpleStringW* self, CStringData* pData)
     {
         *(int*)self = (((int)pData) + 0x10);
     }
 
-    internal static unsafe void* biy(CWin32Heap* self, uint nBytes)
+    internal static unsafe void* Win32HeapAllocate(CWin32Heap* self, uint nBytes)
     {
         return HeapAlloc(*(int*)(((ulong)self) + ((ulong)4L)), 0, nBytes);
     }
 
-    internal static unsafe void biz(CWin32Heap* self, void* p)
+    internal static unsafe void Win32HeapFree(CWin32Heap* self, void* p)
     {
         if (p != null)
         {
@@ -42,12 +42,12 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe uint bjb(CWin32Heap* self, void* p)
+    internal static unsafe uint Win32HeapGetSize(CWin32Heap* self, void* p)
     {
         return HeapSize(*(int*)(((ulong)self) + ((ulong)4L)), 0, p);
     }
 
-    internal static unsafe int bjf(uint* piResult, uint iLeft, uint iRight)
+    internal static unsafe int MultiplyUInt32Checked(uint* piResult, uint iLeft, uint iRight)
     {
         ulong product = ((ulong)iLeft) * ((ulong)iRight);
         if (product > 0xffffffffL)
@@ -58,7 +58,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int bjg(uint* ptResult, uint tLeft, uint tRight)
+    internal static unsafe int AddUInt32Checked(uint* ptResult, uint tLeft, uint tRight)
     {
         if ((uint.MaxValue - tLeft) < tRight)
         {
@@ -68,7 +68,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe int bjj(int* ptResult, int tLeft, int tRight)
+    internal static unsafe int AddInt32Checked(int* ptResult, int tLeft, int tRight)
     {
         if ((int.MaxValue - tLeft) < tRight)
         {
@@ -78,12 +78,12 @@ internal partial class Module1
         return 0;
     }
 
-    internal static int bjk(int n, uint nAlign)
+    internal static int AlignUp(int n, uint nAlign)
     {
         return (((((int)nAlign) + n) - 1) & ~(((int)nAlign) - 1));
     }
 
-    internal static unsafe int bjl(uint* piResult, uint iLeft, uint iRight)
+    internal static unsafe int MultiplyUInt32Checked2(uint* piResult, uint iLeft, uint iRight)
     {
         ulong product = ((ulong)iLeft) * ((ulong)iRight);
         if (product > 0xffffffffL)
@@ -108,7 +108,7 @@ internal partial class Module1
         return ((int)result);
     }
 
-    internal static unsafe int bjm(uint* ptResult, uint tLeft, uint tRight)
+    internal static unsafe int AddUInt32Checked2(uint* ptResult, uint tLeft, uint tRight)
     {
         if ((uint.MaxValue - tLeft) < tRight)
         {
@@ -118,12 +118,12 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe IAtlStringMgr* bjq(CAtlStringMgr* self)
+    internal static unsafe IAtlStringMgr* AsStringMgrInterface(CAtlStringMgr* self)
     {
         return (IAtlStringMgr*)self;
     }
 
-    internal static unsafe CNilStringData* bjs(CNilStringData* self)
+    internal static unsafe CNilStringData* InitNilStringData(CNilStringData* self)
     {
         *(int*)self = 0;
         *(int*)(((ulong)self) + ((ulong)12L)) = 2;
@@ -134,7 +134,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void bjt(CNilStringData* self, IAtlStringMgr* pMgr)
+    internal static unsafe void SetNilStringDataManager(CNilStringData* self, IAtlStringMgr* pMgr)
     {
         *(int*)self = (int)pMgr;
     }
@@ -147,53 +147,22 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe IAtlStringMgr* bjy()
+    internal static unsafe IAtlStringMgr* GetDefaultStringManager()
     {
         return bjx();
     }
 
-    internal static unsafe CStringData* bjz(cf* self)
+    internal static unsafe CStringData* GetSimpleStringWData(CSimpleStringW* self)
     {
         return (CStringData*)((*(int*)self) - 0x10);
     }
 
-    internal static unsafe void bkb(cf* self)
+    internal static unsafe void DestroySimpleStringW(CSimpleStringW* self)
     {
-        bka((CStringData*)((*(int*)self) - 0x10));
+        ReleaseStringData((CStringData*)((*(int*)self) - 0x10));
     }
 
-    internal static unsafe void* bkg(SymbolSelectPP* self, uint flags)
-    {
-        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
-        if ((flags & 1) != 0)
-        {
-            delete((void*)self, 12u);
-        }
-        return (void*)self;
-    }
-
-    internal static unsafe void bkh(SymbolSelectPP* self)
-    {
-        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
-    }
-
-    internal static unsafe int bkj(SymbolSelectPP* self, char** str)
-    {
-        if (str == null)
-        {
-            return -2147467261;
-        }
-        *(int*)str = (int)bkw((CComBSTR*)(((ulong)self) + ((ulong)8L)));
-        return 0;
-    }
-
-    internal static unsafe int bkk(SymbolSelectPP* self, char* str)
-    {
-        bku((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
-        return 0;
-    }
-
-    internal static unsafe void* bkp(ConnectionPP* self, uint flags)
+    internal static unsafe void* SymbolSelectPP_DeletingDestructor(SymbolSelectPP* self, uint flags)
     {
         SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
         if ((flags & 1) != 0)
@@ -203,28 +172,59 @@ internal partial class Module1
         return (void*)self;
     }
 
-    internal static unsafe void bkq(ConnectionPP* self)
+    internal static unsafe void SymbolSelectPP_Destruct(SymbolSelectPP* self)
     {
         SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
     }
 
-    internal static unsafe int bks(ConnectionPP* self, char** str)
+    internal static unsafe int SymbolSelectPP_GetString(SymbolSelectPP* self, char** str)
     {
         if (str == null)
         {
             return -2147467261;
         }
-        *(int*)str = (int)bkw((CComBSTR*)(((ulong)self) + ((ulong)8L)));
+        *(int*)str = (int)CopyBStr((CComBSTR*)(((ulong)self) + ((ulong)8L)));
         return 0;
     }
 
-    internal static unsafe int bkt(ConnectionPP* self, char* str)
+    internal static unsafe int SymbolSelectPP_SetString(SymbolSelectPP* self, char* str)
     {
-        bku((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
+        AssignBStrFromChars((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
         return 0;
     }
 
-    internal static unsafe CComBSTR* bku(CComBSTR* self, char* pSrc)
+    internal static unsafe void* ConnectionPP_DeletingDestructor(ConnectionPP* self, uint flags)
+    {
+        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
+        if ((flags & 1) != 0)
+        {
+            delete((void*)self, 12u);
+        }
+        return (void*)self;
+    }
+
+    internal static unsafe void ConnectionPP_Destruct(ConnectionPP* self)
+    {
+        SysFreeString(*(int*)(((ulong)self) + ((ulong)8L)));
+    }
+
+    internal static unsafe int ConnectionPP_GetString(ConnectionPP* self, char** str)
+    {
+        if (str == null)
+        {
+            return -2147467261;
+        }
+        *(int*)str = (int)CopyBStr((CComBSTR*)(((ulong)self) + ((ulong)8L)));
+        return 0;
+    }
+
+    internal static unsafe int ConnectionPP_SetString(ConnectionPP* self, char* str)
+    {
+        AssignBStrFromChars((CComBSTR*)(((ulong)self) + ((ulong)8L)), str);
+        return 0;
+    }
+
+    internal static unsafe CComBSTR* AssignBStrFromChars(CComBSTR* self, char* pSrc)
     {
         uint current = (uint)(*(int*)self);
         if (pSrc == ((void*)current))
@@ -240,19 +240,19 @@ internal partial class Module1
             {
                 return self;
             }
-            biu(-2147024882);
+            AtlThrow(-2147024882);
         }
         *(int*)self = 0;
         return self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bkv(CComBSTR* self)
+    internal static unsafe bool IsBStrNull(CComBSTR* self)
     {
         return ((long)(*(int*)self) == 0);
     }
 
-    internal static unsafe char* bkw(CComBSTR* self)
+    internal static unsafe char* CopyBStr(CComBSTR* self)
     {
         uint source = (uint)(*(int*)self);
         if (source == 0)
@@ -280,7 +280,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bkx(_GUID* guidOne, _GUID* guidOther)
+    internal static unsafe bool GuidEquals(_GUID* guidOne, _GUID* guidOther)
     {
         return (IsEqualGUID(guidOne, guidOther) != 0);
     }
@@ -290,12 +290,12 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe void bkz(CComBSTR* self)
+    internal static unsafe void DestroyBStr(CComBSTR* self)
     {
         SysFreeString(*(int*)self);
     }
 
-    internal static unsafe CComBSTR* bla(CComBSTR* self)
+    internal static unsafe CComBSTR* InitEmptyBStr(CComBSTR* self)
     {
         *(int*)self = 0;
         return self;
@@ -306,7 +306,7 @@ internal partial class Module1
         blc(self);
     }
 
-    internal static unsafe int bld(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static unsafe int SecureMemoryCopy(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
@@ -334,7 +334,7 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe std.br* aux(std.br* self)
+    internal static unsafe std.EmptyTuple* aux(std.EmptyTuple* self)
     {
         return self;
     }
@@ -349,25 +349,25 @@ internal partial class Module1
         return 178956970u;
     }
 
-    internal static unsafe std.fv* blh(std.fv* self, std.di** _Val1, bool* _Val2)
+    internal static unsafe std.fv* ConstructPointerBoolPair(std.fv* self, std.di** _Val1, bool* _Val2)
     {
         *(int*)self = *(int*)_Val1;
         *(bool*)(((ulong)self) + ((ulong)4L)) = *_Val2;
         return self;
     }
 
-    internal static unsafe std.ga* bli(std.ga* self, bu* h)
+    internal static unsafe std.CStringWRefTuple* ConstructCStringWRefTuple(std.CStringWRefTuple* self, CStringW* h)
     {
         *(int*)self = (int)h;
         return self;
     }
 
-    internal static unsafe std.br* blj(std.br* self)
+    internal static unsafe std.EmptyTuple* blj(std.EmptyTuple* self)
     {
         return self;
     }
 
-    internal static unsafe std.fv* blk(std.fv* self, std.di** _Val1, bool* _Val2)
+    internal static unsafe std.fv* ConstructPointerBoolPair2(std.fv* self, std.di** _Val1, bool* _Val2)
     {
         *(int*)self = *(int*)_Val1;
         *(bool*)(((ulong)self) + ((ulong)4L)) = *_Val2;
@@ -375,41 +375,41 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bll(std.cn* self, bu* _Left, bu* _Right)
+    internal static unsafe bool LessCStringW(std.cn* self, CStringW* _Left, CStringW* _Right)
     {
         char* right = (char*)(*(int*)_Right);
-        return (bln(_Left, right) < 0);
+        return (CompareCStringW(_Left, right) < 0);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool blm(bu* str1, bu* str2)
+    internal static unsafe bool CStringWLessThan(CStringW* str1, CStringW* str2)
     {
         char* other = (char*)(*(int*)str2);
-        return (bln(str1, other) < 0);
+        return (CompareCStringW(str1, other) < 0);
     }
 
-    internal static unsafe bool* blo(bool* _Arg)
+    internal static unsafe bool* ForwardBool(bool* _Arg)
     {
         return &(*_Arg);
     }
 
-    internal static unsafe std.ga* blp(std.ga* self, bu* _This_arg)
+    internal static unsafe std.CStringWRefTuple* ConstructCStringWRefTuple2(std.CStringWRefTuple* self, CStringW* _This_arg)
     {
         *(int*)self = (int)_This_arg;
         return self;
     }
 
-    internal static unsafe std.piecewise_construct_t* blq(std.piecewise_construct_t* _Arg)
+    internal static unsafe std.piecewise_construct_t* ForwardPiecewiseConstruct(std.piecewise_construct_t* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.ga* blr(std.ga* _Arg)
+    internal static unsafe std.CStringWRefTuple* ForwardCStringWRefTuple(std.CStringWRefTuple* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe std.br* bls(std.br* _Arg)
+    internal static unsafe std.EmptyTuple* ForwardEmptyTuple(std.EmptyTuple* _Arg)
     {
         return _Arg;
     }
@@ -419,31 +419,31 @@ internal partial class Module1
         return _Arg;
     }
 
-    internal static unsafe std.ga* blw(std.ga* self, std._Exact_args_t tag, bu* _This_arg)
+    internal static unsafe std.CStringWRefTuple* ConstructCStringWRefTupleExact(std.CStringWRefTuple* self, std._Exact_args_t tag, CStringW* _This_arg)
     {
         *(int*)self = (int)_This_arg;
         return self;
     }
 
-    internal static unsafe std.br* bly(std.br* self, std._Exact_args_t tag)
+    internal static unsafe std.EmptyTuple* ConstructEmptyTuple(std.EmptyTuple* self, std._Exact_args_t tag)
     {
         return self;
     }
 
-    internal static unsafe std.gc* blz(std.gc* self, bu* _Arg)
+    internal static unsafe std.gc* blz(std.gc* self, CStringW* _Arg)
     {
         *(int*)self = (int)_Arg;
         return self;
     }
 
-    internal static unsafe std.ga* bmb(std.ga* _Arg)
+    internal static unsafe std.CStringWRefTuple* ForwardCStringWRefTuple2(std.CStringWRefTuple* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe bu* bmc(std.ga* _Tuple)
+    internal static unsafe CStringW* GetCStringWRefTupleItem(std.CStringWRefTuple* _Tuple)
     {
-        return (bu*)(*(int*)_Tuple);
+        return (CStringW*)(*(int*)_Tuple);
     }
 
     internal static unsafe void* @new(uint size, void* _Where, j.__clr_placement_new_t placement)
@@ -451,7 +451,7 @@ internal partial class Module1
         return _Where;
     }
 
-    internal static unsafe int bmd(char* pszA, char* pszB)
+    internal static unsafe int CompareWideStrings(char* pszA, char* pszB)
     {
         while (true)
         {
@@ -474,17 +474,17 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int bme(char* psz, uint nMaxLength)
+    internal static unsafe int IsNonNullWidePointer(char* psz, uint nMaxLength)
     {
         return (psz == null) ? 0 : 1;
     }
 
-    internal static unsafe char* bmf(cf* self)
+    internal static unsafe char* GetSimpleStringWChars(CSimpleStringW* self)
     {
         return (char*)(*(int*)self);
     }
 
-    internal static unsafe int bmg(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static unsafe int SecureMemoryCopy2(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
@@ -512,123 +512,123 @@ internal partial class Module1
         return 0;
     }
 
-    internal static unsafe bu* bhm(bu* self)
+    internal static unsafe CStringW* ConstructCStringW(CStringW* self)
     {
         IAtlStringMgr* manager = bjx();
-        bhl((cf*)self, manager);
+        ConstructSimpleStringW((CSimpleStringW*)self, manager);
         return self;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmi(Versioning.Version* self)
+    internal static unsafe bool IsVersionValid(Versioning.Version* self)
     {
-        return (bmj(self) != ulong.MaxValue);
+        return (GetVersionNumber(self) != ulong.MaxValue);
     }
 
-    internal static unsafe ushort bml(bu* value)
+    internal static unsafe ushort ParseCStringWUInt16(CStringW* value)
     {
         return (ushort)_wtoi(*(int*)value);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmn(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionLessThan(Versioning.Version* left, Versioning.Version* right)
     {
-        if ((bmj(left) == ulong.MaxValue) && (bmj(right) == ulong.MaxValue))
+        if ((GetVersionNumber(left) == ulong.MaxValue) && (GetVersionNumber(right) == ulong.MaxValue))
         {
             return false;
         }
-        if ((bmj(left) != ulong.MaxValue) != (bmj(right) != ulong.MaxValue))
+        if ((GetVersionNumber(left) != ulong.MaxValue) != (GetVersionNumber(right) != ulong.MaxValue))
         {
-            return (bmj(right) != ulong.MaxValue);
+            return (GetVersionNumber(right) != ulong.MaxValue);
         }
-        return (bmj(left) < bmj(right));
+        return (GetVersionNumber(left) < GetVersionNumber(right));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmo(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionEquals(Versioning.Version* left, Versioning.Version* right)
     {
-        return (((bmj(left) != ulong.MaxValue) == (bmj(right) != ulong.MaxValue)) && (bmj(left) == bmj(right)));
+        return (((GetVersionNumber(left) != ulong.MaxValue) == (GetVersionNumber(right) != ulong.MaxValue)) && (GetVersionNumber(left) == GetVersionNumber(right)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmp(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionNotEquals(Versioning.Version* left, Versioning.Version* right)
     {
-        return !(((bmj(left) != ulong.MaxValue) == (bmj(right) != ulong.MaxValue)) && (bmj(left) == bmj(right)));
+        return !(((GetVersionNumber(left) != ulong.MaxValue) == (GetVersionNumber(right) != ulong.MaxValue)) && (GetVersionNumber(left) == GetVersionNumber(right)));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool bmq(Versioning.Version* left, Versioning.Version* right)
+    internal static unsafe bool VersionGreaterThan(Versioning.Version* left, Versioning.Version* right)
     {
-        if ((bmj(left) == ulong.MaxValue) && (bmj(right) == ulong.MaxValue))
+        if ((GetVersionNumber(left) == ulong.MaxValue) && (GetVersionNumber(right) == ulong.MaxValue))
         {
             return false;
         }
-        if ((bmj(left) != ulong.MaxValue) != (bmj(right) != ulong.MaxValue))
+        if ((GetVersionNumber(left) != ulong.MaxValue) != (GetVersionNumber(right) != ulong.MaxValue))
         {
-            return (bmj(left) != ulong.MaxValue);
+            return (GetVersionNumber(left) != ulong.MaxValue);
         }
-        return (bmj(left) >= bmj(right));
+        return (GetVersionNumber(left) > GetVersionNumber(right));
     }
 
-    internal static unsafe bu* bmr(std.bs* self, uint _Pos)
+    internal static unsafe CStringW* CStringWVectorAt(std.CStringWVector* self, uint _Pos)
     {
-        return (bu*)(((int)(_Pos * 4u)) + *(int*)self);
+        return (CStringW*)(((int)(_Pos * 4u)) + *(int*)self);
     }
 
-    internal static unsafe uint bms(std.bs* self)
+    internal static unsafe uint CStringWVectorSize(std.CStringWVector* self)
     {
         return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 4));
     }
 
-    internal static unsafe void dgf(std.bs* self, bu* _Val)
+    internal static unsafe void CStringWVectorPushBack(std.CStringWVector* self, CStringW* _Val)
     {
-        bmt(self, _Val);
+        CStringWVectorEmplaceBack(self, _Val);
     }
 
-    internal static unsafe bu* bmt(std.bs* self, bu* h)
+    internal static unsafe CStringW* CStringWVectorEmplaceBack(std.CStringWVector* self, CStringW* h)
     {
         uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
         if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
         {
-            return bmu(self, h);
+            return CStringWVectorEmplaceBackWithUnusedCapacity(self, h);
         }
-        return bnc(self, (int)last, h);
+        return CStringWVectorEmplaceReallocate(self, (int)last, h);
     }
 
-    internal static unsafe bu* bmu(std.bs* self, bu* h)
+    internal static unsafe CStringW* CStringWVectorEmplaceBackWithUnusedCapacity(std.CStringWVector* self, CStringW* h)
     {
-        bu* slot = (bu*)(*(int*)(((ulong)self) + ((ulong)4L)));
-        CStringData* data = bhk((CStringData*)((*(int*)h) - 0x10));
+        CStringW* slot = (CStringW*)(*(int*)(((ulong)self) + ((ulong)4L)));
+        CStringData* data = CloneStringData((CStringData*)((*(int*)h) - 0x10));
         *(int*)slot = (((int)data) + 0x10);
         int last = *(int*)(((ulong)self) + ((ulong)4L));
         *(int*)(((ulong)self) + ((ulong)4L)) = last + 4;
-        return (bu*)last;
+        return (CStringW*)last;
     }
 
-    internal static unsafe bu* bhm(bu* self, IAtlStringMgr* pStringMgr)
+    internal static unsafe CStringW* ConstructCStringW(CStringW* self, IAtlStringMgr* pStringMgr)
     {
-        bhl((cf*)self, pStringMgr);
+        ConstructSimpleStringW((CSimpleStringW*)self, pStringMgr);
         return self;
     }
 
-    internal static unsafe bu* bhm(bu* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
+    internal static unsafe CStringW* ConstructCStringW(CStringW* self, char* pch, int nLength, IAtlStringMgr* pStringMgr)
     {
-        bhl((cf*)self, pch, nLength, pStringMgr);
+        ConstructSimpleStringW((CSimpleStringW*)self, pch, nLength, pStringMgr);
         return self;
     }
 
-    internal static unsafe bu* bna(bu* _Arg)
+    internal static unsafe CStringW* ForwardCStringW(CStringW* _Arg)
     {
         return _Arg;
     }
 
-    internal static unsafe void bnb(std.cp* allocator, bu* _Ptr, bu* source)
+    internal static unsafe void ConstructCStringWCopy(std.cp* allocator, CStringW* _Ptr, CStringW* source)
     {
-        CStringData* data = bhk((CStringData*)((*(int*)source) - 0x10));
+        CStringData* data = CloneStringData((CStringData*)((*(int*)source) - 0x10));
         *(int*)_Ptr = (((int)data) + 0x10);
     }
 
-    internal static int bnd(int tLeft, int tRight)
+    internal static int AddInt32OrThrow(int tLeft, int tRight)
     {
         int sum = 0;
         if ((int.MaxValue - tLeft) >= tRight)
@@ -637,22 +637,22 @@ internal partial class Module1
         }
         else
         {
-            biu(-2147024362);
+            AtlThrow(-2147024362);
         }
         return sum;
     }
 
-    internal static unsafe int bne(char* pszBlock, char* pszSet)
+    internal static unsafe int WideStringSpanExcluding(char* pszBlock, char* pszSet)
     {
         return (int)wcscspn(pszBlock, pszSet);
     }
 
-    internal static unsafe int bnf(char* pszBlock, char* pszSet)
+    internal static unsafe int WideStringSpanIncluding(char* pszBlock, char* pszSet)
     {
         return (int)wcsspn(pszBlock, pszSet);
     }
 
-    internal static unsafe int bng(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
+    internal static unsafe int SecureMemoryCopy3(void* _Destination, uint _DestinationSize, void* _Source, uint _SourceSize)
     {
         if (_SourceSize == 0)
         {
@@ -680,55 +680,55 @@ internal partial class Module1
         return 0;
     }
 
-    internal static PropertyInfo[] bni(Type type)
+    internal static PropertyInfo[] GetDeclaredPublicInstanceProperties(Type type)
     {
         return type.GetProperties(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.SetProperty);
     }
 
-    internal static unsafe void bnl(PluginErrorInfo* self)
+    internal static unsafe void PluginErrorInfo_Destruct(PluginErrorInfo* self)
     {
-        bu* message = (bu*)(((ulong)self) + ((ulong)4L));
-        bka((CStringData*)((*(int*)message) - 0x10));
+        CStringW* message = (CStringW*)(((ulong)self) + ((ulong)4L));
+        ReleaseStringData((CStringData*)((*(int*)message) - 0x10));
     }
 
-    internal static unsafe Input* bnn(Input* self, tagVARIANT* data, int count)
+    internal static unsafe Input* Input_Construct(Input* self, tagVARIANT* data, int count)
     {
         *(int*)self = (int)data;
         *(int*)(((ulong)self) + ((ulong)4L)) = count;
         return self;
     }
 
-    internal static unsafe int* boh(CComVariant* value)
+    internal static unsafe int* GetVariantIntPointer(CComVariant* value)
     {
         return (int*)(((ulong)value) + ((ulong)8L));
     }
 
-    internal static unsafe double* boi(CComVariant* value)
+    internal static unsafe double* GetVariantDoublePointer(CComVariant* value)
     {
         return (double*)(((ulong)value) + ((ulong)8L));
     }
 
-    internal static unsafe char** boj(CComVariant* value)
+    internal static unsafe char** GetVariantBstrPointer(CComVariant* value)
     {
         return (char**)(((ulong)value) + ((ulong)8L));
     }
 
-    internal static unsafe DateTime bok(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    internal static unsafe DateTime ConvertVariantToDateTime(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
     {
         return (DateTime)converter.ConvertVariantToObject(value, field);
     }
 
-    internal static unsafe OrderExpiry bol(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    internal static unsafe OrderExpiry ConvertVariantToOrderExpiry(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
     {
         return converter.ConvertOrderExpiry((OrderExpiryConstant)(*(int*)(((ulong)value) + ((ulong)8L))));
     }
 
-    internal static unsafe OrderAction bom(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
+    internal static unsafe OrderAction ConvertVariantToOrderAction(Trading.PluginDataConverter converter, CComVariant* value, Trading.PluginField field)
     {
         return converter.ConvertOrderAction((OrderActionConstant)(*(int*)(((ulong)value) + ((ulong)8L))));
     }
 
-    internal static unsafe void bon(CComVariant* value, ushort type)
+    internal static unsafe void ValidateVariantType(CComVariant* value, ushort type)
     {
         ushort actualType = *(ushort*)value;
         if (actualType != type)
@@ -737,7 +737,7 @@ internal partial class Module1
         }
     }
 
-    internal static OrderType[] boo(object value)
+    internal static OrderType[] ObjectArrayToOrderTypeArray(object value)
     {
         List<OrderType> list = new List<OrderType>();
         object[] items = (object[])value;
@@ -749,7 +749,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static double[] bop(object value)
+    internal static double[] ObjectArrayToDoubleArray(object value)
     {
         List<double> list = new List<double>();
         object[] items = (object[])value;
@@ -761,7 +761,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static int[] boq(object value)
+    internal static int[] ObjectArrayToIntArray(object value)
     {
         List<int> list = new List<int>();
         object[] items = (object[])value;
@@ -773,7 +773,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static string[] bor(object value)
+    internal static string[] ObjectArrayToStringArray(object value)
     {
         List<string> list = new List<string>();
         object[] items = (object[])value;
@@ -785,7 +785,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static OrderAction[] bos(object value)
+    internal static OrderAction[] ObjectArrayToOrderActionArray(object value)
     {
         List<OrderAction> list = new List<OrderAction>();
         object[] items = (object[])value;
@@ -797,7 +797,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static OrderExpiry[] bot(object value)
+    internal static OrderExpiry[] ObjectArrayToOrderExpiryArray(object value)
     {
         List<OrderExpiry> list = new List<OrderExpiry>();
         object[] items = (object[])value;
@@ -809,7 +809,7 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static DateTime[] bou(object value)
+    internal static DateTime[] ObjectArrayToDateTimeArray(object value)
     {
         List<DateTime> list = new List<DateTime>();
         object[] items = (object[])value;
@@ -821,47 +821,47 @@ internal partial class Module1
         return list.ToArray();
     }
 
-    internal static unsafe CComVariant* bov(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorAt(std.CComVariantVector* self, uint _Pos)
     {
         int first = *(int*)self;
         if (((uint)(((*(int*)(((ulong)self) + ((ulong)4L))) - first) >> 4)) <= _Pos)
         {
-            bpg();
+            ThrowVectorOutOfRange();
         }
         return (CComVariant*)(((int)(_Pos * 16u)) + first);
     }
 
-    internal static unsafe CComVariant* bow(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorItem(std.CComVariantVector* self, uint _Pos)
     {
         return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
     }
 
-    internal static unsafe CComVariant* dgz(std.gv* self, uint _Pos)
+    internal static unsafe CComVariant* CComVariantVectorItem2(std.CComVariantVector* self, uint _Pos)
     {
         return (CComVariant*)(((int)(_Pos * 16u)) + *(int*)self);
     }
 
-    internal static unsafe uint box(std.gv* self)
+    internal static unsafe uint CComVariantVectorSize(std.CComVariantVector* self)
     {
         return (uint)((((*(int*)(((ulong)self) + ((ulong)4L))) - *(int*)self) / 0x10));
     }
 
-    internal static unsafe void boy(std.gv* self, CComVariant* _Val)
+    internal static unsafe void CComVariantVectorPushBack(std.CComVariantVector* self, CComVariant* _Val)
     {
-        boz(self, _Val);
+        CComVariantVectorEmplaceBack(self, _Val);
     }
 
-    internal static unsafe CComVariant* boz(std.gv* self, CComVariant* h)
+    internal static unsafe CComVariant* CComVariantVectorEmplaceBack(std.CComVariantVector* self, CComVariant* h)
     {
         uint last = (uint)(*(int*)(((ulong)self) + ((ulong)4L)));
         if ((int)last != *(int*)(((ulong)self) + ((ulong)8L)))
         {
-            return bpa(self, h);
+            return CComVariantVectorEmplaceBackWithUnusedCapacity(self, h);
         }
-        return bqk(self, (int)last, h);
+        return CComVariantVectorEmplaceReallocate(self, (int)last, h);
     }
 
-    internal static unsafe CComVariant* bpa(std.gv* self, CComVariant* h)
+    internal static unsafe CComVariant* CComVariantVectorEmplaceBackWithUnusedCapacity(std.CComVariantVector* self, CComVariant* h)
     {
         CComVariant* slot = (CComVariant*)(*(int*)(((ulong)self) + ((ulong)4L)));
         *(short*)slot = 0;
@@ -870,19 +870,19 @@ internal partial class Module1
         {
             *(short*)slot = 0xa;
             *(int*)(((ulong)slot) + ((ulong)8L)) = result;
-            biu(result);
+            AtlThrow(result);
         }
         int last = *(int*)(((ulong)self) + ((ulong)4L));
         *(int*)(((ulong)self) + ((ulong)4L)) = last + 0x10;
         return (CComVariant*)last;
     }
 
-    internal static unsafe void bpb(std.gv* self)
+    internal static unsafe void bpb(std.CComVariantVector* self)
     {
         bph(self);
     }
 
-    internal static unsafe std.gv* bpc(std.gv* self, std.gv* _Right)
+    internal static unsafe std.CComVariantVector* ConstructCComVariantVector(std.CComVariantVector* self, std.CComVariantVector* _Right)
     {
         *(int*)self = *(int*)_Right;
         *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
@@ -893,7 +893,7 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.gv* bpc(std.gv* self)
+    internal static unsafe std.CComVariantVector* ConstructCComVariantVector(std.CComVariantVector* self)
     {
         *(int*)self = 0;
         *(int*)(((ulong)self) + ((ulong)4L)) = 0;
@@ -901,21 +901,21 @@ internal partial class Module1
         return self;
     }
 
-    internal static unsafe std.ik* bpd(std.ik* self)
+    internal static unsafe std.CComVariantAllocator* bpd(std.CComVariantAllocator* self)
     {
         return self;
     }
 
-    internal static unsafe std.ik* bpe(std.gv* self)
+    internal static unsafe std.CComVariantAllocator* GetCComVariantVectorAllocator(std.CComVariantVector* self)
     {
-        return (std.ik*)self;
+        return (std.CComVariantAllocator*)self;
     }
 
-    internal static unsafe void bpf(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    internal static unsafe void bpf(std.CComVariantVector* self, CComVariant* _First, CComVariant* _Last)
     {
     }
 
-    internal static unsafe void bpi(std.gv* self, std.gv* _Right, std.bq tag)
+    internal static unsafe void MoveCComVariantVectorFrom(std.CComVariantVector* self, std.CComVariantVector* _Right, std.bq tag)
     {
         *(int*)self = *(int*)_Right;
         *(int*)(((ulong)self) + ((ulong)4L)) = *(int*)(((ulong)_Right) + ((ulong)4L));
@@ -930,9 +930,9 @@ internal partial class Module1
         return (std.jg*)self;
     }
 
-    internal static unsafe std.ik* bpk(std.jw* self)
+    internal static unsafe std.CComVariantAllocator* GetCComVariantStorageAllocator(std.jw* self)
     {
-        return (std.ik*)self;
+        return (std.CComVariantAllocator*)self;
     }
 
     internal static unsafe void bpl(std.jx* self, std.jx* _Right)
@@ -945,7 +945,7 @@ internal partial class Module1
         *(int*)(((ulong)_Right) + ((ulong)8L)) = 0;
     }
 
-    internal static unsafe void bpm(std.gv* self, CComVariant* _First, CComVariant* _Last)
+    internal static unsafe void DestroyCComVariantRange(std.CComVariantVector* self, CComVariant* _First, CComVariant* _Last)
     {
         for (CComVariant* current = _First; current != _Last; current = (CComVariant*)(((ulong)current) + 0x10))
         {
@@ -973,7 +973,7 @@ internal partial class Module1
         return (std.ji*)self;
     }
 
-    internal static void bpr(Type actualType, Trading.PluginField field, [MarshalAs(UnmanagedType.U1)] bool domainOfValues)
+    internal static void ValidateStringFieldType(Type actualType, Trading.PluginField field, [MarshalAs(UnmanagedType.U1)] bool domainOfValues)
     {
         Type expectedType;
         if (domainOfValues)
