@@ -3,7 +3,6 @@ using MiroZa.quaviRel.Trading;
 using MiroZa.quaviRel.Trading.Internals;
 using TalnoDor.ApiWrappers;
 using System;
-using System.Threading;
 
 namespace TalnoDor
 {
@@ -116,7 +115,7 @@ namespace TalnoDor
 
             // The execution id joins account id, contract, order number and a running fill count,
             // e.g. "A1" + "ESZ" + "_" + "17" + "_" + "3" gives "A1ESZ_17_3".
-            string executionId = info.Account.AccountId + (string)contract + "_" + info.OrderNum + "_" + Interlocked.Increment(ref m_fillCount);
+            string executionId = info.Account.AccountId + (string)contract + "_" + info.OrderNum + "_" + ++m_fillCount;
             m_pluginHost.SendExecution(new ExecutionData(executionId, (string)contract)
             {
                 Account = info.Account.AccountId,
