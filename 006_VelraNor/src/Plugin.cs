@@ -242,12 +242,6 @@ namespace VelraNor
     {
       pluginHost.SendConnectionState(ConnectionState.Disconnected);
 
-      if (connection != null)
-      {
-        UnsubscribeOnAccountsUpdates();
-        UnsubscribeOnPositionsUpdates();
-      }
-
       Cleanup();
     }
 
@@ -270,17 +264,17 @@ namespace VelraNor
 
       SendStateAndMessage(ConnectionState.Disconnected, "Disconnected");
 
+      Cleanup();
+    }
+
+    private void Cleanup()
+    {
       if (connection != null)
       {
         UnsubscribeOnAccountsUpdates();
         UnsubscribeOnPositionsUpdates();
       }
 
-      Cleanup();
-    }
-
-    private void Cleanup()
-    {
       if (ordersController != null)
       {
         ordersController.Dispose();
