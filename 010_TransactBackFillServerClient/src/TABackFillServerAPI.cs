@@ -62,9 +62,15 @@ namespace Transact.BackFillServer.Client
         }
         private void _Session_OnSessionDisconnectEventHandler(TATcpSession sender, DisconnectArgs reason)
         {
-            // The session is disposed here, but _Session is not recreated. Later calls on this
-            // instance use the disposed session.
+            // The session is disposed here and a new one takes its place, so that a later
+            // ConnectToBackFillServer can connect again. Sync requests still waiting are released
+            // and return false.
             _Session.Dispose();
+            _Session = new TATcpSession(_HostName, _Port,10248);
+            _Session.OnNewPacketEventHandler+=new TATcpSession.NewPacket(_Session_OnNewPacketEventHandler);
+            _Session.OnSessionDisconnectEventHandler+=new TATcpSession.SessionDisconnect(_Session_OnSessionDisconnectEventHandler);
+            foreach (var holder in _ResponseHolderCollection) holder.RequestEvent.Set();
+            _ResponseHolderCollection.Clear();
             if (OnServerDisConnected != null) OnServerDisConnected(reason.Reason);
         }
         void _Session_OnNewPacketEventHandler(TATcpSession sender, TcpRawPacket packet)
@@ -98,13 +104,14 @@ namespace Transact.BackFillServer.Client
                     {
                         OnRequestEnded(endReqPacket.reqPacket.userDefID,(BackFillServerRequestTypes)endReqPacket.reqPacket.reqType);
                     }
-                    // The holder is looked up by ServerID but signalled by UserDefined ID. The
-                    // sync Send methods block on this RequestEvent. OnRequestEnded fires before
+                    // The holder is looked up by ServerID, leaves the collection and is signalled.
+                    // The sync Send methods block on this RequestEvent. OnRequestEnded fires before
                     // the signal, so a sync caller resumes only after that handler returns.
                     if(_ResponseHolderCollection.Exists("ServerID",endReqPacket.reqPacket.serverID))
                     {
-                        _ResponseHolderCollection.GetFirstItem("UserDefined",endReqPacket.reqPacket.userDefID).RequestEvent.Set();
-                    
+                        var endedHolder = _ResponseHolderCollection.GetFirstItem("ServerID",endReqPacket.reqPacket.serverID);
+                        _ResponseHolderCollection.Remove(endedHolder);
+                        endedHolder.RequestEvent.Set();
                     }
                     break;
                 case BackFillServerPacketTypes.Data:
@@ -235,12 +242,13 @@ namespace Transact.BackFillServer.Client
                 reqPacket.ticksInBars = 0;
                 var responseHolder = new BackFillResponseHolder(reqPacket);
                 // The holder is registered before sending, so that the StartedMessage can find it
-                // by reqID. If the send fails, the holder stays in the collection.
+                // by reqID. If the send fails, the holder is removed again.
                 _ResponseHolderCollection.Add(responseHolder);
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
                  
                 if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) > 0)
                     return true;
+                _ResponseHolderCollection.Remove(responseHolder);
 
             }
             return false;
@@ -268,6 +276,7 @@ namespace Transact.BackFillServer.Client
 
                 if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) > 0)
                     return true;
+                _ResponseHolderCollection.Remove(responseHolder);
             }
             return false;
         }
@@ -275,7 +284,7 @@ namespace Transact.BackFillServer.Client
 
         /// <summary>
         /// This blocks the calling thread until EndMessage arrives, with no timeout. If the server
-        /// never ends the request or the link drops, the call does not return. It must not be
+        /// never ends the request, the call does not return; if the link drops, it returns false. It must not be
         /// called from the thread that raises session packet events, because that thread is the one
         /// that sets RequestEvent.
         /// </summary>
@@ -296,12 +305,16 @@ namespace Transact.BackFillServer.Client
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
                 if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) <= 0)
+                {
+                    _ResponseHolderCollection.Remove(responseHolder);
                     return false;
+                }
 
                 // By this point every chunk has been queued in BarsCollection, since sync holders
                 // are not cleared. The whole result is delivered in a single callback on the
                 // caller's thread.
                 responseHolder.RequestEvent.WaitOne();
+                if (!IsConnected) return false;
                 if (OnMinBarCallBack != null) { 
                     OnMinBarCallBack(reqID, responseHolder.BarsCollection); 
                 }
@@ -332,9 +345,13 @@ namespace Transact.BackFillServer.Client
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
                 if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) <= 0)
+                {
+                    _ResponseHolderCollection.Remove(responseHolder);
                     return false;
+                }
 
                 responseHolder.RequestEvent.WaitOne();
+                if (!IsConnected) return false;
                 if (OnTicksCallBack != null)
                 {
                     OnTicksCallBack(reqID, responseHolder.TicksCollection);
@@ -367,6 +384,7 @@ namespace Transact.BackFillServer.Client
 
                 if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) > 0)
                     return true;
+                _ResponseHolderCollection.Remove(responseHolder);
 
             }
             return false;
@@ -394,9 +412,13 @@ namespace Transact.BackFillServer.Client
                 var reqPacketBytes = Serializers.RawSerialize(reqPacket);
 
                 if (_Session.SendBytes((short)BackFillServerPacketTypes.Request, reqPacketBytes) <= 0)
+                {
+                    _ResponseHolderCollection.Remove(responseHolder);
                     return false;
+                }
 
                 responseHolder.RequestEvent.WaitOne();
+                if (!IsConnected) return false;
                 if (requestType == BackFillServerRequestTypes.Tick)
                 {
                     if (OnTicksCallBack != null)

@@ -39,14 +39,34 @@ namespace Tests.TransactBackFillServerClient
             _Api.OnRequestStarted += (id, type, n, chunk) => started.Enqueue(new[] { id, n, chunk });
             Assert.True(_Api.ConnectToBackFillServer());
 
+            // The last request takes the first one's finished ID again.
             var run = Task.Run(() => _Api.SendSyncRequest(7, Start, Start + 10 * 60, 1)
-                && _Api.SendSyncRequest(7, Start, Start + 8, 4, 2));
+                && _Api.SendSyncRequest(7, Start, Start + 8, 4, 2)
+                && _Api.SendSyncRequest(7, Start, Start + 4 * 60, 1));
             Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
             Assert.True(await run);
 
             Assert.Equal(new[] { 1, 10, 3 }, started.First());
-            Assert.Equal(10, Assert.Single(bars).Count);
+            Assert.Equal(new[] { 10, 4 }, bars.Select(b => b.Count));
             Assert.Equal(8, Assert.Single(ticks).Count);
+        }
+
+        [Fact]
+        public async Task ADropReleasesAWaitingSyncRequestAndTheClientConnectsAgain()
+        {
+            _Api.OnRequestStarted += (id, type, n, chunk) => { if (id == 1) _Server.Dispose(); };
+            Assert.True(_Api.ConnectToBackFillServer());
+
+            var run = Task.Run(() => _Api.SendSyncRequest(7, Start, Start + 10 * 60, 1));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.False(await run);
+
+            using (var server = new BackFillStandInServer("127.0.0.1", _Server.Port))
+            {
+                Assert.True(server.Start());
+                Assert.True(_Api.ConnectToBackFillServer());
+                Assert.True(_Api.SendSyncRequest(7, Start, Start + 60, 2));
+            }
         }
 
         [Fact]
