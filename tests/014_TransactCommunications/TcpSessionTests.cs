@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Transact.Communications;
 using Transact.Communications.TCP;
+using Transact.CommonEnums;
 using Xunit;
 
 namespace Tests.TransactCommunications
@@ -164,18 +165,55 @@ namespace Tests.TransactCommunications
         }
 
         [Fact]
+        public void AConnectedHandlerThatThrowsEndsTheSessionWithItsError()
+        {
+            using (var client = new TATcpSession("127.0.0.1", _Port, 4096))
+            {
+                string reason = null;
+                client.OnSessionConnectedEventHandler += s => throw new InvalidOperationException("handler failed");
+                client.OnSessionDisconnectEventHandler += (s, args) => reason = args.Reason;
+                Assert.Equal(enumConnectionState.DISCONNECTED, client.ConnectToServer());
+                Assert.Contains("handler failed", reason);
+            }
+        }
+
+        [Fact]
+        public void TcpKeepAliveTurnsTheSocketsKeepAliveOnAndOff()
+        {
+            using (var client = new TATcpSession("127.0.0.1", _Port, 4096))
+            {
+                client.ConnectToServer();
+                client.SetTCPKeepAlive(60000, 1000, true);
+                Assert.NotEqual(0, (int)client._Client.Client.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive));
+                client.SetTCPKeepAlive(60000, 1000, false);
+                Assert.Equal(0, (int)client._Client.Client.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive));
+            }
+        }
+
+        [Fact]
         public void ADropAfterAReconnectIsReconnectedToo()
         {
             using (var client = new TATcpSession("127.0.0.1", _Port, 4096) { Reconnect = true })
             {
                 var reconnected = new SemaphoreSlim(0);
+                var received = new BlockingCollection<int>();
                 client.OnSessionReConnectedEventHandler += s => reconnected.Release();
+                client.OnNewPacketEventHandler += (s, p) => received.Add(BitConverter.ToInt32(p.PacketData, 0));
                 client.ConnectToServer();
-                for (int drop = 0; drop < 2; drop++)
+                for (int drop = 0; drop < 10; drop++)
                 {
                     Assert.True(_Sessions.TryTake(out var server, 5000));
                     server.BreakConnection();
                     Assert.True(reconnected.Wait(5000));
+                    // One reader, of the new connection, gets every packet in order.
+                    var current = Accepted();
+                    for (int i = 0; i < 20; i++)
+                        current.SendBytes(100, BitConverter.GetBytes(i));
+                    for (int i = 0; i < 20; i++)
+                    {
+                        Assert.True(received.TryTake(out var n, 5000));
+                        Assert.Equal(i, n);
+                    }
                 }
                 // Closing a Reconnect session would reconnect it.
                 client.Reconnect = false;

@@ -889,7 +889,8 @@ namespace Transact.Communications.TCP
 
         #region Internal Thread Procs
         /// <summary>
-        /// Reader loop, run on its own thread until the status becomes Disconnected. Each Receive
+        /// Reader loop, run on its own thread until the status becomes Disconnected or a disconnect
+        /// has replaced the client it reads; a reconnect starts a loop of its own. Each Receive
         /// fills the reader's buffer, and the inner loop dispatches every complete packet that one
         /// read holds. Any exception becomes a disconnect report, and that report sets the status
         /// that ends the loop.
@@ -903,12 +904,13 @@ namespace Transact.Communications.TCP
             // The reader is sized once, from ReceiveBufferSize as it stands when the thread
             // starts.
             TcpRawPacketReader rawPkt = new TcpRawPacketReader(session.ReceiveBufferSize);
-            while (session._SessionStatus != enumConnectionState.DISCONNECTED)
+            TcpClient client = session._Client;
+            while (session._SessionStatus != enumConnectionState.DISCONNECTED && session._Client == client)
             {
                 try
                 {
                     // Blocks until data arrives or the socket is closed by another thread.
-                    read = session._Client.Client.Receive(rawPkt.ReceiveBuffer, session.ReceiveBufferSize, SocketFlags.None);
+                    read = client.Client.Receive(rawPkt.ReceiveBuffer, session.ReceiveBufferSize, SocketFlags.None);
 
                     // A read of zero means the peer closed the connection. Data that arrives while
                     // the status is not Open is also treated as a closure.
@@ -1021,11 +1023,11 @@ namespace Transact.Communications.TCP
                 // Operating-system TCP keep-alive, separate from the packet heartbeat. Settings
                 // apply only to the current socket and are lost when a disconnect replaces
                 // _Client.
-                _Client.Client.SetSocketOption(SocketOptionLevel.Tcp, System.Net.Sockets.SocketOptionName.KeepAlive, 0);
+                _Client.Client.SetSocketOption(SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.KeepAlive, 0);
             }
             else
             {
-                _Client.Client.SetSocketOption(SocketOptionLevel.Tcp, System.Net.Sockets.SocketOptionName.KeepAlive, 1);
+                _Client.Client.SetSocketOption(SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.KeepAlive, 1);
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -1092,9 +1094,9 @@ namespace Transact.Communications.TCP
 							// Start off our packet requeset thread
                             SetKeepAlivePackets(_sendKeepAlivePackets);
 
-                            // Connect errors are handled by the catches below, but an exception
+                            // Connect errors are handled by the catches below, and an exception
                             // thrown by a handler here also becomes a ConnectError disconnect,
-                            // because the status is not yet re-checked.
+                            // because they report while the status is Connecting or Open.
                             if (null != OnSessionConnectedEventHandler)
                                 OnSessionConnectedEventHandler(this);
 						}
@@ -1105,9 +1107,9 @@ namespace Transact.Communications.TCP
 				}
                 catch (System.Net.Sockets.SocketException exp)
                 {
-                    // A failure is reported only while the status is still Connecting, so a
-                    // session that another thread closed meanwhile is not reported twice.
-                    if (SessionStatus == enumConnectionState.CONNECTING)
+                    // A failure is reported only while the status is still Connecting or Open, so
+                    // a session that another thread closed meanwhile is not reported twice.
+                    if (SessionStatus == enumConnectionState.CONNECTING || SessionStatus == enumConnectionState.CONNECTED)
                     {
                         DisconnectArgs args = new DisconnectArgs(exp, "ConnectToServer SocketError(" + exp.ErrorCode.ToString() + ") " + exp.Message, TcpErrorCodes.ConnectError);
                         FireDisconnectEvent(args);
@@ -1115,7 +1117,7 @@ namespace Transact.Communications.TCP
                 }
 				catch (Exception exp)
 				{
-                    if (SessionStatus == enumConnectionState.CONNECTING)
+                    if (SessionStatus == enumConnectionState.CONNECTING || SessionStatus == enumConnectionState.CONNECTED)
                     {
                         DisconnectArgs args = new DisconnectArgs(exp, "ConnectToServer GeneralError " + exp.Message, TcpErrorCodes.ConnectError);
                         FireDisconnectEvent(args);
