@@ -91,7 +91,7 @@ namespace TradingAPITestRunner
 				case ConnectionState.InternalError:
 				case ConnectionState.Disconnected:
 				case ConnectionState.Blocked:
-					grid.Clear();
+					grid.Items.Clear();
 					break;
 			}
 		}

@@ -49,6 +49,26 @@ namespace Tests.TradingAPITestRunner
             });
         }
 
+        [Fact]
+        public void ADisconnectClearsTheRowsAndKeepsTheColumns()
+        {
+            WithConnection((plugin, connection) =>
+            {
+                var grid = new ListView();
+                Activator.CreateInstance(typeof(Connection).Assembly.GetType("TradingAPITestRunner.GridController"), grid, connection, TopicType.Order);
+                int columns = grid.Columns.Count;
+                plugin.PluginHost.SendOrder(new OrderData("1", "ES") { Account = plugin.DefaultAccount, Type = new OrderType(StandardOrderType.Market) });
+                connection.Host.PumpMessages();
+                Assert.Single(grid.Items);
+
+                connection.Plugin.Disconnect();
+                connection.Host.PumpMessages();
+                Assert.Empty(grid.Items);
+                Assert.NotEqual(0, columns);
+                Assert.Equal(columns, grid.Columns.Count);
+            });
+        }
+
         static T Field<T>(object form, string name)
         {
             return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
