@@ -23,11 +23,11 @@ namespace VelraNor
                 case BranoVex.OrderState.PartialyExecuted:
                 case BranoVex.OrderState.PendingCancelled:
                 case BranoVex.OrderState.PendingChange:
+                case BranoVex.OrderState.ChangeRejected:
                     return OrderState.Working;
                 case BranoVex.OrderState.Executed:
                     return OrderState.Filled;
                 case BranoVex.OrderState.Cancelled:
-                case BranoVex.OrderState.ChangeRejected:
                 case BranoVex.OrderState.Rejected:
                     return OrderState.Canceled;
                 case BranoVex.OrderState.Changed:

@@ -46,7 +46,8 @@ namespace VelraNor
       return new[]
       {
         OrderAction.Undefined,
-        OrderAction.Buy
+        OrderAction.Buy,
+        OrderAction.Sell
       };
     }
 
@@ -69,7 +70,7 @@ namespace VelraNor
 
       return currentAccount != null &&
              currentAccount.IsHedgingAccount &&
-             (orderTicket.Action.Value == OrderAction.Buy ||
+             (orderTicket.Action.Value.ClosingPositionAction() ||
               orderTicket.Action.Value == OrderAction.CloseAll) &&
              (StandardOrderType) orderTicket.Type.Value.Value != StandardOrderType.Market;
     }

@@ -183,7 +183,7 @@ namespace Tests.VelraNor
                 Assert.True(hedging.GetReadonly("limit-price") && hedging.GetReadonly("stop-price"));
 
                 DomainsAndReadonly netting = session.Plugin.GetDomains(Order(null, "1002", null, "Limit", 1000), true);
-                Assert.Equal("Undefined Buy", Domain(netting, "action"));
+                Assert.Equal("Undefined Buy Sell", Domain(netting, "action"));
                 Assert.Equal("Undefined DayOrder", Domain(netting, "expiry"));
                 Assert.False(netting.GetReadonly("limit-price"));
                 Assert.True(netting.GetReadonly("stop-price") && netting.GetReadonly("position-id"));
@@ -202,6 +202,9 @@ namespace Tests.VelraNor
                 DomainsAndReadonly sell = session.Plugin.GetDomains(Order(null, "1001", OrderAction.Sell, "Market", 1000), true);
                 Assert.Equal(position, Domain(sell, "position-id"));
                 Assert.False(sell.GetReadonly("position-id"));
+                // A limit or stop on a position closes all of it; an opening one takes its quantity.
+                Assert.True(session.Plugin.GetDomains(Order(null, "1001", OrderAction.Sell, "Limit", 1000), true).GetReadonly("quantity"));
+                Assert.False(session.Plugin.GetDomains(Order(null, "1001", OrderAction.Buy, "Limit", 1000), true).GetReadonly("quantity"));
                 Assert.Equal("", Domain(session.Plugin.GetDomains(Order(null, "1001", OrderAction.BuyToCover, "Market", 1000), true), "position-id"));
             }
         }
