@@ -24,6 +24,7 @@ namespace com.omnesys.rapi
 
         public const string ORDER_ENTRY_TYPE_MANUAL = "manual";
 
+        public const string LINE_STATUS_OPEN = "open";
         public const string LINE_STATUS_OPEN_PENDING = "open pending";
         public const string LINE_STATUS_SENT_TO_ORM = "sent to orm";
         public const string LINE_STATUS_ORM_RELEASE_PENDING = "orm release pending";

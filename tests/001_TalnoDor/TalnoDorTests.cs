@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using ManagedPluginHost;
 using MiroZa.quaviRel.Trading;
@@ -133,6 +134,23 @@ namespace Tests.TalnoDor
 
             Assert.Equal(id, Request(plugin.CancelOrder, new ApplicationSideRecordData { Id = id }));
             PumpUntil(() => Equals(LastOrder(id)["state"], OrderState.Canceled));
+        }
+
+        [Fact]
+        public void ALineThatIsOpenOrPartlyFilledIsAWorkingOrder()
+        {
+            // The plug-in's own order wrapper and the broker's line, from the host's plug-in folder.
+            Assembly rapi = Assembly.LoadFrom(Path.Combine(PluginDirectory, "RApi.dll"));
+            Type wrapper = Assembly.LoadFrom(Path.Combine(PluginDirectory, "TalnoDor.dll")).GetType("TalnoDor.ApiWrappers.Order");
+            foreach (string status in new[] { "open", "partial" })
+            {
+                dynamic line = Activator.CreateInstance(rapi.GetType("com.omnesys.rapi.LineInfo"));
+                line.Status = status;
+                line.Account = (dynamic)Activator.CreateInstance(rapi.GetType("com.omnesys.rapi.AccountInfo"));
+                dynamic order = Activator.CreateInstance(wrapper);
+                order.lineInfo = line;
+                Assert.Equal(OrderState.Working, (OrderState)order.Status);
+            }
         }
 
         [Fact]

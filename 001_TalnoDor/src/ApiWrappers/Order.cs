@@ -273,7 +273,9 @@ namespace TalnoDor.ApiWrappers
 			{
 				return OrderState.Working;
 			}
-			else if (status == Constants.LINE_STATUS_OPEN_PENDING ||
+			else if (status == Constants.LINE_STATUS_OPEN ||
+				status == Constants.LINE_STATUS_PARTIAL ||
+				status == Constants.LINE_STATUS_OPEN_PENDING ||
 				status == Constants.LINE_STATUS_SENT_TO_ORM ||
 				status == Constants.LINE_STATUS_ORDER_SENT_TO_EXCH ||
 				status == Constants.LINE_STATUS_ORDER_RCVD_BY_EXCH_GWAY ||
