@@ -72,6 +72,7 @@ namespace VelraNor
              currentAccount.IsHedgingAccount &&
              (orderTicket.Action.Value.ClosingPositionAction() ||
               orderTicket.Action.Value == OrderAction.CloseAll) &&
+             orderTicket.Type.Value.IsValid &&
              (StandardOrderType) orderTicket.Type.Value.Value != StandardOrderType.Market;
     }
 

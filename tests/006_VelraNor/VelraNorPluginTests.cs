@@ -205,6 +205,8 @@ namespace Tests.VelraNor
                 // A limit or stop on a position closes all of it; an opening one takes its quantity.
                 Assert.True(session.Plugin.GetDomains(Order(null, "1001", OrderAction.Sell, "Limit", 1000), true).GetReadonly("quantity"));
                 Assert.False(session.Plugin.GetDomains(Order(null, "1001", OrderAction.Buy, "Limit", 1000), true).GetReadonly("quantity"));
+                // An action chosen before the type
+                Assert.False(session.Plugin.GetDomains(Order(null, "1001", OrderAction.Sell, null, 1000), true).GetReadonly("quantity"));
                 Assert.Equal("", Domain(session.Plugin.GetDomains(Order(null, "1001", OrderAction.BuyToCover, "Market", 1000), true), "position-id"));
             }
         }
