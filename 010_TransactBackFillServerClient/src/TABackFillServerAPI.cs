@@ -284,9 +284,9 @@ namespace Transact.BackFillServer.Client
 
         /// <summary>
         /// This blocks the calling thread until EndMessage arrives, with no timeout. If the server
-        /// never ends the request, the call does not return; if the link drops, it returns false. It must not be
-        /// called from the thread that raises session packet events, because that thread is the one
-        /// that sets RequestEvent.
+        /// never ends the request, the call does not return; if the link drops, it returns false.
+        /// It must not be called from the thread that raises session packet events, because that
+        /// thread is the one that sets RequestEvent.
         /// </summary>
         public bool SendSyncRequest(int contractID, long start, long end, int reqID)
         {
